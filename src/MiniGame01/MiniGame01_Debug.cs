@@ -1,0 +1,9 @@
+namespace MiniGame01
+{
+    public class MiniGame01_Debug : SceneDebugData
+    {
+        public void PlayerMuteki()
+        {
+        }
+    }
+}
