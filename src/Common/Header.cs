@@ -58,7 +58,7 @@ namespace Common
     public void OnClickBackButton()
     {
       // With no back target set, this passes eContent.None to the content manager.
-      Common.ContentsManager._Instance.ChangeContent( BackContents_ );
+      global::ContentsManager._Instance.ChangeContent( BackContents_ );
     }
 
     /// <summary>

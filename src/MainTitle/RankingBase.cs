@@ -99,14 +99,14 @@ namespace MainTitle
 			switch( RankingParam_._RankingType )
 			{
 					//単純記録時のテキストを設定
-				case MainTitle.RankingMasterData.eRANKING_TYPE.POINT_HIGHTOP:
-				case MainTitle.RankingMasterData.eRANKING_TYPE.POINT_LOWTOP:
+				case global::RankingMasterData.eRANKING_TYPE.POINT_HIGHTOP:
+				case global::RankingMasterData.eRANKING_TYPE.POINT_LOWTOP:
 					_ScoreText.text			= scoreData._Score.ToString();
 					break;
 
 					//時間計測時のテキストを設定
-				case MainTitle.RankingMasterData.eRANKING_TYPE.TIME_HIGHTOP:
-				case MainTitle.RankingMasterData.eRANKING_TYPE.TIME_LOWTOP:
+				case global::RankingMasterData.eRANKING_TYPE.TIME_HIGHTOP:
+				case global::RankingMasterData.eRANKING_TYPE.TIME_LOWTOP:
 					//時間データを分と秒とミリ秒に分割処理
 					int Min			= 0;
 					int Sec			= 0;
