@@ -59,6 +59,8 @@ namespace Host
             canvas.GetComponent<Canvas>().sortingOrder = 10;
             Fill(canvas);
             var header = canvas.GetHeader;
+            foreach (var f in new[] { "_BackButton", "_RightButton", "_TitleText" })
+                Get<Component>(header, f).transform.SetParent(Get<GameObject>(header, "_Main").transform, false);
             Wire(Get<ButtonBase>(header, "_BackButton"), header, "OnClickBackButton");
             Wire(Get<ButtonBase>(header, "_RightButton"), canvas, "OnClickPouseStart");
             var pause = Get<GameObject>(canvas, "_Pouse").transform;
@@ -107,7 +109,7 @@ namespace Host
             // ---------------------------------------------------------------- contents
             var scene = Go("MainSceneManager", null).AddComponent<MainSceneManager>();
             Set(scene, "_ThisScene", ContentsManager.eScene.Main);
-            var all = new List<ContentsBase> { Title(), SubMenu(), StageSelect(stages), AchieveAndRanking(stages, rankings) };
+            var all = new List<ContentsBase> { Title(), SubMenu(), StageSelect(stages), AchieveAndRanking(stages, rankings, achieves) };
             Set(scene, "_ContentsList", all);
             foreach (var c in all) c.gameObject.SetActive(false);
 
@@ -197,7 +199,7 @@ namespace Host
             return s;
         }
 
-        static AchieveAndRanking AchieveAndRanking(StageMasterData stages, RankingMasterData rankings)
+        static AchieveAndRanking AchieveAndRanking(StageMasterData stages, RankingMasterData rankings, MiniGame_AchieveData achieves)
         {
             var a = Content<AchieveAndRanking>("AchieveAndRanking", ContentsManager.eContent.AchieveAndRanking,
                 new CommonSettingParameter { _MainHeader = true, _BackButton = true });
@@ -207,7 +209,7 @@ namespace Host
             Button("Return", a.transform, a, "OnClickReturnButton");
 
             var tab = Get<AchieveTab>(a, "_AchieveTab");
-            Set(tab, "_AchieveList", Enumerable.Range(0, 3).Select(i =>
+            Set(tab, "_AchieveList", Enumerable.Range(0, achieves.sheets[0].list.Count).Select(i =>
             {
                 var b = Make<AchieveBase>("Achieve" + i, tab.transform);
                 Set(b, "_AchieveRankImageList", Enumerable.Range(0, AchieveManager.cACHIEVE_RANK_MAX)
@@ -219,7 +221,7 @@ namespace Host
             Set(rm, "_RankingMasterData", rankings);
             Set(rm, "_ScrollSpeed", 0.5f);
             Set(rm, "_RankSpriteList", Enumerable.Range(1, 5).Select(i => Sprite("Rank" + i)).ToList());
-            Set(rm, "_RankingBaseSpriteList", Enumerable.Range(1, 2).Select(i => Sprite("RankingBase" + i)).ToList());
+            Set(rm, "_RankingBaseSpriteList", Enumerable.Range(1, 5).Select(i => Sprite("RankingBase" + i)).ToList());
             var scroll = Get<ScrollRect>(rm, "_ScrollRect");
             Set(rm, "_ScrollRectTransform", scroll.transform);
             var parent = Get<GameObject>(rm, "_RankingBaseParent");
@@ -248,7 +250,10 @@ namespace Host
             var snap = Get<ScrollRectSnap>(w, "_ScrollRect");
             snap.content = (RectTransform)Ui("Pages", snap.transform).transform;
             snap.horizontalPages = 3;
-            Get<GameObject>(w, "_CurrentPageObject").AddComponent<Image>();
+            var dot = Make<WindowPageObject>("PageDot", w.transform);
+            dot.InternalImage = dot.gameObject.AddComponent<Image>();
+            dot.gameObject.SetActive(false);
+            Set(w, "_CurrentPageObject", dot.gameObject);
             Get<Button>(w, "_RightArrowButton").onClick.AddPersistentListener(w, "OnClickScrollMoveButton", true);
             Get<Button>(w, "_LeftArrowButton").onClick.AddPersistentListener(w, "OnClickScrollMoveButton", false);
             Button("CloseButton", w.transform, w, "OnClickCloseButton");
@@ -269,6 +274,7 @@ namespace Host
             Set(w, "_LimitNameVal", 8);
             Set(w, "_RankSpriteList", Enumerable.Range(1, 5).Select(i => Sprite("Rank" + i)).ToList());
             Wire(Get<ButtonBase>(w, "_CloseButton"), w, "OnClickClose");
+            Get<InputField>(w, "_InputField").onValueChanged.AddPersistentListener(w, "ValidateInput");
             return w;
         }
 
@@ -276,7 +282,7 @@ namespace Host
         {
             var w = Prefab<Window_Ranking>("Window_Ranking");
             Set(w, "_RankSpriteList", Enumerable.Range(1, 5).Select(i => Sprite("Rank" + i)).ToList());
-            Set(w, "_RankingBaseSpriteList", Enumerable.Range(1, 2).Select(i => Sprite("RankingBase" + i)).ToList());
+            Set(w, "_RankingBaseSpriteList", Enumerable.Range(1, 5).Select(i => Sprite("RankingBase" + i)).ToList());
             var p = Get<RankingParent>(w, "_RankingParent");
             Set(p, "_RankingBaseList", Enumerable.Range(1, 5).Select(i => Make<RankingBase>("Row" + i, p.transform)).ToList());
             Button("CloseButton", w.transform, w, "OnClickClose");

@@ -100,6 +100,8 @@ namespace MainTitle
             }
             // No animation on the first display because the content's own enter animation is used.
             yield return ChangeTabCoroutine_ = StartCoroutine(ChangeTab(NowTab_, false));
+            // A switch that ends at once has cleared the handle before this assignment: clear it again.
+            ChangeTabCoroutine_ = null;
         }
 
         public override IEnumerator Initialize()
