@@ -316,11 +316,11 @@ namespace MainTitle
 				//タイトル画像の設定
 				for( int i = 0 ; i < _RankingParentList.Count ; i++ )
 				{
-					_RankingParentList[i].GetTitleImage.sprite	= _RankingMasterData._DataList[_RankingParentList[i].getStageId_].TitleImage_;
+					_RankingParentList[i].GetTitleImage.sprite	= _RankingMasterData._DataList[_RankingParentList[i].getRankingId_].TitleImage_;
 				}
 
 				//トグルを切り替える
-				CreateToggleList_[_RankingParentList[1].getStageId_].isOn = true;
+				CreateToggleList_[_RankingParentList[1].getRankingId_].isOn = true;
 			}
 
 			//スクロールを可能状態に戻す
