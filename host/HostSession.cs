@@ -62,12 +62,23 @@ namespace Host
             return taken;
         }
 
+        /// <summary>A finger swiped over a UI object: the touch goes to Input and the drag to the UI under it.</summary>
         public void Drag(string name, float dx, float dy)
         {
             var go = Find(name);
             if (go == null) { Debug.Log("Host: no active object named " + name); return; }
-            var from = (Vector2)go.transform.position;
-            UiInput.Drag(go, from, from + new Vector2(dx, dy));
+            var from = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            Input.HostTouchBegin(from);
+            UiInput.Press(go, from);
+            Engine.Step();
+            for (int i = 1; i <= 5; i++)
+            {
+                Input.HostTouchMove(from + new Vector2(dx, dy) * i / 5f);
+                UiInput.Move(from + new Vector2(dx, dy) * i / 5f);
+                Engine.Step();
+            }
+            Input.HostTouchEnd();
+            UiInput.Release();
             Engine.Step();
         }
 

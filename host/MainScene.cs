@@ -136,6 +136,13 @@ namespace Host
             Set(fs, "_FadeList", new List<FadeSystem.FadeList> { new FadeSystem.FadeList { _FadeType = FadeSystem.eFadeType.TestFade, _Fade = fade } });
         }
 
+        /// <summary>A full-screen scroll view whose content holds that many screen-wide pages side by side.</summary>
+        static void Pages(ScrollRect scroll, int pages)
+        {
+            ((RectTransform)scroll.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+            scroll.content.sizeDelta = new Vector2(Screen.width * pages, Screen.height);
+        }
+
         /// <summary>Stretches a UI object over its parent (a full-screen panel).</summary>
         public static void Stretch(GameObject go)
         {
@@ -226,6 +233,7 @@ namespace Host
             Set(rm, "_ScrollRectTransform", scroll.transform);
             var parent = Get<GameObject>(rm, "_RankingBaseParent");
             scroll.content = (RectTransform)parent.transform;
+            Pages(scroll, 3);
             Set(rm, "_RankingParentList", Enumerable.Range(0, 3).Select(i => RankingParent("RankingParent" + i, parent.transform)).ToList());
             Get<Toggle>(rm, "_ToggleBase").gameObject.SetActive(false);
             var next = Make<ButtonBase>("Next", rm.transform);
@@ -249,6 +257,7 @@ namespace Host
             var w = Prefab<Window_Tutorial>("Window_Tutorial");
             var snap = Get<ScrollRectSnap>(w, "_ScrollRect");
             snap.content = (RectTransform)Ui("Pages", snap.transform).transform;
+            Pages(snap, 3);
             snap.horizontalPages = 3;
             var dot = Make<WindowPageObject>("PageDot", w.transform);
             dot.InternalImage = dot.gameObject.AddComponent<Image>();
