@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Common;
+using GarroRen;
 using MainTitle;
 using SelraRia;
 using UnityEngine;
@@ -48,6 +49,7 @@ namespace Host
             Set(gm.GetComponent<GameManager>(), "_AchieveManager", gm.GetComponent<AchieveManager>());
             Set(gm.GetComponent<GameManager>(), "_TimeManager", gm.GetComponent<TimeManager>());
 
+            AssetBundles();
             Go("PauseManager", null, typeof(PauseManager));
             Go("TouchManager", null, typeof(TouchManager));
             Go("StorageDataSystem", null, typeof(StorageDataSystem));
@@ -69,7 +71,7 @@ namespace Host
             Button("SoundButton", pause, canvas, "OnClickSoundWindow");
             Button("TitleButton", pause, canvas, "OnClickReturnTitle");
             var ad = Get<AdArea>(canvas, "_AdArea");
-            Get<RawImage>(ad, "_AdRawImage").gameObject.AddComponent<Button>().onClick.AddPersistentListener(ad, "JumpWebSite");
+            Get<RawImage>(ad, "_AdButtonRawImage").gameObject.AddComponent<Button>().onClick.AddPersistentListener(ad, "JumpWebSite");
             Button("CashClearButton", ad.transform, ad, "CashAllClearButton");
             var sound = Get<Window_Sound>(canvas, "_SoundWindow");
             Wire(Get<ButtonBase>(sound, "_BgmOnButton"), sound, "OnClickBGMButton", true);
@@ -82,6 +84,8 @@ namespace Host
                 Enumerable.Range(0, 3).Select(i => Ui("Count" + i, canvas.GetSubHeader_.transform, typeof(Image)).GetComponent<Image>()).ToList());
             Set(canvas.GetSubHeader_.GetComponentInChildren<HeaderKnockoutCount>(true), "_CountSpriteList",
                 Enumerable.Range(0, 10).Select(i => Sprite("Number" + i)).ToList());
+            Set(canvas.GetSubHeader_.getHeaderTimeCount, "TimeImageList_", Enumerable.Range(0, 6).Select(i => Ui("Time" + i, canvas.GetSubHeader_.getHeaderTimeCount.transform, typeof(Image)).GetComponent<Image>()).ToList());
+            Set(canvas.GetSubHeader_.getHeaderTimeCount, "TimeSpriteList_", Enumerable.Range(0, 10).Select(i => Sprite("Number" + i)).ToList());
             Get<Animator>(canvas, "_GameStartEndEfect").runtimeAnimatorController = Controller(
                 Clip("GameStart", 1f), Clip("GameEnd", 1f), Clip("EnemyKill", 1f), Clip("AllStageClear", 1f));
 
@@ -116,6 +120,19 @@ namespace Host
             var debug = Go("Debug", null).AddComponent<CommonDebugData>();
             Button("SaveDataInitButton", debug.transform, debug, "SaveDataInit");
             Button("DebugButton", debug.transform, debug, "DebugButton", "test");
+        }
+
+        static void AssetBundles()
+        {
+            var go = Go("AssetBundleManager", null, typeof(AssetBundleStorage), typeof(AssetBundleVersion), typeof(AssetBundleLoader), typeof(AssetBundleManager));
+            var ads = Go("TestAdsAssetBundle", go.transform).AddComponent<TestAdsAssetBundle>();
+            Set(ads, "_AssetDataId", AssetBundleManager.eAssetData.TEST_ADSIMAGE);
+            Set(go.GetComponent<AssetBundleStorage>(), "_AssetBundleBaseList", new List<AssetBundleBase> { ads });
+            Set(go.GetComponent<AssetBundleLoader>(), "_AssetBundleVersion", go.GetComponent<AssetBundleVersion>());
+            var manager = go.GetComponent<AssetBundleManager>();
+            Set(manager, "_AssetBundleLoader", go.GetComponent<AssetBundleLoader>());
+            Set(manager, "_AssetBundleStorage", go.GetComponent<AssetBundleStorage>());
+            Set(manager, "_AssetBundleVersion", go.GetComponent<AssetBundleVersion>());
         }
 
         static void Sound()

@@ -126,8 +126,14 @@ namespace Common
             }
 
             // The saved sound switches take effect from the start.
-            OBVIVEXSoundManager.Instance.volume.BgmMute = !_UserDataManager.IsUserData.BGMOn;
-            OBVIVEXSoundManager.Instance.volume.SeMute = !_UserDataManager.IsUserData.SEOn;
+            if (OBVIVEXSoundManager.Instance != null)
+            {
+                OBVIVEXSoundManager.Instance.volume.BgmMute = !_UserDataManager.IsUserData.BGMOn;
+                OBVIVEXSoundManager.Instance.volume.SeMute = !_UserDataManager.IsUserData.SEOn;
+            }
+
+            // 起動時にアセットバンドルのバージョンを確認し、足りないものをダウンロードする
+            yield return StartCoroutine(GarroRen.AssetBundleManager.Instance.initialize());
 
             InitEnd_ = true;
         }
