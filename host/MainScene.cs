@@ -299,6 +299,10 @@ namespace Host
             var w = Prefab<Window_RankIn>("Window_RankIn");
             Set(w, "_LimitNameVal", 8);
             Set(w, "_RankSpriteList", Enumerable.Range(1, 5).Select(i => Sprite("Rank" + i)).ToList());
+            Set(Get<HeaderTimeCount>(w, "_TimeCount"), "TimeImageList_", Enumerable.Range(0, 6).Select(i => Ui("Time" + i, w.transform, typeof(Image)).GetComponent<Image>()).ToList());
+            Set(Get<HeaderTimeCount>(w, "_TimeCount"), "TimeSpriteList_", Enumerable.Range(0, 10).Select(i => Sprite("Number" + i)).ToList());
+            Set(Get<HeaderKnockoutCount>(w, "_KnockoutCount"), "_CountImageList", Enumerable.Range(0, 3).Select(i => Ui("Count" + i, w.transform, typeof(Image)).GetComponent<Image>()).ToList());
+            Set(Get<HeaderKnockoutCount>(w, "_KnockoutCount"), "_CountSpriteList", Enumerable.Range(0, 10).Select(i => Sprite("Number" + i)).ToList());
             Wire(Get<ButtonBase>(w, "_CloseButton"), w, "OnClickClose");
             Get<InputField>(w, "_InputField").onValueChanged.AddPersistentListener(w, "ValidateInput");
             return w;

@@ -58,7 +58,7 @@ namespace Common
         /// <summary>
         /// タッチ情報 (index 0 is the first finger)
         /// </summary>
-        private TouchData[] TouchInfo_ = null;
+        private TouchData[] TouchList_ = null;
 
         /// <summary>
         /// 最後に読み込んだフレーム
@@ -73,7 +73,7 @@ namespace Common
             get
             {
                 ReadInput();
-                return TouchInfo_;
+                return TouchList_;
             }
         }
 
@@ -103,12 +103,12 @@ namespace Common
         /// </summary>
         private void ReadInput()
         {
-            if (TouchInfo_ == null)
+            if (TouchList_ == null)
             {
-                TouchInfo_ = new TouchData[cTOUCH_MAX];
+                TouchList_ = new TouchData[cTOUCH_MAX];
                 for (int i = 0; i < cTOUCH_MAX; i++)
                 {
-                    TouchInfo_[i] = new TouchData();
+                    TouchList_[i] = new TouchData();
                 }
             }
 
@@ -130,7 +130,7 @@ namespace Common
                     }
                     else
                     {
-                        TouchInfo_[i].TouchInfo_ = TouchInfo.None;
+                        TouchList_[i].TouchInfo_ = TouchInfo.None;
                     }
                 }
                 return;
@@ -148,15 +148,15 @@ namespace Common
             }
             else if (Input.GetMouseButton(0))
             {
-                SetTouch(0, (MousePos_ == TouchInfo_[0].movedPos) ? TouchInfo.Stationary : TouchInfo.Moved, MousePos_);
+                SetTouch(0, (MousePos_ == TouchList_[0].movedPos) ? TouchInfo.Stationary : TouchInfo.Moved, MousePos_);
             }
             else
             {
-                TouchInfo_[0].TouchInfo_ = TouchInfo.None;
+                TouchList_[0].TouchInfo_ = TouchInfo.None;
             }
             for (int i = 1; i < cTOUCH_MAX; i++)
             {
-                TouchInfo_[i].TouchInfo_ = TouchInfo.None;
+                TouchList_[i].TouchInfo_ = TouchInfo.None;
             }
         }
 
@@ -167,10 +167,10 @@ namespace Common
         {
             if (Info_ == TouchInfo.Began)
             {
-                TouchInfo_[Index_].startPos = Position_;
+                TouchList_[Index_].startPos = Position_;
             }
-            TouchInfo_[Index_].TouchInfo_ = Info_;
-            TouchInfo_[Index_].movedPos = Position_;
+            TouchList_[Index_].TouchInfo_ = Info_;
+            TouchList_[Index_].movedPos = Position_;
         }
     }
 }

@@ -16,8 +16,8 @@ namespace MiniGame02
 
         private Vector3         SelectRayHitPosition_ = Vector3.zero;
         /// <summary>
-        /// Starts non-null, so the first SelectRayHitObject does nothing until
-        /// BlockSelectInfoUnInitialize sets it to null.
+        /// Made with `new`, it has no engine object and compares equal to null, so the first
+        /// SelectRayHitObject selects; BlockSelectInfoUnInitialize sets it back to null.
         /// </summary>
         private BlockParent     SelectBlockParrent  = new BlockParent();
         

@@ -55,7 +55,7 @@ namespace UnityEngine
 
         public MonoBehaviour()
         {
-            if (!Engine.s_Creating) m_NoNative = true;
+            if (Engine.s_Creating != GetType()) m_NoNative = true;
         }
 
         public bool useGUILayout { get; set; }

@@ -9,7 +9,8 @@ namespace UnityEngine
 {
     internal static class Engine
     {
-        [ThreadStatic] internal static bool s_Creating;
+        /// <summary>The type the engine is creating: a MonoBehaviour of another type made with `new` meanwhile (a field initializer) has no engine object.</summary>
+        [ThreadStatic] internal static Type s_Creating;
         /// <summary>While a scene is being built Awake waits, as Unity wakes a loaded scene as a whole.</summary>
         internal static bool s_Deferring;
         static readonly List<Behaviour> s_DeferredAwake = new List<Behaviour>();

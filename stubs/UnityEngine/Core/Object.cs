@@ -177,8 +177,8 @@ namespace UnityEngine
         {
             var ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
             if (ctor == null) return RuntimeHelpers.GetUninitializedObject(t);
-            bool was = Engine.s_Creating;
-            Engine.s_Creating = true;
+            var was = Engine.s_Creating;
+            Engine.s_Creating = t;
             try { return ctor.Invoke(null); }
             finally { Engine.s_Creating = was; }
         }
