@@ -32,13 +32,15 @@ namespace Host
             UnityEngine.SceneManagement.SceneManager.Register(1, "Game", () =>
             {
                 // Scene 1 holds one minigame: its builder is Host.MiniGameNNScene.Build.
-                var scene = typeof(HostSession).Assembly.GetType("Host.MiniGame" + MiniGame.ToString("00") + "Scene");
-                if (scene != null) scene.GetMethod("Build").Invoke(null, null);
+                if (GameScene != null) GameScene.GetMethod("Build").Invoke(null, null);
                 else Debug.Log("Host: scene 1 for minigame " + MiniGame + " is not built yet");
             });
             UnityEngine.SceneManagement.SceneManager.LoadScene(0);
             Engine.Step();
         }
+
+        /// <summary>The builder of scene 1 for this minigame, Host.MiniGameNNScene (null until it is written).</summary>
+        public Type GameScene { get { return typeof(HostSession).Assembly.GetType("Host.MiniGame" + MiniGame.ToString("00") + "Scene"); } }
 
         /// <summary>Every log line so far.</summary>
         public IReadOnlyList<string> Log { get { lock (log) return log.ToArray(); } }

@@ -108,7 +108,9 @@ namespace Host
                 new WindowSystem.WindowList { _Id = WindowSystem.eWindowListId.RANKIN_WINDOW, _Window = RankIn() },
                 new WindowSystem.WindowList { _Id = WindowSystem.eWindowListId.RANKING_WINDOW, _Window = RankingWindow() },
             });
-            Make<ParticleManager>("ParticleManager", null);
+            // The build's particles, as its scene 0 holds them: the minigame's list (MiniGameNNScene.Particles).
+            Set(Make<ParticleManager>("ParticleManager", null), "_SetParticleList",
+                HostSession.Current?.GameScene?.GetMethod("Particles")?.Invoke(null, null) ?? new List<ParticleManager.CreateParticle>());
 
             // ---------------------------------------------------------------- contents
             var scene = Go("MainSceneManager", null).AddComponent<MainSceneManager>();

@@ -34,8 +34,8 @@ namespace MiniGame04
             if(_ArrowManager.getSelectArrow_ != null)
             {     
                 // A pull only starts from a touch that began while an arrow was selected, and not
-                // while the arrow is in TOUCH_NONE.
-                if ( NowTouchInfo_ == TouchManager.TouchInfo.Began && _ArrowManager.getSelectArrow_.getArrowState_ != MiniGame04_ArrowBase.eArrowState.TOUCH_NONE)
+                // while the arrow is in NONE.
+                if ( NowTouchInfo_ == TouchManager.TouchInfo.Began && _ArrowManager.getSelectArrow_.getArrowState_ != MiniGame04_ArrowBase.eArrowState.NONE)
                 {
                     float SlideVal_ = Vector3.Distance(TouchStartPosition_, TouchPosition_);
                     switch (_ArrowManager.getSelectArrow_.getArrowState_)
@@ -63,7 +63,7 @@ namespace MiniGame04
             if (_ArrowManager.getSelectArrow_ != null)
             {
                 // 設定させる前の情報が入っていて最初にstateがNoneでなればEndedを呼ばない
-                if (NowTouchInfo_ == TouchManager.TouchInfo.Began && _ArrowManager.getSelectArrow_.getArrowState_ != MiniGame04_ArrowBase.eArrowState.TOUCH_NONE)
+                if (NowTouchInfo_ == TouchManager.TouchInfo.Began && _ArrowManager.getSelectArrow_.getArrowState_ != MiniGame04_ArrowBase.eArrowState.NONE)
                 {
                     _ArrowManager.getSelectArrow_.SetArrowDir(GetDir(TouchPosition_));
                     // SetArrowDir could clear the selection, so it is checked again before
