@@ -195,8 +195,8 @@ namespace MiniGame06
 		private void NinjaSeqShow()
 		{
 			//目的のポジションに進む
-			_ConstantSpeedMove.TagetMoveStart( _MinigameData.NinStartTargetPos, ( _MinigameData.FieldMoveSpeed * NinjaManager_.getGameControl.getStageLevel_.FieldSpeed_ ), turnFlag: true, turnSkipFlag: false,
-				acrion: LandingAction_ );
+			_ConstantSpeedMove.TagetMoveStart( _MinigameData.NinStartTargetPos, ( _MinigameData.FieldMoveSpeed * NinjaManager_.getGameControl.getStageLevel_.FieldSpeed_ ), LookDir_: true, MoveYFlag_: false,
+				SetCallback_: LandingAction_ );
 
 			_SeqIndex = (int)NinjaSequence.NINSEQ_SHOW_EXEC;
 		}
@@ -231,7 +231,7 @@ namespace MiniGame06
 			_ConstantSpeedMove.TagetMoveStop();
 			// Arrival half a second before the catch-up time marks the player as caught.
 			_ConstantSpeedMove.TagetMoveForTimeStart( new Vector3( this.transform.position.x, this.transform.position.y, _MinigameData.NinNearZ ),
-							NinjaManager_.getGameControl.getStageLevel_.EnemyCatchUpTime_ - 0.5f, turnFlag: false, turnSkipFlag: false, acrion: SeqLose );
+							NinjaManager_.getGameControl.getStageLevel_.EnemyCatchUpTime_ - 0.5f, LookDir_: false, MoveY: false, SetCallback_: SeqLose );
 
 			_SeqIndex = (int)NinjaSequence.NINSEQ_FIELD_MOVE;
 		}
@@ -292,7 +292,7 @@ namespace MiniGame06
 			// Root motion is turned off so the damage animation leaves the position unchanged.
 			_AnimationManager.isAnimatior_.applyRootMotion = false;
 
-			this._AnimationManager.AnimationChange( "DAMAGE", loop: true, forceFirst: true );
+			this._AnimationManager.AnimationChange( "DAMAGE", StateBlend_: true, ChangeSlot_: true );
 			Common.PauseManager._Instance.StartCoroutine( _AnimationManager.WaitAnimation() );
 
 			_SeqIndex = (int)NinjaSequence.NINSEQ_LOSE;
@@ -308,7 +308,7 @@ namespace MiniGame06
 			{
 				// In non-endless stages the player ends in a win; in endless stages the game is
 				// marked cleared instead.
-				if ( NinjaManager_.getGameControl.getStageParam_._StageType == MiniGame06_GameControl.StageType.NONENDLESS )
+				if ( NinjaManager_.getGameControl.getStageParam_._StageType == StageParam.eSTAGE_TYPE.NORMAL )
 				{
 					//プレイヤーをゲームオーバーに
 					PlayerControl_.SetPlayerStateWin();
