@@ -144,12 +144,13 @@ namespace Common
 
         /// <summary>
         /// 同じステージをもう一度遊ぶ
-        /// The kept stage data goes back into storage (reading it took it out) and the game stage
-        /// is entered again; ContentsManager runs its ContentsSetting and Initialize once more.
+        /// The kept stage data goes back into storage (reading it took it out) and the game scene
+        /// is loaded again, so the stage starts from its start with fresh objects.
         /// </summary>
         public IEnumerator GameReset()
         {
             StorageDataSystem._Instance.DataStorage(StorageDataSystem.eDataType.STAGE_DATA, StageData_);
+            ContentsManager._Instance._currentManager._ThisScene = ContentsManager.eScene.None;
             ContentsManager._Instance.ChangeContent(ContentsManager.eContent.GameStage);
             yield break;
         }
