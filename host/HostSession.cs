@@ -128,7 +128,7 @@ namespace Host
                 case "move": Move(F(1), F(2)); break;
                 case "release": Release(); break;
                 case "click": Click(line.Trim().Substring(6)); break;
-                case "drag": Drag(parts[1], F(2), float.Parse(line.Trim().Split(' ')[3], CultureInfo.InvariantCulture)); break;
+                case "drag": Drag(parts[1], float.Parse(line.Trim().Split(' ')[2], CultureInfo.InvariantCulture), float.Parse(line.Trim().Split(' ')[3], CultureInfo.InvariantCulture)); break;
                 case "type": Type(parts[1], parts.Length > 2 ? parts[2] : ""); break;
                 case "wait": Wait(F(1)); break;
                 case "show": Console.Write(Show()); break;
