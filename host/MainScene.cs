@@ -150,9 +150,15 @@ namespace Host
         {
             var fs = Ui("FadeSystem", null, typeof(Canvas)).AddComponent<FadeSystem>();
             fs.GetComponent<Canvas>().sortingOrder = 100;
-            var fade = Make<FadeInOut>("TestFade", fs.transform);
-            Stretch(fade.gameObject);
-            Set(fs, "_FadeList", new List<FadeSystem.FadeList> { new FadeSystem.FadeList { _FadeType = FadeSystem.eFadeType.TestFade, _Fade = fade } });
+            var list = new List<FadeSystem.FadeList>();
+            foreach (var type in new[] { FadeSystem.eFadeType.TestFade, FadeSystem.eFadeType.GameWindowFade })
+            {
+                var fade = Make<FadeInOut>(type.ToString(), fs.transform);
+                Stretch(fade.gameObject);
+                Get<Image>(fade, "_FadeImage").enabled = false;
+                list.Add(new FadeSystem.FadeList { _FadeType = type, _Fade = fade });
+            }
+            Set(fs, "_FadeList", list);
         }
 
         /// <summary>A full-screen scroll view whose content holds that many screen-wide pages side by side.</summary>
