@@ -372,7 +372,7 @@ namespace MiniGame03
             // KillEnemyCount_ counts kills in the current round only; it resets when the stage
             // ends, while TotalKillEnemyCount_ keeps the sum.
             KillEnemyCount_++;
-
+            TotalKillEnemyCount_++;
 
             switch (_GameStageContent.getStageParam_._StageType)
             {
@@ -392,7 +392,6 @@ namespace MiniGame03
             // NORMAL.
             if (KillEnemyCount_ >= _GameStageContent.getLevelParam_.CharacterVal_)
             {
-                TotalKillEnemyCount_ += KillEnemyCount_;
 
                 //指定の数倒したらゲーム終了コルーチンがスタート
                 KillEnemyCount_ = 0;

@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-
+using Common;
 
 
 namespace MiniGame03

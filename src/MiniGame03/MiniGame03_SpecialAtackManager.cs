@@ -160,7 +160,7 @@ namespace MiniGame03
             // Starts only when no special move is running, the player is idle and the gauge is
             // full; repeated taps while one runs are ignored.
             if( ( SpecialAtack_ == null ) && 
-                ( PlayerObject_.isCharacterStatus_ == MiniGame03_CharacterBase.eCHARACTER_STATUS.PLAYER_WAIT) &&
+                ( PlayerObject_.isCharacterStatus_ == MiniGame03_CharacterBase.eCHARACTER_STATUS.STAY) &&
                 ( SpecialAtackPoint_ >= _MiniGameData._SpecialGaugeMax ) )
             {
 

@@ -28,7 +28,7 @@ namespace MiniGame03
         {
 
             // プレーヤーの状態が通常時なら処理を行う
-            if ( _CharacterManager.getPlayer_.isCharacterStatus_ == MiniGame03_CharacterBase.eCHARACTER_STATUS.PLAYER_WAIT )
+            if ( _CharacterManager.getPlayer_.isCharacterStatus_ == MiniGame03_CharacterBase.eCHARACTER_STATUS.STAY )
             {
 
                 // The angle is taken on screen from the reference point, which is found once in
