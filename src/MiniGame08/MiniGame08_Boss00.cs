@@ -123,7 +123,7 @@ namespace MiniGame08 {
 
             // Reaching the goal stops every character and starts the boss attack that ends the
             // game.
-            _AnimationManager.AnimationChange(AnimationManager.eANIMATION_LABEL.ATACK, isLoop : true, Force : true);
+            _AnimationManager.AnimationChange("ATACK", true, true);
             CharacterManager_.AllCharacterStop();
 
 

@@ -140,7 +140,7 @@ namespace MiniGame08 {
 
                     //座標、アニメーション、方向を調整
                     _ModelObject.transform.position = new Vector3(CharacterLine_.GetLinePosition(Minigame08_CharacterLine.eLINE_TYPE.LEFT).x - cSHOW_POSITION, _ModelObject.transform.position.y, _ModelObject.transform.position.z);
-                    _AnimationManager.AnimationChange(AnimationManager.eANIMATION_LABEL.RUN, isLoop: true, Force: true);
+                    _AnimationManager.AnimationChange("RUN", true, true);
                     Speed_ = MoveVolume_ * _SpeedPercent.x;
                     Dir_ = true;
                     // Waits a frame after the teleport before the move starts.
@@ -154,7 +154,7 @@ namespace MiniGame08 {
 
                     //座標、アニメーション、方向を調整
                     _ModelObject.transform.position = new Vector3(CharacterLine_.GetLinePosition(Minigame08_CharacterLine.eLINE_TYPE.RIGHT).x + cSHOW_POSITION, _ModelObject.transform.position.y, _ModelObject.transform.position.z);
-                    _AnimationManager.AnimationChange(AnimationManager.eANIMATION_LABEL.RUN, isLoop: true, Force: true);
+                    _AnimationManager.AnimationChange("RUN", true, true);
                     Speed_ = MoveVolume_ * _SpeedPercent.x;
                     Dir_ = true;
                     yield return null;      //座標調整のために一フレーム待つ
@@ -175,7 +175,7 @@ namespace MiniGame08 {
 
             //座標、アニメーションを調整
             _ModelObject.transform.position = new Vector3(_ModelObject.transform.position.x, _ModelObject.transform.position.y + cSHOW_POSITION, _ModelObject.transform.position.z);
-            _AnimationManager.AnimationChange(AnimationManager.eANIMATION_LABEL.JUMP, isLoop: false, Force: true);
+            _AnimationManager.AnimationChange("JUMP", false, true);
 
 
             // The jump speed is _SpeedPercent.y alone, not scaled by MoveVolume_.
@@ -204,7 +204,7 @@ namespace MiniGame08 {
 
 
             //ヒットアニメーション
-            _AnimationManager.AnimationChange(AnimationManager.eANIMATION_LABEL.HIT, isLoop: true, Force: true);
+            _AnimationManager.AnimationChange("HIT", true, true);
 
             //1秒待機
             yield return new WaitForSeconds(1);
@@ -215,7 +215,7 @@ namespace MiniGame08 {
             yield return null;
 
             //キャラクター削除
-            ModelObjectManager_.ModelObjectDelete(Type_, isCreateListId: isCreateListId_);
+            ModelObjectManager_.ModelObjectDelete(Type_, isCreateListId_);
 
             //もし何かあったら処理
             CallBack_?.Invoke();
@@ -238,7 +238,7 @@ namespace MiniGame08 {
                 CharacterStatus_ = eCHARACTER_STATUS.MOVE;
             }
             //アニメーション
-            _AnimationManager.AnimationChange(AnimationManager.eANIMATION_LABEL.RUN, isLoop: false, Force: true);
+            _AnimationManager.AnimationChange("RUN", false, true);
 
 
             // Walks cMOVE_DISTANCE toward negative z, then calls ArrivalGoal.

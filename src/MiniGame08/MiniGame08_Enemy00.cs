@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Common;
 
 namespace MiniGame08 {
     /// <summary>
@@ -21,7 +22,7 @@ namespace MiniGame08 {
         protected override IEnumerator Jump(Vector3 TargetPosition_, float Speed_, bool Dir_)
         {
             //アニメーション開始
-            _AnimationManager.AnimationChange(AnimationManager.eANIMATION_LABEL.JUMP, isLoop: false, Force: true);
+            _AnimationManager.AnimationChange("JUMP", false, true);
             yield return null;
 
             //アニメーション終了まで待つ

@@ -21,9 +21,9 @@ namespace MiniGame08{
 				CharacterManager_.AllCharacterStop();
 
 				System.Action m_CallBack = ()=>{
-					// Tapping the player counts as a loss on easy and as a win on any other
-					// difficulty.
-					if( CharacterManager_.getGameStageContent_.getStageParam_._StageType == Common.CommonDefine.eDEFFICULTY_TYPE.EASY ) {
+					// Tapping the player counts as a loss on a normal stage and as a win on an
+					// endless one.
+					if( CharacterManager_.getGameStageContent_.getStageParam_._StageType == StageParam.eSTAGE_TYPE.NORMAL ) {
 						CharacterManager_.getGameStageContent_.isWinLose_ = Common.CommonDefine.eWIN_LOSE.LOSE;
 					}
 					else {
