@@ -87,7 +87,7 @@ namespace Host
             Set(canvas.GetSubHeader_.getHeaderTimeCount, "TimeImageList_", Enumerable.Range(0, 6).Select(i => Ui("Time" + i, canvas.GetSubHeader_.getHeaderTimeCount.transform, typeof(Image)).GetComponent<Image>()).ToList());
             Set(canvas.GetSubHeader_.getHeaderTimeCount, "TimeSpriteList_", Enumerable.Range(0, 10).Select(i => Sprite("Number" + i)).ToList());
             Get<Animator>(canvas, "_GameStartEndEfect").runtimeAnimatorController = Controller(
-                Clip("GameStart", 1f), Clip("GameEnd", 1f), Clip("EnemyKill", 1f), Clip("AllStageClear", 1f));
+                Clip("Idle", 1f, true), Clip("GameStart", 1f), Clip("GameEnd", 1f), Clip("EnemyKill", 1f), Clip("AllStageClear", 1f));
 
             // ---------------------------------------------------------------- windows
             var ws = Ui("WindowSystem", null, typeof(Canvas)).AddComponent<WindowSystem>();

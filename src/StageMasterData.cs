@@ -49,6 +49,7 @@ public class StageParam
     public enum eSTAGE_TYPE
     {
         NORMAL = 0,
+        STORY = 0,
         ENDRESS = 1,
         GIMMICK = 2,
         BUTTLE = 3,

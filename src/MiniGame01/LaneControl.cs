@@ -22,6 +22,8 @@ namespace MiniGame01
             BRDTYPE_R,
             BRDTYPE_TMP_L,
             BRDTYPE_TMP_R,
+            BRDTYPE_L_NOT,
+            BRDTYPE_R_NOT,
             BRDTYPE_MAX
         }
         /// <summary>
