@@ -148,7 +148,9 @@ namespace MiniGame05
 		/// </summary>
 		private IEnumerator Damage()
 		{
-			// Damage with no HP left turns into game over instead of the usual one-frame step.
+			PlayerHp_--;
+			HpGauge_.SetHp(PlayerHp_);
+			// Damage that leaves no HP turns into game over instead of the usual one-frame step.
 			if(PlayerHp_ <= 0)
 			{
 				PlayerState_ = ePlayerState.GAMEOVER;

@@ -193,7 +193,7 @@ namespace MiniGame05
             // Only a win adds a score. Any other result goes straight to base.SaveScore.
             switch (WinLose_)
             {
-                case eWINLOSE.WIN:
+                case Common.CommonDefine.eWIN_LOSE.WIN:
 
                     // This is read before AddScore so the entry from before this play is kept.
                     PastNewRecord_ = Common.GameManager._Instance.GetUserDataManager.IsUserData._NewRecordNumList[RankingId_];
