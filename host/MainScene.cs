@@ -29,11 +29,7 @@ namespace Host
             var firstRankings = Data<RankingFirstData>(GameData("RankingFirstData.json"));
             var achieves = Data<MiniGame_AchieveData>(GameData("MiniGame_AchieveData.json"));
 
-            Go("EventSystem", null, typeof(EventSystem));
-            var camera = Go("Main Camera", null, typeof(Camera));
-            camera.tag = "MainCamera";
-            camera.GetComponent<Camera>().orthographic = true;
-            camera.transform.position = new Vector3(0, 0, -10);
+            MainCamera(new Vector3(0, 0, -10), 5f);
 
             // ---------------------------------------------------------------- managers
             var contents = Go("ContentsManager", null).AddComponent<ContentsManager>();

@@ -17,10 +17,7 @@ namespace Host
         public static void Build()
         {
             var data = Data<MiniGame01Data>(MainScene.GameData("MiniGame01Data.json"));
-            Go("EventSystem", null, typeof(EventSystem));
-            var camera = Go("Main Camera", null, typeof(Camera));
-            camera.tag = "MainCamera";
-            camera.transform.position = new Vector3(0f, 8f, 8f);
+            var camera = MainCamera(new Vector3(0f, 8f, 8f));
             camera.transform.rotation = Quaternion.Euler(45f, 180f, 0f);
             var cameraMove = camera.AddComponent<ConstantSpeedMove>();
             // This build's cut-ins start from an idle state, and its countdown outlasts the camera's 2 s return

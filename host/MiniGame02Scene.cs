@@ -19,13 +19,7 @@ namespace Host
 
         public static void Build()
         {
-            Go("EventSystem", null, typeof(EventSystem));
-            var camera = Go("Main Camera", null, typeof(Camera));
-            camera.tag = "MainCamera";
-            var cam = camera.GetComponent<Camera>();
-            cam.orthographic = true;
-            cam.orthographicSize = 960f;
-            camera.transform.position = new Vector3(540f, 960f, -10f);
+            var cam = MainCamera(new Vector3(540f, 960f, -10f), 960f).GetComponent<Camera>();
 
             var ray = Go("RayManager", null).AddComponent<RayManager>();
             Set(ray, "_2DCamera", cam);

@@ -15,15 +15,9 @@ namespace Host
         public static void Build()
         {
             var data = Data<MiniGame03Data>(MainScene.GameData("MiniGame03Data.json"));
-            Go("EventSystem", null, typeof(EventSystem));
-
             // Top-down camera over the player at the origin: screen right is +x, screen up is +z.
-            var cam = Go("Main Camera", null, typeof(Camera));
-            cam.tag = "MainCamera";
+            var cam = MainCamera(new Vector3(0, 10, 0), 6f);
             var main = cam.GetComponent<Camera>();
-            main.orthographic = true;
-            main.orthographicSize = 6f;
-            cam.transform.position = new Vector3(0, 10, 0);
             cam.transform.rotation = Quaternion.Euler(90, 0, 0);
             // The UI camera: world units are screen pixels.
             var ui = Go("UICamera", null, typeof(Camera)).GetComponent<Camera>();

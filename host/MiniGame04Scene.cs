@@ -16,15 +16,9 @@ namespace Host
     {
         public static void Build()
         {
-            Go("EventSystem", null, typeof(EventSystem));
-            var camera = Go("Main Camera", null, typeof(Camera));
-            camera.tag = "MainCamera";
-            camera.transform.position = new Vector3(0f, 4f, -10f);
+            var camera = MainCamera(new Vector3(0f, 4f, -10f));
             camera.transform.LookAt(new Vector3(0f, 0f, 6f));
-            var camera2D = Go("2DCamera", null, typeof(Camera)).GetComponent<Camera>();
-            camera2D.orthographic = true;
-            camera2D.orthographicSize = 960f;
-            camera2D.transform.position = new Vector3(0f, 0f, -10f);
+            var camera2D = PixelCamera("2DCamera", new Vector3(0f, 0f, -10f));
             var ray = Go("RayManager", null).AddComponent<RayManager>();
             Set(ray, "_2DCamera", camera2D);
             Set(ray, "_3DCamera", camera.GetComponent<Camera>());

@@ -16,13 +16,7 @@ namespace Host
     {
         public static void Build()
         {
-            Go("EventSystem", null, typeof(UnityEngine.EventSystems.EventSystem));
-            var camera = Go("Main Camera", null, typeof(Camera));
-            camera.tag = "MainCamera";
-            var cam = camera.GetComponent<Camera>();
-            cam.orthographic = true;
-            cam.orthographicSize = 960f;
-            camera.transform.position = new Vector3(540f, 960f, -10f);
+            var cam = MainCamera(new Vector3(540f, 960f, -10f), 960f).GetComponent<Camera>();
             int ui = LayerMask.NameToLayer("UI");
 
             var ray = Go("RayManager", null).AddComponent<RayManager>();

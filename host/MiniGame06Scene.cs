@@ -20,18 +20,10 @@ namespace Host
 
         public static void Build()
         {
-            Go("EventSystem", null, typeof(EventSystem));
-            var camera = Go("Main Camera", null, typeof(Camera));
-            camera.tag = "MainCamera";
+            var camera = MainCamera(new Vector3(0f, 1f, 12f), 8f);
             var cam = camera.GetComponent<Camera>();
-            cam.orthographic = true;
-            cam.orthographicSize = 8f;
-            camera.transform.position = new Vector3(0f, 1f, 12f);
             camera.transform.eulerAngles = new Vector3(0f, 180f, 0f);
-            var uiCam = Go("UICamera", null, typeof(Camera)).GetComponent<Camera>();
-            uiCam.orthographic = true;
-            uiCam.orthographicSize = 960f;
-            uiCam.transform.position = new Vector3(540f, 960f, -10f);
+            var uiCam = PixelCamera("UICamera", new Vector3(540f, 960f, -10f));
 
             var ray = Go("RayManager", null).AddComponent<RayManager>();
             Set(ray, "_2DCamera", uiCam);

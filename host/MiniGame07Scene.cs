@@ -21,14 +21,8 @@ namespace Host
 
         public static void Build()
         {
-            Go("EventSystem", null, typeof(EventSystem));
-            var camera = Go("Main Camera", null, typeof(Camera));
-            camera.tag = "MainCamera";
-            camera.transform.position = new Vector3(0f, 1.5f, -10f);
-            var circleCam = Go("CircleCamera", null, typeof(Camera)).GetComponent<Camera>();
-            circleCam.orthographic = true;
-            circleCam.orthographicSize = 960f;
-            circleCam.transform.position = new Vector3(540f, 960f, -100f);
+            var camera = MainCamera(new Vector3(0f, 1.5f, -10f));
+            var circleCam = PixelCamera("CircleCamera", new Vector3(540f, 960f, -100f));
 
             var stage = Go("GameStage", null).AddComponent<MiniGame07_GameStage>();
             stage._ThisContent = ContentsManager.eContent.GameStage;

@@ -18,14 +18,8 @@ namespace Host
     {
         public static void Build()
         {
-            Go("EventSystem", null, typeof(EventSystem));
-            var camera = Go("Main Camera", null, typeof(Camera));
-            camera.tag = "MainCamera";
-            camera.transform.position = new Vector3(0f, 1f, -22f);
-            var bgCam = Go("BackgroundCamera", null, typeof(Camera)).GetComponent<Camera>();
-            bgCam.orthographic = true;
-            bgCam.orthographicSize = 960f;
-            bgCam.transform.position = new Vector3(540f, 960f, -10f);
+            var camera = MainCamera(new Vector3(0f, 1f, -22f));
+            var bgCam = PixelCamera("BackgroundCamera", new Vector3(540f, 960f, -10f));
 
             var stage = Go("GameStage", null).AddComponent<Minigame08_GameStage>();
             stage._ThisContent = ContentsManager.eContent.GameStage;

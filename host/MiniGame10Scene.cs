@@ -15,10 +15,7 @@ namespace Host
     {
         public static void Build()
         {
-            Go("EventSystem", null, typeof(EventSystem));
-            var camera = Go("Main Camera", null, typeof(Camera));
-            camera.tag = "MainCamera";
-            camera.transform.position = new Vector3(0f, 6f, 10f);
+            var camera = MainCamera(new Vector3(0f, 6f, 10f));
             camera.transform.LookAt(new Vector3(0f, 0f, -6f));
             var ray = Go("RayManager", null).AddComponent<RayManager>();
             Set(ray, "_2DCamera", camera.GetComponent<Camera>());
