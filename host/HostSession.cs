@@ -99,13 +99,17 @@ namespace Host
             return all.Count == 0 ? null : all.OrderByDescending(t => t.GetInstanceID()).First().gameObject;
         }
 
+        /// <summary>The content on screen (None before the first one).</summary>
+        public static ContentsManager.eContent Content
+        {
+            get { return ContentsManager._Instance?._currentManager?.GetCurrentContent?._ThisContent ?? ContentsManager.eContent.None; }
+        }
+
         /// <summary>What the screen shows: the content, open windows, texts and buttons.</summary>
         public string Show()
         {
             var sb = new StringBuilder();
-            var cm = ContentsManager._Instance;
-            var content = cm != null && cm._currentManager != null ? cm._currentManager.GetCurrentContent : null;
-            sb.AppendLine("content: " + (content != null ? content._ThisContent.ToString() : "(none)"));
+            sb.AppendLine("content: " + (Content == ContentsManager.eContent.None ? "(none)" : Content.ToString()));
             var windows = UnityEngine.Object.FindObjectsOfType<Common.WindowBase>().Select(w => w.name);
             sb.AppendLine("windows: " + string.Join(", ", windows));
             foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>())

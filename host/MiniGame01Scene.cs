@@ -79,9 +79,7 @@ namespace Host
             Fill(stage);
             stage.gameObject.SetActive(false);
 
-            var scene = Go("MiniGame01_SceneManager", null).AddComponent<MiniGame01_SceneManager>();
-            Set(scene, "_ThisScene", ContentsManager.eScene.Game);
-            Set(scene, "_ContentsList", new List<ContentsBase> { stage });
+            GameScene<MiniGame01_SceneManager>(stage);
         }
 
         /// <summary>A placeholder model (a prefab when parent is null), with a box collider when a size is given.</summary>

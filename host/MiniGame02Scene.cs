@@ -81,9 +81,7 @@ namespace Host
             Fill(stage);
             stage.gameObject.SetActive(false);
 
-            var scene = Go("MiniGame02_SceneManager", null).AddComponent<MiniGame02_SceneManager>();
-            Set(scene, "_ThisScene", ContentsManager.eScene.Game);
-            Set(scene, "_ContentsList", new List<ContentsBase> { stage });
+            var scene = GameScene<MiniGame02_SceneManager>(stage);
             Set(scene, "_GameStageContents", stage);
         }
 

@@ -67,9 +67,7 @@ namespace Host
             Set(gs, "_StartExplanationAnimator", explanation.GetComponent<Animator>());
             Fill(gs);
 
-            var scene = Go("MiniGame04_SceneManager", null).AddComponent<MiniGame04_SceneManager>();
-            Set(scene, "_ThisScene", ContentsManager.eScene.Game);
-            Set(scene, "_ContentsList", new List<ContentsBase> { gs });
+            var scene = GameScene<MiniGame04_SceneManager>(gs);
             Set(scene, "_GameStageContents", gs);
 
         }

@@ -158,9 +158,7 @@ namespace Host
             Fill(stage);
             stage.gameObject.SetActive(false);
 
-            var scene = Go("MiniGame05_SceneManager", null).AddComponent<MiniGame05_SceneManager>();
-            Set(scene, "_ThisScene", ContentsManager.eScene.Game);
-            Set(scene, "_ContentsList", new List<ContentsBase> { stage });
+            var scene = GameScene<MiniGame05_SceneManager>(stage);
             Set(scene, "_GameStageContents", stage);
         }
 

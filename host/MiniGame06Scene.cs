@@ -104,9 +104,7 @@ namespace Host
             Fill(stage);
             stage.gameObject.SetActive(false);
 
-            var scene = Go("MiniGame06_SceneManager", null).AddComponent<MiniGame06_SceneManager>();
-            Set(scene, "_ThisScene", ContentsManager.eScene.Game);
-            Set(scene, "_ContentsList", new List<ContentsBase> { stage });
+            GameScene<MiniGame06_SceneManager>(stage);
         }
 
         /// <summary>The build's particles, held by scene 0's ParticleManager: 0 is the smoke where a caught ninja vanishes.</summary>

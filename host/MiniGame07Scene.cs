@@ -88,9 +88,7 @@ namespace Host
             Set(stage, "_TouchCircleManager", circles);
             stage.gameObject.SetActive(false);
 
-            var scene = Go("MiniGame07_SceneManager", null).AddComponent<MiniGame07_SceneManager>();
-            Set(scene, "_ThisScene", ContentsManager.eScene.Game);
-            Set(scene, "_ContentsList", new List<ContentsBase> { stage });
+            var scene = GameScene<MiniGame07_SceneManager>(stage);
             Set(scene, "_GameStageContents", stage);
         }
 

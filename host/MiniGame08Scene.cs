@@ -80,9 +80,7 @@ namespace Host
             Set(stage, "_CharacterManager", characters);
             stage.gameObject.SetActive(false);
 
-            var scene = Go("MiniGame08_SceneManager", null).AddComponent<MiniGame08_SceneManager>();
-            Set(scene, "_ThisScene", ContentsManager.eScene.Game);
-            Set(scene, "_ContentsList", new List<ContentsBase> { stage });
+            var scene = GameScene<MiniGame08_SceneManager>(stage);
             Set(scene, "_GameStageContents", stage);
         }
 

@@ -106,9 +106,7 @@ namespace Host
             Set(gs, "_PlayerButtleView", view.GetComponent<Animator>());
             Fill(gs);
 
-            var scene = Go("MiniGame09_SceneManager", null).AddComponent<MiniGame09_SceneManager>();
-            Set(scene, "_ThisScene", ContentsManager.eScene.Game);
-            Set(scene, "_ContentsList", new List<ContentsBase> { gs });
+            var scene = GameScene<MiniGame09_SceneManager>(gs);
             Set(scene, "_GameStageContents", gs);
         }
 

@@ -55,9 +55,7 @@ namespace Host
             Set(field, "_GameControl", control);
             Fill(gs);
 
-            var scene = Go("MiniGame10_SceneManager", null).AddComponent<MiniGame10_SceneManager>();
-            Set(scene, "_ThisScene", ContentsManager.eScene.Game);
-            Set(scene, "_ContentsList", new List<ContentsBase> { gs });
+            GameScene<MiniGame10_SceneManager>(gs);
         }
 
         /// <summary>A tagged box (a trigger unless it is a runner's body).</summary>

@@ -22,7 +22,7 @@ namespace Game.Tests
             return s;
         }
 
-        static string Content() { return ContentsManager._Instance._currentManager.GetCurrentContent._ThisContent.ToString(); }
+        static string Content() { return HostSession.Content.ToString(); }
 
         [Fact]
         public void FirstStartOpensTheSoundWindowOnceAndPlaysTheTitleMusic()

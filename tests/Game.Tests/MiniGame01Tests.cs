@@ -69,7 +69,7 @@ namespace Game.Tests
         /// <summary>Waits until the stage select has set itself up (its title shows); its buttons take a touch some 3 s later.</summary>
         void WaitBackToStageSelect()
         {
-            Assert.True(s.WaitUntil(() => ContentsManager._Instance._currentManager?.GetCurrentContent?._ThisContent == ContentsManager.eContent.StageSelect
+            Assert.True(s.WaitUntil(() => HostSession.Content == ContentsManager.eContent.StageSelect
                 && HostSession.Find("TitleText").GetComponent<UnityEngine.UI.Text>().text == "メニュー", 30f));
         }
 

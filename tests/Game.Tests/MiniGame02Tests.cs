@@ -44,7 +44,7 @@ namespace Game.Tests
 
         void WaitBackToStageSelect()
         {
-            Assert.True(s.WaitUntil(() => ContentsManager._Instance._currentManager?.GetCurrentContent?._ThisContent == ContentsManager.eContent.StageSelect, 30f));
+            Assert.True(s.WaitUntil(() => HostSession.Content == ContentsManager.eContent.StageSelect, 30f));
         }
 
         bool Played(string se) { return AudioSource.Played.Skip(soundsBefore).Any(p => p.Clip != null && p.Clip.name == se); }

@@ -62,7 +62,7 @@ namespace Game.Tests
                 s.Wait(1f);
                 s.Click("CloseButton");
             }
-            Assert.True(s.WaitUntil(() => ContentsManager._Instance._currentManager?.GetCurrentContent?._ThisContent == ContentsManager.eContent.StageSelect, 10f));
+            Assert.True(s.WaitUntil(() => HostSession.Content == ContentsManager.eContent.StageSelect, 10f));
         }
 
         [Fact]
@@ -84,7 +84,7 @@ namespace Game.Tests
             var s = Enter("NORMAL_Stage1");
             Assert.True(s.WaitUntil(() => Stage().isWinLose_ == CommonDefine.eWIN_LOSE.LOSE, 60f));
             Assert.Equal(0, UnityEngine.Object.FindObjectOfType<HpGauge>().getNowHp_);
-            Assert.True(s.WaitUntil(() => ContentsManager._Instance._currentManager?.GetCurrentContent?._ThisContent == ContentsManager.eContent.StageSelect, 15f));
+            Assert.True(s.WaitUntil(() => HostSession.Content == ContentsManager.eContent.StageSelect, 15f));
             Assert.Equal(new[] { 60f, 90f, 120f, 150f, 180f }, Ranking(0));
         }
 

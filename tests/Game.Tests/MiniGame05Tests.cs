@@ -62,7 +62,7 @@ namespace Game.Tests
 
         void WaitBackToStageSelect()
         {
-            Assert.True(s.WaitUntil(() => ContentsManager._Instance._currentManager?.GetCurrentContent?._ThisContent == ContentsManager.eContent.StageSelect, 30f));
+            Assert.True(s.WaitUntil(() => HostSession.Content == ContentsManager.eContent.StageSelect, 30f));
         }
 
         /// <summary>The rank-in window, then the ranking window, closed; back to the stage select.</summary>

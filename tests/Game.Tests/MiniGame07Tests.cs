@@ -24,15 +24,14 @@ namespace Game.Tests
         static float HpMax(string gauge) { return HostSession.Find(gauge).GetComponent<HpGauge>().getHpMax_; }
         static UserData Saved { get { return GameManager._Instance.GetUserDataManager.IsUserData; } }
         static bool Played(string se) { return AudioSource.Played.Any(p => p.Clip.name == se); }
-        static ContentsManager.eContent? Content { get { return ContentsManager._Instance._currentManager?.GetCurrentContent?._ThisContent; } }
-        static bool InMatch { get { return Content == ContentsManager.eContent.GameStage && HostSession.Find("Window_RankIn(Clone)") == null && Object.FindObjectOfType<MiniGame07_GameStage>() != null; } }
+        static bool InMatch { get { return HostSession.Content == ContentsManager.eContent.GameStage && HostSession.Find("Window_RankIn(Clone)") == null && Object.FindObjectOfType<MiniGame07_GameStage>() != null; } }
 
         void Play(string stageButton)
         {
             s.Wait(2f); s.Click("CloseButton"); s.Wait(1f); s.Click("Start"); s.Wait(2f);
             AudioSource.Played.Clear();
             s.Click(stageButton);
-            Assert.True(s.WaitUntil(() => Content == ContentsManager.eContent.GameStage && HpMax("EnemyHp") > 0f, 10f));
+            Assert.True(s.WaitUntil(() => HostSession.Content == ContentsManager.eContent.GameStage && HpMax("EnemyHp") > 0f, 10f));
         }
 
         /// <summary>Waits for the next round's circles to finish appearing; false when the match ends instead.</summary>
@@ -74,12 +73,12 @@ namespace Game.Tests
                 rounds++;
                 TapPlayerCircle(2);
                 foreach (var c in Enemy) Tap(c);
-                if (Content == ContentsManager.eContent.GameStage) Assert.Equal(100, AfterAttack());
+                if (HostSession.Content == ContentsManager.eContent.GameStage) Assert.Equal(100, AfterAttack());
             }
             Assert.Equal(3, rounds);
             Assert.True(Played("dodon"));
             CloseRankIn();
-            Assert.True(s.WaitUntil(() => Content == ContentsManager.eContent.StageSelect, 10f));
+            Assert.True(s.WaitUntil(() => HostSession.Content == ContentsManager.eContent.StageSelect, 10f));
             Assert.Contains("button NORMAL_Stage2\n", s.Show().Replace("\r", ""));
             Assert.True(Saved._ClearStageList.ContainsKey(0));
             Assert.InRange(Saved._ScoreDataList[0][0]._Score, 5f, 60f);
@@ -91,8 +90,8 @@ namespace Game.Tests
         public void NormalStageLost_UnblockedAttacksEmptyThePlayersHp_AndNothingIsRecorded()
         {
             Play("NORMAL_Stage1");
-            Assert.True(s.WaitUntil(() => Content != ContentsManager.eContent.GameStage || Hp("PlayerHp") <= 0, 120f));
-            Assert.True(s.WaitUntil(() => Content == ContentsManager.eContent.StageSelect, 20f));
+            Assert.True(s.WaitUntil(() => HostSession.Content != ContentsManager.eContent.GameStage || Hp("PlayerHp") <= 0, 120f));
+            Assert.True(s.WaitUntil(() => HostSession.Content == ContentsManager.eContent.StageSelect, 20f));
             Assert.True(Played("beben"));
             Assert.Null(HostSession.Find("Window_RankIn(Clone)"));
             Assert.False(Saved._ClearStageList.ContainsKey(0));
@@ -114,9 +113,9 @@ namespace Game.Tests
             Assert.True(s.WaitUntil(() => HpMax("EnemyHp") == 8f, 20f));
             Assert.Equal(hp, Hp("PlayerHp"));
             Assert.True(s.WaitUntil(() => CommonCanvas._Instance.GetSubHeader_.getHeaderKnockoutCount.getScoreCount_ == 1, 5f));
-            Assert.True(s.WaitUntil(() => Content != ContentsManager.eContent.GameStage || Hp("PlayerHp") <= 0, 120f));
+            Assert.True(s.WaitUntil(() => HostSession.Content != ContentsManager.eContent.GameStage || Hp("PlayerHp") <= 0, 120f));
             CloseRankIn();
-            Assert.True(s.WaitUntil(() => Content == ContentsManager.eContent.StageSelect, 10f));
+            Assert.True(s.WaitUntil(() => HostSession.Content == ContentsManager.eContent.StageSelect, 10f));
             Assert.Contains(Saved._ScoreDataList[2], d => d._Score == 1f && d._PlayerName == "mg07");
             Assert.Empty(s.Errors);
         }

@@ -79,7 +79,7 @@ namespace Game.Tests
 
         void WaitBackToStageSelect()
         {
-            Assert.True(s.WaitUntil(() => ContentsManager._Instance._currentManager?.GetCurrentContent?._ThisContent == ContentsManager.eContent.StageSelect, 30f));
+            Assert.True(s.WaitUntil(() => HostSession.Content == ContentsManager.eContent.StageSelect, 30f));
         }
 
         [Fact]

@@ -16,7 +16,7 @@ namespace Game.Tests
         readonly HostSession s = new HostSession(9, Dirs.Temp());
 
         static MiniGame09_GameStage Stage { get { return ContentsManager._Instance._currentManager?.GetCurrentContent as MiniGame09_GameStage; } }
-        static bool Ended { get { return ContentsManager._Instance._currentManager?.GetCurrentContent?._ThisContent == ContentsManager.eContent.StageSelect; } }
+        static bool Ended { get { return HostSession.Content == ContentsManager.eContent.StageSelect; } }
         static bool Shown(string name) { return HostSession.Find(name) != null; }
         static MiniGame09_Character Right { get { return Object.FindObjectsOfType<MiniGame09_Character>().FirstOrDefault(c => c.getPositionType_ == CommonDefine.eDIR.RIGHT); } }
         /// <summary>How many texts of that name the screen shows (a lit win point, a foul mark).</summary>

@@ -33,7 +33,7 @@ namespace Game.Tests
 
         static Minigame10_GameStage Stage { get { return ContentsManager._Instance._currentManager?.GetCurrentContent as Minigame10_GameStage; } }
         static bool Playing { get { return Stage != null && Stage.getMainGameStatus_ == MainGameContents.eMAINGAME_STATUS.MAINGAME; } }
-        static string Content { get { return ContentsManager._Instance._currentManager?.GetCurrentContent?._ThisContent.ToString(); } }
+        static string Content { get { return HostSession.Content.ToString(); } }
         static UserData Save { get { return GameManager._Instance.GetUserDataManager.IsUserData; } }
         static float Clock { get { return GameManager._Instance.getTimeManager_.getTimeDifference_; } }
 
