@@ -33,6 +33,7 @@ public class CommonDebugData : DebugData
     yield return StartCoroutine(Common.GameManager._Instance.GetUserDataManager.InitSave());
 
     Common.GameManager._Instance.getAchieveManager_.InitAchieveSaveData();
+    yield return StartCoroutine(Common.GameManager._Instance.GetUserDataManager.SaveUd(Common.GameManager._Instance.GetUserDataManager.IsUserData));
 
     // Cleared only after both steps, which allows the next reset.
     SaveInitCoroutine_ = null;
