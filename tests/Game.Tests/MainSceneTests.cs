@@ -54,6 +54,12 @@ namespace Game.Tests
             s.Click("CloseButton");
             s.Wait(2f);
             Assert.DoesNotContain("Window_Tutorial", s.Show());
+            s.Click("HowTo");
+            s.Wait(2f);
+            s.Click("BackButton");
+            s.Wait(2f);
+            Assert.DoesNotContain("Window_Tutorial", s.Show());
+            Assert.DoesNotContain("指定のコンテンツが見つかりません。", s.Log);
 
             s.Click("HomePage");
             s.Wait(1f);
@@ -125,6 +131,22 @@ namespace Game.Tests
             Assert.True(s.WaitUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 1, 5f));
         }
 
+        /// <summary>Builds 2, 3 and 6 record no stage clear, so their second stage is open from a fresh start.</summary>
+        [Theory]
+        [InlineData(2)]
+        [InlineData(3)]
+        [InlineData(6)]
+        public void SecondStageOfBuildsThatRecordNoClearIsEnteredFromAFreshStart(int build)
+        {
+            var s = new HostSession(build, Dirs.Temp());
+            s.Wait(2f);
+            s.Click("CloseButton");
+            s.Click("Start");
+            s.Wait(2f);
+            s.Click("NORMAL_Stage2");
+            Assert.True(s.WaitUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 1, 5f));
+        }
+
         [Fact]
         public void RankingsTabShowsSeededRowsAndPagesWithButtonsAndSwipes()
         {
@@ -151,7 +173,8 @@ namespace Game.Tests
         [Fact]
         public void DebugResetMakesFreshSaveAndIgnoresASecondPress()
         {
-            var s = Start();
+            var dir = Dirs.Temp();
+            var s = Start(dir);
             GameManager._Instance.GetUserDataManager.IsUserData._LastInputName = "OLD";
             s.Click("SaveDataInitButton");
             s.Click("SaveDataInitButton");
@@ -160,6 +183,8 @@ namespace Game.Tests
             var data = GameManager._Instance.GetUserDataManager.IsUserData;
             Assert.Equal(UserData.cDEFAULT_PALYER_NAME, data._LastInputName);
             Assert.Equal(5, data._AchieveSaveList.Count);
+            Start(dir);
+            Assert.Equal(5, GameManager._Instance.GetUserDataManager.IsUserData._AchieveSaveList.Count);
         }
     }
 }
