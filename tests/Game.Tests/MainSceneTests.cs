@@ -13,9 +13,9 @@ namespace Game.Tests
     [Collection("Engine")]
     public class MainSceneTests
     {
-        static HostSession Start(string dir = null)
+        static HostSession Start(string dir = null, int build = 10)
         {
-            var s = new HostSession(10, dir ?? Dirs.Temp());
+            var s = new HostSession(build, dir ?? Dirs.Temp());
             s.Wait(2f);
             if (HostSession.Find("Window_Sound") == null && HostSession.Find("SoundWindow") != null) s.Click("CloseButton");
             s.Wait(1f);
@@ -138,9 +138,7 @@ namespace Game.Tests
         [InlineData(6)]
         public void SecondStageOfBuildsThatRecordNoClearIsEnteredFromAFreshStart(int build)
         {
-            var s = new HostSession(build, Dirs.Temp());
-            s.Wait(2f);
-            s.Click("CloseButton");
+            var s = Start(build: build);
             s.Click("Start");
             s.Wait(2f);
             s.Click("NORMAL_Stage2");

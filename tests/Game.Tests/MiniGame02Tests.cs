@@ -42,11 +42,6 @@ namespace Game.Tests
             s.Wait(0.1f);
         }
 
-        void WaitBackToStageSelect()
-        {
-            Assert.True(s.WaitUntil(() => HostSession.Content == ContentsManager.eContent.StageSelect, 30f));
-        }
-
         bool Played(string se) { return AudioSource.Played.Skip(soundsBefore).Any(p => p.Clip != null && p.Clip.name == se); }
 
         [Fact]
@@ -59,7 +54,7 @@ namespace Game.Tests
             Drag(17, 18, 19, 20); // player out by the bottom-right cell
             Assert.Equal(CommonDefine.eWIN_LOSE.WIN, stage.isWinLose_);
             Assert.True(GameManager._Instance.getTimeManager_.getTimeDifference_ > 10f);
-            WaitBackToStageSelect();
+            Steps.BackToStageSelect(s);
             Assert.True(Played("dodon"));
         }
 
@@ -69,7 +64,7 @@ namespace Game.Tests
             var stage = Play("NORMAL_Stage1");
             Assert.True(GameManager._Instance.getTimeManager_.getTimeDifference_ > 19f);
             Drag(15, 16);
-            WaitBackToStageSelect();
+            Steps.BackToStageSelect(s);
             Assert.Equal(CommonDefine.eWIN_LOSE.LOSE, stage.isWinLose_);
             Assert.True(Played("beben"));
         }
@@ -87,7 +82,7 @@ namespace Game.Tests
             Drag(17, 16);
             Assert.Equal(0, MovesLeft);
             Assert.Equal(CommonDefine.eWIN_LOSE.LOSE, stage.isWinLose_);
-            WaitBackToStageSelect();
+            Steps.BackToStageSelect(s);
         }
 
         [Fact]
@@ -99,7 +94,7 @@ namespace Game.Tests
             Drag(16, 17, 18, 19, 20);
             Assert.Equal(0, MovesLeft);
             Assert.Equal(CommonDefine.eWIN_LOSE.WIN, stage.isWinLose_);
-            WaitBackToStageSelect();
+            Steps.BackToStageSelect(s);
         }
 
         [Fact]

@@ -60,11 +60,6 @@ namespace Game.Tests
             Assert.True(s.WaitUntil(() => Targets.Any(t => t.getTouchObjectState_ == State.MISS), 10f));
         }
 
-        void WaitBackToStageSelect()
-        {
-            Assert.True(s.WaitUntil(() => HostSession.Content == ContentsManager.eContent.StageSelect, 30f));
-        }
-
         /// <summary>The rank-in window, then the ranking window, closed; back to the stage select.</summary>
         void CloseRankIn()
         {
@@ -73,7 +68,7 @@ namespace Game.Tests
             Assert.True(s.Click("CloseButton"));
             s.Wait(1f);
             Assert.True(s.Click("CloseButton"));
-            WaitBackToStageSelect();
+            Steps.BackToStageSelect(s);
         }
 
         [Fact]
@@ -116,7 +111,7 @@ namespace Game.Tests
             Assert.True(s.WaitUntil(() => stage.isWinLose_ != CommonDefine.eWIN_LOSE.NONE, 2f));   // in the round that took the last HP
             Assert.Equal(CommonDefine.eWIN_LOSE.LOSE, stage.isWinLose_);
             Assert.Equal(0, Main.getCutScore_);
-            WaitBackToStageSelect();
+            Steps.BackToStageSelect(s);
             Assert.Equal(new List<float> { 60, 70, 80, 90, 100 }, Ranking(1));
         }
 

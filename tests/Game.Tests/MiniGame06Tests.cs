@@ -60,24 +60,6 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Enters the name in the rank-in window, closes it and the ranking that follows.</summary>
-        void CloseRankInAndRanking()
-        {
-            Assert.True(s.WaitUntil(() => HostSession.Find("Window_RankIn(Clone)") != null, 10f));
-            s.Wait(1f);
-            s.Type("InputField", "NINJA");
-            Assert.True(s.Click("CloseButton"));
-            Assert.True(s.WaitUntil(() => HostSession.Find("Window_Ranking(Clone)") != null, 5f));
-            s.Wait(1f);
-            Assert.True(s.Click("CloseButton"));
-            WaitBackToStageSelect();
-        }
-
-        void WaitBackToStageSelect()
-        {
-            Assert.True(s.WaitUntil(() => HostSession.Content == ContentsManager.eContent.StageSelect, 30f));
-        }
-
         bool Played(string se) { return AudioSource.Played.Skip(soundsBefore).Any(p => p.Clip != null && p.Clip.name == se); }
 
         [Fact]
@@ -87,7 +69,7 @@ namespace Game.Tests
             Dodge(() => stage.isWinLose_ != CommonDefine.eWIN_LOSE.NONE, 30f);
             Assert.Equal(CommonDefine.eWIN_LOSE.WIN, stage.isWinLose_);
             Assert.True(Hp > 0);
-            CloseRankInAndRanking();
+            Steps.EnterRecord(s, "NINJA");
             Assert.True(Played("dodon"));
             // Ranking 0 (stage 1) is lowest time first; the seeded times are 60 s and more.
             Assert.InRange(Save._ScoreDataList[0][0]._Score, 9.5f, 30f);
@@ -101,7 +83,7 @@ namespace Game.Tests
             Assert.True(s.WaitUntil(() => Hp < 3, 10f));
             Assert.Equal(CommonDefine.eWIN_LOSE.NONE, stage.isWinLose_);
             Assert.True(s.WaitUntil(() => Hp == 0, 20f));
-            WaitBackToStageSelect();
+            Steps.BackToStageSelect(s);
             Assert.Equal(CommonDefine.eWIN_LOSE.LOSE, stage.isWinLose_);
             Assert.True(Played("beben"));
             Assert.Equal(60f, Save._ScoreDataList[0][0]._Score);
@@ -120,7 +102,7 @@ namespace Game.Tests
             Assert.Equal(1, stage.getStageLevel_);
             Assert.Equal(1.2f, Object.FindObjectOfType<MiniGame06_GameControl>().getStageLevel_.FieldSpeed_);
             Assert.True(s.WaitUntil(() => Hp == 0, 40f));
-            CloseRankInAndRanking();
+            Steps.EnterRecord(s, "NINJA");
             Assert.Equal(CommonDefine.eWIN_LOSE.WIN, stage.isWinLose_);
             Assert.Contains(Save._ScoreDataList[2], d => d._Score == 1f && d._PlayerName == "NINJA");
         }

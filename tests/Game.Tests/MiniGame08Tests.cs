@@ -64,24 +64,6 @@ namespace Game.Tests
 
         bool Ended { get { return Stage == null || Stage.getMainGameStatus_ >= MainGameContents.eMAINGAME_STATUS.GAMEEND; } }
 
-        /// <summary>The new-record window: a name typed, closed, the ranking shown and closed; back at the stage select.</summary>
-        void EnterRecord(string name)
-        {
-            Assert.True(s.WaitUntil(() => HostSession.Find("Window_RankIn(Clone)") != null, 10f));
-            s.Wait(1f);
-            s.Type("InputField", name);
-            Assert.True(s.Click("CloseButton"));
-            Assert.True(s.WaitUntil(() => HostSession.Find("Window_Ranking(Clone)") != null, 5f));
-            s.Wait(1f);
-            Assert.True(s.Click("CloseButton"));
-            WaitBackToStageSelect();
-        }
-
-        void WaitBackToStageSelect()
-        {
-            Assert.True(s.WaitUntil(() => HostSession.Content == ContentsManager.eContent.StageSelect, 30f));
-        }
-
         [Fact]
         public void NormalStage_EnemiesAndTheBossShot_WinsAndRanksTheTime()
         {
@@ -90,7 +72,7 @@ namespace Game.Tests
             Assert.Equal(CommonDefine.eWIN_LOSE.WIN, stage.isWinLose_);
             Assert.True(Characters.getRestEnemyVal_ <= 0);
             Assert.Equal(3, Hp);
-            EnterRecord("MG08");
+            Steps.EnterRecord(s, "MG08");
             float time = GameManager._Instance.getTimeManager_.getTimeDifference_;
             Assert.InRange(time, 5f, 59f);
             Assert.Equal(time, Saved._ScoreDataList[0][0]._Score);
@@ -106,7 +88,7 @@ namespace Game.Tests
             Assert.True(s.WaitUntil(() => Ended, 60f));
             Assert.Equal(0, Hp);
             Assert.Equal(CommonDefine.eWIN_LOSE.LOSE, stage.isWinLose_);
-            WaitBackToStageSelect();
+            Steps.BackToStageSelect(s);
             Assert.Equal(60f, Saved._ScoreDataList[0][0]._Score);
         }
 
@@ -123,7 +105,7 @@ namespace Game.Tests
             Assert.Equal(0, Hp);
             Assert.Equal(CommonDefine.eWIN_LOSE.WIN, stage.isWinLose_);
             int kills = Characters.getKillEnemyCount_;
-            EnterRecord("KILLS");
+            Steps.EnterRecord(s, "KILLS");
             Assert.Contains(Saved._ScoreDataList[2], d => d._Score == kills && d._PlayerName == "KILLS");
         }
 
@@ -183,7 +165,7 @@ namespace Game.Tests
             Assert.True(s.WaitUntil(() => Ended, 40f));
             Assert.Equal(0, Hp);
             Assert.Equal(CommonDefine.eWIN_LOSE.LOSE, stage.isWinLose_);
-            WaitBackToStageSelect();
+            Steps.BackToStageSelect(s);
         }
 
         [Fact]
@@ -197,7 +179,7 @@ namespace Game.Tests
                 Assert.True(Hp > 0);
                 Assert.True(s.WaitUntil(() => Ended, 3f));
                 Assert.Equal(result, stage.isWinLose_);
-                WaitBackToStageSelect();
+                Steps.BackToStageSelect(s);
             }
         }
 
@@ -213,7 +195,7 @@ namespace Game.Tests
             ShootUntil(() => Ended);
             Assert.Equal(CommonDefine.eWIN_LOSE.WIN, stage.isWinLose_);
             Assert.True(Characters.getRestEnemyVal_ <= 0);
-            EnterRecord("TWO");
+            Steps.EnterRecord(s, "TWO");
         }
     }
 }

@@ -21,6 +21,28 @@ namespace Game.Tests
         }
     }
 
+    /// <summary>Steps the minigame tests share.</summary>
+    public static class Steps
+    {
+        public static void BackToStageSelect(HostSession s)
+        {
+            Assert.True(s.WaitUntil(() => HostSession.Content == ContentsManager.eContent.StageSelect, 30f));
+        }
+
+        /// <summary>The new-record window: a name typed, closed, the ranking shown and closed; back at the stage select.</summary>
+        public static void EnterRecord(HostSession s, string name)
+        {
+            Assert.True(s.WaitUntil(() => HostSession.Find("Window_RankIn(Clone)") != null, 10f));
+            s.Wait(1f);
+            s.Type("InputField", name);
+            Assert.True(s.Click("CloseButton"));
+            Assert.True(s.WaitUntil(() => HostSession.Find("Window_Ranking(Clone)") != null, 5f));
+            s.Wait(1f);
+            Assert.True(s.Click("CloseButton"));
+            BackToStageSelect(s);
+        }
+    }
+
     [Collection("Engine")]
     public class SaveDataTests
     {
