@@ -75,12 +75,17 @@ namespace GarroRen
             {
                 Debug.Log(abd._Name + "をダウンロード開始");
                 yield return NotCacheGetAssetWebRequest(abd.GetURL());
+                // A failed download leaves no bundle, so its version is not recorded.
+                bool loaded = TempLoadAsset_ != null;
                 // Each downloaded bundle is unloaded right after it is written to disk, so two
                 // bundles with the same name are never loaded at once.
                 TempLoadAssetUnload();
                 // The version record is saved only after the file is written, so a download that
-                // stops partway is fetched again on the next start.
-                yield return AssetBundleDataSave(abd);
+                // stops partway or fails is fetched again on the next start.
+                if (loaded)
+                {
+                    yield return AssetBundleDataSave(abd);
+                }
             }
 
 
@@ -173,6 +178,7 @@ namespace GarroRen
             if (TempAssetBundleBase == null)
             {
                 Debug.Log("!!! " + adata + " で呼び出せるオブジェクトが設定されていません !!!");
+                NowLoadingAssetList_[adata] = false;
                 yield break;
             }
 
@@ -208,10 +214,12 @@ namespace GarroRen
             if (www.error != null)
             {
                 Debug.Log("エラー:" + url);
+                www.Dispose();
                 yield break;
             }
 
             this.TempLoadAsset_ = www.assetBundle;
+            www.Dispose();
 
             Debug.Log(TempLoadAsset_);
         }
@@ -250,6 +258,14 @@ namespace GarroRen
 
             yield return request.Send();
 
+            // A network error or an HTTP error status loads nothing.
+            if (request.isError || request.responseCode != 200)
+            {
+                Debug.Log("エラー:" + Url_);
+                request.Dispose();
+                yield break;
+            }
+
             // The file name comes from the bundle's own name, not from the URL.
             TempLoadAsset_ = AssetBundle.LoadFromMemory(request.downloadHandler.data);
 
@@ -257,11 +273,13 @@ namespace GarroRen
             if (path == null)
             {
                 Debug.Log("エラー:" + TempLoadAsset_.name);
+                request.Dispose();
                 yield break;
             }
 
             // The raw downloaded bytes are saved, so later local loads read the same data.
             File.WriteAllBytes(path, request.downloadHandler.data);
+            request.Dispose();
         }
 
         private void NotCacheGetAssetLocal( string AssetBundleName_)

@@ -25,7 +25,15 @@ namespace GarroRen
             _ServerAssetBundleDataDic = new Dictionary<int, AssetBundleData>();
             WWW www = new WWW(cLIST_DOWNLOAD_URL);
             yield return www;
+            // A failed download reads no list, so its error text is not parsed as rows.
+            if (www.error != null)
+            {
+                Debug.Log("エラー:" + cLIST_DOWNLOAD_URL);
+                www.Dispose();
+                yield break;
+            }
             string s = www.text;
+            www.Dispose();
             StringReader sr = new StringReader(s);
             bool firstFlg = true;
             while (sr.Peek() > -1)

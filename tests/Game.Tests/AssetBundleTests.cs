@@ -59,6 +59,20 @@ namespace Game.Tests
             Assert.Equal(2, GameManager._Instance.GetUserDataManager.IsUserData._AssetBundleDataDic[1]._Version);
         }
 
+        [Fact]
+        public void StartSkipsABundleThatFailsToDownloadAndTriesItAgainNextTime()
+        {
+            var dir = Dirs.Temp();
+            var list = Path.Combine(servers, "assets.example", "AssetBundleList.csv");
+            var rows = File.ReadAllLines(list);
+            File.WriteAllLines(list, rows.Take(1).Append("0,missing,1,https://assets.example/Android/missing,https://assets.example/iOS/missing").Concat(rows.Skip(1)));
+            var s = Start(dir);
+            Assert.DoesNotContain(s.Log, l => l.StartsWith("Exception"));
+            Assert.Equal(new[] { 1 }, GameManager._Instance.GetUserDataManager.IsUserData._AssetBundleDataDic.Keys);
+            Assert.True(File.Exists(Path.Combine(dir, "AssetBundle", "testads")));
+            Assert.Contains("missingをダウンロード開始", Start(dir).Log);
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]

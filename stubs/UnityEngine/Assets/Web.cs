@@ -142,7 +142,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         int m_DoneFrame = -1;
         bool m_Finished;
@@ -180,6 +180,9 @@ namespace UnityEngine.Networking
         public bool isError { get { return error != null; } }
         public string error { get { return isDone ? m_Error : null; } }
         public long responseCode { get { return isDone ? m_Code : 0; } }
+
+        /// <summary>Releases the downloaded data.</summary>
+        public void Dispose() { if (m_Handler != null) m_Handler.m_Data = null; }
     }
 
     /// <summary>The engine's coroutine wait sees the base AsyncOperation done (it still waits one frame, which is when
