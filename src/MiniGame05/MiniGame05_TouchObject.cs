@@ -126,12 +126,13 @@ namespace MiniGame05
 
         /// <summary>
         /// Activates the target with its image hidden, so it takes its place in the lane before it
-        /// appears.
+        /// appears. A reused target leaves its END state here and counts as not yet shown.
         /// </summary>
         public void TouchObjectInNotView()
         {
             gameObject.SetActive(true);
             _Image.enabled = false;
+            TouchObjectState_ = eTouchObjectState.NONE;
         }
 
         /// <summary>

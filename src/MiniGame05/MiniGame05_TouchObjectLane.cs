@@ -100,10 +100,14 @@ namespace MiniGame05
         /// </summary>
         public IEnumerator ShowTouchObject()
         {
-            // Starts one target per frame, so they appear in list order.
+            // Starts one target per frame, so they appear in list order; a target missed before its
+            // turn is not shown.
             for(int i=0; i < TouchObjectList_.Count; i++)
             {
-                StartCoroutine(TouchObjectList_[i].TouchObjectIn(this));
+                if (MiniGame05_TouchObject.eTouchObjectState.NONE == TouchObjectList_[i].getTouchObjectState_)
+                {
+                    StartCoroutine(TouchObjectList_[i].TouchObjectIn(this));
+                }
                 yield return null;
             }
         }
@@ -139,11 +143,13 @@ namespace MiniGame05
         /// </summary>
         public void TouchMissChildObject()
         {
-            // Only WAIT targets get the miss animation; IN targets are not switched, and a touched
+            // Targets still waiting, entering or not yet shown get the miss animation; a touched
             // target reaches END by its own animation.
             for (int i = 0; i < TouchObjectList_.Count; i++)
             {
-                if (MiniGame05_TouchObject.eTouchObjectState.WAIT == TouchObjectList_[i].getTouchObjectState_)
+                if (MiniGame05_TouchObject.eTouchObjectState.WAIT == TouchObjectList_[i].getTouchObjectState_
+                    || MiniGame05_TouchObject.eTouchObjectState.IN == TouchObjectList_[i].getTouchObjectState_
+                    || MiniGame05_TouchObject.eTouchObjectState.NONE == TouchObjectList_[i].getTouchObjectState_)
                 {
                     TouchObjectList_[i].TouchMiss();
                 }
