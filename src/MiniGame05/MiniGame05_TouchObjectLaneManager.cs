@@ -66,8 +66,8 @@ namespace MiniGame05
 
 			bool TouchObjectCreateView_ = false;
 
-			// Counts down in CheckAllTouch; each lane is counted once whatever number of objects
-			// it holds.
+			// Counts down in CheckAllTouch; each lane that got an object is counted once whatever
+			// number of objects it holds.
 			NotAllTouchLane_ = 0;
 
 			for ( int i = 0;i < _TouchObjectLaneList.Count; i++)
@@ -76,6 +76,7 @@ namespace MiniGame05
 
 				// まだ指定個数タッチされていないLane数を増やす
 				NotAllTouchLane_++;
+				TouchObjectCreateView_ = false;
 
 				// Laneオブジェクトの配置数分ループ
 				int SettingObject = _TouchObjectLaneList[i].GetSettingObjectVal();
@@ -84,7 +85,13 @@ namespace MiniGame05
 				for ( int j = 0; j < SettingObject; j++ )
 				{
 					// Laneにオブジェクトを配置
-					TouchObjectCreateView_ = TouchObjectSetLane( i );
+					TouchObjectCreateView_ = TouchObjectSetLane( i ) || TouchObjectCreateView_;
+				}
+
+				// A lane that got no object has nothing to touch, so it is not counted.
+				if ( !TouchObjectCreateView_ )
+				{
+					NotAllTouchLane_--;
 				}
 			}
 
