@@ -121,9 +121,12 @@ namespace MiniGame05
 			//投げアニメ終了を待つ
 			yield return StartCoroutine(_AnimationManager.WaitAnimation());
 
-			// Goes back to WAIT only after the animation ends; a state set during the throw is
-			// overwritten here.
-			CharacterState_ = eCharacterState.WAIT;
+			// Goes back to WAIT only after the animation ends, and only if nothing else changed the
+			// state during the throw.
+			if (CharacterState_ == eCharacterState.THROW)
+			{
+				CharacterState_ = eCharacterState.WAIT;
+			}
 			yield break;
 		}
 
