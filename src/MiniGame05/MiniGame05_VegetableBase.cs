@@ -208,13 +208,12 @@ namespace MiniGame05
 				iTween.Hash(
 					"x", _MiniGameData._StrikeShakeVal.x,
 					"y", _MiniGameData._StrikeShakeVal.y,
-					"time", 0.25f
+					"time", _MiniGameData._StrikeShakeTime
 				)
 			);
 
 			float ShakeCount_ = 0f;
-			// Waits out the shake before falling; the shake itself always lasts 0.25 seconds,
-			// whatever _StrikeShakeTime is.
+			// Waits out the shake, which lasts _StrikeShakeTime, before falling.
 			while( ShakeCount_ < _MiniGameData._StrikeShakeTime )
 			{
 				ShakeCount_ += Time.deltaTime;
