@@ -105,8 +105,12 @@ namespace MiniGame04
             }
 
             // This takes the front of the list, so an arrow handed back through
-            // AddNotShotArrowList is reused only after the others. If all 15 are in flight and
-            // none has come back yet, the list is empty and indexing it throws.
+            // AddNotShotArrowList is reused only after the others. If all 15 are in flight, it
+            // waits until one has come back.
+            while (NotShotArrowList_.Count <= 0)
+            {
+                yield return null;
+            }
             SelectArrow_ = CreateArrowDictionary_[NotShotArrowList_[0]];
             CreateArrowDictionary_[NotShotArrowList_[0]].Init(this);
         }
