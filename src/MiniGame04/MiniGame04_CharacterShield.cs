@@ -44,7 +44,8 @@ namespace MiniGame04
         {
             MiniGame04_ArrowBase Arrow_ =other.gameObject.GetComponent<MiniGame04_ArrowBase>();
 
-            if (Arrow_ == null) { yield break; }
+            // Anything that is not an arrow ends the check at once, so the next contact is checked.
+            if (Arrow_ == null) { ArrowHitCheckCoroutine_ = null; yield break; }
 
             // This waits one frame so that a shield hit in the same frame can reflect the arrow
             // first. After that, only an arrow still in SHOT state damages the body.
