@@ -255,10 +255,9 @@ namespace MiniGame04
                 if ( TimeCount_ >= _MiniGameData._ArrowRotationStartTime )
                 {
 
-                    // Because of the check below, the spin per frame never falls below
-                    // _ArrowRotationSpeedMax, which makes it a minimum rather than a cap.
+                    // The spin per frame grows over time up to _ArrowRotationSpeedMax.
                     RotationSpeed_ += Time.deltaTime;
-                    if ( RotationSpeed_ < _MiniGameData._ArrowRotationSpeedMax )
+                    if ( RotationSpeed_ > _MiniGameData._ArrowRotationSpeedMax )
                     {
 
                         RotationSpeed_ = _MiniGameData._ArrowRotationSpeedMax;
