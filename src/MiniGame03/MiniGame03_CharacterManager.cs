@@ -14,9 +14,8 @@ namespace MiniGame03
     public class MiniGame03_CharacterManager : MonoBehaviour
     {
         /// <summary>
-        /// Pool size per enemy type, built once in Init; SetCreateEnemy reads the first free id
-        /// without checking, so more than this many of one type shown at once would index an empty
-        /// list.
+        /// Pool size per enemy type, built once in Init; SetCreateEnemy skips a spawn while every
+        /// enemy of the drawn type is shown.
         /// </summary>
         private const int cENEMY_FIRST_CREATE_VAL = 20;
 
@@ -254,6 +253,12 @@ namespace MiniGame03
                 SetCharacterType_ = MiniGame03_Enemy.eEnemyType.RAPID;
             }
 
+
+            // Every enemy of this type is shown, so none spawns this time.
+            if (NotActiveEnemyIdList_[SetCharacterType_].Count <= 0)
+            {
+                return;
+            }
 
             //未使用中のCharacterの中から最小のものををアクティブにする
             int TargetCharacterId = NotActiveEnemyIdList_[SetCharacterType_][0];
