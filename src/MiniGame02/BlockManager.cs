@@ -231,9 +231,13 @@ namespace MiniGame02
                     break;
                 case eMOVE_DIR.RIGHT:
                     NextPosition = StartPositionId_ + 1;
+                    // The last cell of the list has nothing to its right.
+                    if (NextPosition >= AllBlockArrangement_.Count)
+                    {
+                        return -1;
+                    }
                     // This runs before the edge check, so the indexing needs the goal cell to lie
-                    // within the list at the end of a row. A start in the last cell overruns the
-                    // list.
+                    // within the list at the end of a row.
                     if (AllBlockArrangement_[NextPosition].getGoalFlag
                         && AllBlockArrangement_[StartPositionId_].getChildBlockType_ == BlockBase.eBLOCK_TYPE.PLAYR)
                     {
