@@ -304,8 +304,9 @@ namespace MiniGame01
                 bridgeNum -= 1;
             }
 
-            // LanePosList indices start at 0, while bridgeList keys start at 1.
-            for (int i = 0; i < LanePosList.Count; i++) {
+            // LanePosList indices start at 0, while bridgeList keys start at 1, so index 0 is
+            // skipped.
+            for (int i = 1; i < LanePosList.Count; i++) {
                 if ((LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_L && bridgeList[i] == 0) ||
                     (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_R && bridgeList[i] == 0)) {
                     //両端レーンのゴールへ向かうルーチが壊してあったらその方向からやってくるルートは壊さない
@@ -534,7 +535,7 @@ namespace MiniGame01
                 bridgeNum -= 1;
             }
 
-            for (int i = 0; i < LanePosList.Count; i++)
+            for (int i = 1; i < LanePosList.Count; i++)
             {
                 if ((LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_L && bridgeList[i] == 0) ||
                     (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_R && bridgeList[i] == 0))
