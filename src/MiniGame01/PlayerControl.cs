@@ -255,8 +255,8 @@ namespace MiniGame01
 					GetComponent<CheckPoint>();
 				
 				LaneControl	laneControl = checkPoint.GetLaneControl;
-				// A center checkpoint goes left on a left bridge while running; on a right bridge
-				// it goes right in any state.
+				// A center checkpoint goes left on a left bridge and right on a right bridge, both
+				// only while running.
 				if(_SeqIndex == (int)PlayerState.PLSTATE_RUN_EXEC &&
 					laneControl._BridgeType == LaneControl.
 					BridgeType.BRDTYPE_L)
@@ -264,7 +264,8 @@ namespace MiniGame01
 					laneControl.SetCollderOff();
 					_fieldManager.SetMoveStop();					
 					_SeqIndex = (int)PlayerState.PLSTATE_RUN_L;
-				} else if(laneControl._BridgeType == LaneControl.
+				} else if(_SeqIndex == (int)PlayerState.PLSTATE_RUN_EXEC &&
+					laneControl._BridgeType == LaneControl.
 					BridgeType.BRDTYPE_R)
 				{
 					laneControl.SetCollderOff();
