@@ -76,9 +76,8 @@ namespace MiniGame01
         /// </summary>
 		public void SetPlayerStateDown()
 		{			
-			// Both checks go through only when the player is null, in which case the dereference
-			// of _IsHit throws; otherwise the call always proceeds.
-			if ( _playerObj == null && !_playerObj._IsHit )
+			// Nothing is done while there is no player or the player has not been hit.
+			if ( _playerObj == null || !_playerObj._IsHit )
 			{
 				return;
 			}
@@ -90,7 +89,7 @@ namespace MiniGame01
 		/// </summary>
 		public void SetPlayerStateGameover()
 		{           
-			if ( _playerObj == null && !_playerObj._IsHit )
+			if ( _playerObj == null || !_playerObj._IsHit )
 			{
 				return;
 			}
