@@ -56,9 +56,8 @@ namespace MiniGame01
 
             if (FlashCoroutine_ != null)
             {
-                // StopCoroutine is called on this component while the coroutine was started on
-                // PauseManager.
-                StopCoroutine(FlashCoroutine_);
+                // Stopped on PauseManager, which started it.
+                Common.PauseManager._Instance.StopCoroutine(FlashCoroutine_);
             }
             FlashCoroutine_ = null;
         }
