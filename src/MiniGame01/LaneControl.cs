@@ -345,7 +345,7 @@ namespace MiniGame01
         public void SetBombBreak()
         {
             // ボムを削除
-            Destroy(_gobjBomb);
+            Destroy(_gobjBomb.gameObject);
             _gobjBomb = null;
         }
 
