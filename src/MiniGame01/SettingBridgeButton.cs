@@ -74,8 +74,8 @@ namespace MiniGame01
             //BridgeImageを切り替える
             ChangeBridgeImage();
 
-            // The drag instance is reused while it is only deactivated; DestroyBridge drops the
-            // reference, so the next drag instantiates again.
+            // DestroyBridge destroys the drag instance and drops the reference, so each drag
+            // instantiates a new one.
             if(_bridgeInst == null)
             {
                 _bridgeInst = Instantiate(_DragBridgePrefab);
@@ -166,10 +166,10 @@ namespace MiniGame01
 
         public void DestroyBridge()
         {
-            //AvtiveをFalseにして終了する
+            //破棄して終了する
             if(_bridgeInst != null)
             {
-                _bridgeInst.SetActive(false);
+                Destroy(_bridgeInst);
             }
 
             _bridgeInst = null;
