@@ -77,8 +77,8 @@ public class UserDataManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Creates the file when absent, then loads it, keeps it as the current data and writes it
-    /// back.
+    /// Creates the file when absent or unreadable, then loads it, keeps it as the current data and
+    /// writes it back.
     /// </summary>
     public IEnumerator SaveDataLoad()
     {
@@ -93,6 +93,9 @@ public class UserDataManager : MonoBehaviour
         {
             yield return null;
 
+            // 読めないセーブデータは初期化して読み直す
+            yield return InitSave();
+            ud = Load();
         }
         _UserData = ud;
 
@@ -124,8 +127,8 @@ public class UserDataManager : MonoBehaviour
     //ロードする処理
     public UserData Load()
     {
-        //ロード返り値用
-        UserData ud = new UserData();
+        //ロード返り値用 (読めなかった時はnullのまま)
+        UserData ud = null;
         //ロード
         ud = OBVIVEXDataBinaryFormatter.Load<UserData>(cSAVEDATA_DIRECTORY, cSAVEDATA_FILENAME, ud);
 

@@ -69,5 +69,19 @@ namespace Game.Tests
             Assert.False(udm.isFirstPlay_);
             Assert.Equal("SAVED", udm.IsUserData._LastInputName);
         }
+
+        [Fact]
+        public void UnreadableSaveIsMadeAfreshWithTheSeededRankings()
+        {
+            var dir = Dirs.Temp();
+            Directory.CreateDirectory(Path.Combine(dir, "Minigame10"));
+            File.WriteAllText(Path.Combine(dir, "Minigame10", "UserData"), "not a save");
+            var s = new HostSession(10, dir);
+            Assert.True(s.WaitUntil(() => GameManager._Instance.GetInitEnd, 5f));
+            var seeded = SceneKit.Data<RankingFirstData>(MainScene.GameData("RankingFirstData.json"));
+            var id = SceneKit.Data<RankingMasterData>(MainScene.GameData("RankingMasterData.json"))._DataList[0].RankingId_;
+            var data = GameManager._Instance.GetUserDataManager.IsUserData;
+            Assert.Equal(seeded.ScoreList_[0].FirstScoreList_, data._ScoreDataList[id].Select(x => x._Score));
+        }
     }
 }
