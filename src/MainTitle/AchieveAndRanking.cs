@@ -137,10 +137,13 @@ namespace MainTitle
         /// <returns></returns>
         private IEnumerator ChangeTab(eTAB_MODE NextTab_, bool TabChangeAnimationFlag_)
         {
-            // Does nothing while the ranking list is scrolling. The call still ends and clears
-            // ChangeTabCoroutine_ below, so the tab can be pressed again.
+            // Does nothing while the ranking list is scrolling. The call still clears
+            // ChangeTabCoroutine_ a frame later (after the caller has stored it), so the tab can be
+            // pressed again.
             if(_RankingManager.getScrollFlag_)
             {
+                yield return null;
+                ChangeTabCoroutine_ = null;
                 yield break;
             }
 
