@@ -147,6 +147,10 @@ namespace MainTitle
                 yield break;
             }
 
+            // No slide may start while the tab changes: a slide left running when the manager is
+            // turned off below would keep its scroll flag set, and the ranking tab could not open.
+            _RankingManager.setGetTouchFlag_ = false;
+
             if (TabChangeAnimationFlag_)
             {
                 //Startコルーチンを2回繰り返す

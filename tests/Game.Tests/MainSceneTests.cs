@@ -168,6 +168,23 @@ namespace Game.Tests
             Assert.Contains("障害物を合計10個よけよう", s.Show());
         }
 
+        /// <summary>A slide pressed while the tab changes to achievements keeps no tab from opening.</summary>
+        [Fact]
+        public void RankingTabOpensAgainAfterASlidePressedDuringATabChange()
+        {
+            var s = Start();
+            s.Click("Rankings");
+            s.Wait(2f);
+            s.Click("RankingTabButton");
+            s.Wait(2f);
+            s.Click("AchieveTabButton");
+            s.Click("Next");
+            s.Wait(3f);
+            s.Click("RankingTabButton");
+            s.Wait(2f);
+            Assert.Contains("text ScoreText: 50", s.Show());
+        }
+
         [Fact]
         public void DebugResetMakesFreshSaveAndIgnoresASecondPress()
         {
