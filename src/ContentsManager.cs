@@ -284,6 +284,9 @@ public class ContentsManager : MonoBehaviour
         animator.Play(animationName, 0, 0f);
         if (waitEnd)
         {
+            // Play takes effect at the animator's next update; until then the state info is the
+            // previous state's, which may have ended already.
+            yield return null;
             //アニメーションが再生中かを判定
             while (animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1.0f)
             {
