@@ -19,11 +19,11 @@ namespace Common
         public override IEnumerator ContentsSetting()
         {
             // Only the first two dot-separated parts are shown, so "1.2.3" displays as "1.2"; a
-            // version without a dot leaves no second element and throws here.
+            // version without a dot has no second part, which is then empty.
             string[] versionCode = Application.version.Split('.');
             // Split never yields null elements, so the fallback to an empty string never applies.
             string major = versionCode[0] ?? string.Empty;
-            string minor = versionCode[1] ?? string.Empty;
+            string minor = versionCode.Length > 1 ? versionCode[1] : string.Empty;
             _VersionText.text = string.Format("{0}.{1}", major, minor);
             CommonCanvas._Instance.GetHeader.setBackContents_ = ContentsManager.eContent.Title;
             CommonCanvas._Instance.GetHeader.setTitleText = "このアプリについて";
