@@ -110,14 +110,17 @@ namespace Common
                     _AdRawImage.texture = _ErrorBanner;
                     _AdRawImage.SetNativeSize();
                     BannerGetFlag_ = false;
+                    www.Dispose();
                     yield break;
                 }
                 yield return null;
             }
-            // Any error from the request other than losing the network is not checked before the
-            // texture is used.
-            _AdRawImage.texture = www.textureNonReadable;
+            // A request that ends in an error also shows the error banner and clears the flag.
+            bool ErrorFlag_ = !string.IsNullOrEmpty(www.error);
+            _AdRawImage.texture = ErrorFlag_ ? _ErrorBanner : www.textureNonReadable;
             _AdRawImage.SetNativeSize();
+            BannerGetFlag_ = !ErrorFlag_;
+            www.Dispose();
         }
 
         /// <summary>
@@ -136,12 +139,16 @@ namespace Common
                     _AdButtonRawImage.texture = _ErrorButton;
                     _AdButtonRawImage.SetNativeSize();
                     ButtonGetFlag_ = false;
+                    www.Dispose();
                     yield break;
                 }
                 yield return null;
             }
-            _AdButtonRawImage.texture = www.textureNonReadable;
+            bool ErrorFlag_ = !string.IsNullOrEmpty(www.error);
+            _AdButtonRawImage.texture = ErrorFlag_ ? _ErrorButton : www.textureNonReadable;
             _AdButtonRawImage.SetNativeSize();
+            ButtonGetFlag_ = !ErrorFlag_;
+            www.Dispose();
         }
 
         /// <summary>
