@@ -154,10 +154,11 @@ namespace Common
                     _KnockoutCount.gameObject.SetActive(false);
                     _TimeCount.gameObject.SetActive(true);
                     // Time scores are stored as whole part plus two decimal digits. For example,
-                    // 12.34 gives 12 and 34. Float rounding can drop a digit (34.0 may floor to
-                    // 33).
+                    // 12.34 gives 12 and 34. The hundredths are read from the score as it prints
+                    // (decimal keeps a float's seven digits): flooring the float itself drops one
+                    // when it lies just under the value (1.13f is 1.1299999...).
                     float min = Mathf.FloorToInt(Score_);
-                    float sec = Mathf.FloorToInt((Score_ - Mathf.FloorToInt(Score_)) * 100);
+                    float sec = (int)((decimal)Score_ * 100) % 100;
                     _TimeCount.SetTimeCount(min, sec);
                     break;
             }
