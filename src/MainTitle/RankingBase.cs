@@ -126,7 +126,8 @@ namespace MainTitle
 							break;
 						}
 						Sec			= Mathf.FloorToInt( scoreData._Score - Min * 60 );
-						Mili		= Mathf.FloorToInt( ( scoreData._Score - Mathf.FloorToInt( scoreData._Score ) ) * 100.0f );
+						// The hundredths are read from the score as it prints, as Window_RankIn does.
+						Mili		= (int)( (decimal)scoreData._Score * 100 ) % 100;
 					}
 
 					//スコアに時間計算したものをはめ込んでテキスト初期化
