@@ -109,8 +109,8 @@ namespace Common
 		}
 
 		/// <summary>
-		/// Returns every instance to its pool and rebuilds the free lists in index order. Null
-		/// entries still get their slots marked free.
+		/// Returns every instance to its pool and rebuilds the free lists in index order. A
+		/// destroyed entry (one that went with the object it was parented to) is not marked free.
 		/// </summary>
 		public void ParticleReset()
 		{
@@ -126,8 +126,8 @@ namespace Common
 						{
 							this.CreateParticleList_[list[i]][j].gameObject.SetActive(false);
 							this.CreateParticleList_[list[i]][j].gameObject.transform.SetParent(base.transform, false);
+							this.CreatePossibleList_[list[i]].Add(j);
 						}
-						this.CreatePossibleList_[list[i]].Add(j);
 					}
 				}
 			}

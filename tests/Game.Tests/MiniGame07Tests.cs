@@ -168,5 +168,22 @@ namespace Game.Tests
             TapPlayerCircle(2);
             Assert.Equal(3, Hp("EnemyHp"));
         }
+
+        [Fact]
+        public void Retry_RightAfterAHit_TheHitParticleStillPlaysOnTheNextEnemy()
+        {
+            Play("ENDRESS_Stage1");
+            Assert.True(NextRound());
+            TapPlayerCircle(1);
+            s.Click("RightButton"); s.Click("RetryButton");
+            Assert.True(s.WaitUntil(() => InMatch && HpMax("EnemyHp") == 5f && Hp("EnemyHp") == 5, 20f));
+            Assert.True(NextRound());
+            TapPlayerCircle(5);
+            Assert.True(s.WaitUntil(() => HpMax("EnemyHp") == 8f, 20f));
+            Assert.True(NextRound());
+            TapPlayerCircle(1);
+            Assert.Contains(Object.FindObjectsOfType<DestroyParticle>(), p => p.name.StartsWith("Particle0") && p.gameObject.activeInHierarchy);
+            Assert.Empty(s.Errors);
+        }
     }
 }
