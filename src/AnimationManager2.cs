@@ -170,7 +170,9 @@ public class AnimationManager2 : MonoBehaviour {
         NowAnimationName_ = ClipName_;
 
         //一つ前のワーク保存
-        PastStateHash_ = _Animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
+        // Without a slot change the same slot state is played again from its start, so, as in
+        // AnimationManagerInit, there is no earlier state for WaitAnimation to wait out.
+        PastStateHash_ = ChangeSlot_ ? _Animator.GetCurrentAnimatorStateInfo(0).fullPathHash : 0;
 
         // With three slot names the slots run 0, 1, 2, 0; the Animator is expected to move to the
         // matching state when the "slotNum" parameter changes.
@@ -209,6 +211,13 @@ public class AnimationManager2 : MonoBehaviour {
 
         //OverrideをかけるSlot名、Tagettclip
         SetOverride_[ChangeSlotName_]= ClipDictionary_[ClipName_] ;
+
+        // The override rebinds the Animator, which puts every layer back to its default state, so
+        // each layer's saved state is played again at its saved time.
+        for (int i = 0; i < _Animator.layerCount; ++i)
+        {
+            _Animator.Play(animatorStateInfo[i].fullPathHash, i, animatorStateInfo[i].normalizedTime);
+        }
 
         //状態遷移、スロットの変更を行わない場合は置き換えたスロットを直接再生する
         if (!ChangeSlot_ || !StateBlend_)
