@@ -48,6 +48,13 @@ namespace Common
       // Init also shows the gauge and fills both bars, so it must run before SetHp, because HpMax_
       // is the divisor.
       gameObject.SetActive( true );
+      // A damage-bar coroutine that deactivation stopped leaves its handle set, so a running one is
+      // stopped and the handle cleared here; the next SetHp then starts one again.
+      if ( DamageCoroutine != null )
+      {
+        StopCoroutine( DamageCoroutine );
+        DamageCoroutine = null;
+      }
       HpMax_ = SetHpMax_;
       NowHp_ = HpMax_;
       _HpSlider.fillAmount = 1.0f;
