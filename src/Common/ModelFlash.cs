@@ -123,14 +123,20 @@ namespace Common
 				NowActive_ = !NowActive_;
 			}
 			// Restores every renderer to LastActive_ whatever state the toggling left them in.
-			// Unlike the toggle loop, there is no null check here.
+			// Null or destroyed entries are skipped, as in the toggle loop.
 			for (int i = 0; i < this._SkinnedMeshRendererList.Count; i++)
 			{
-				this._SkinnedMeshRendererList[i].enabled = this.LastActive_;
+				if (this._SkinnedMeshRendererList[i] != null)
+				{
+					this._SkinnedMeshRendererList[i].enabled = this.LastActive_;
+				}
 			}
 			for (int j = 0; j < this._MeshRendererList.Count; j++)
 			{
-				this._MeshRendererList[j].enabled = this.LastActive_;
+				if (this._MeshRendererList[j] != null)
+				{
+					this._MeshRendererList[j].enabled = this.LastActive_;
+				}
 			}
 			if (CallBack_ != null)
 			{
@@ -155,11 +161,17 @@ namespace Common
 			this.FlashFlag_ = false;
 			for (int i = 0; i < this._SkinnedMeshRendererList.Count; i++)
 			{
-				this._SkinnedMeshRendererList[i].enabled = true;
+				if (this._SkinnedMeshRendererList[i] != null)
+				{
+					this._SkinnedMeshRendererList[i].enabled = true;
+				}
 			}
 			for (int j = 0; j < this._MeshRendererList.Count; j++)
 			{
-				this._MeshRendererList[j].enabled = true;
+				if (this._MeshRendererList[j] != null)
+				{
+					this._MeshRendererList[j].enabled = true;
+				}
 			}
 		}
 	}
