@@ -33,6 +33,9 @@ namespace Common
 
     private float AddTimeVal_;
 
+    //計測ループの番号（新しいループが始まると古いループは抜ける）
+    private int CheckTimeNum_;
+
 
     //-------
     // 関数
@@ -96,6 +99,9 @@ namespace Common
       }
 
       CheckTimeFlag_ = true;
+      // A CheckTime started after the flag was cleared (Init), while this loop still waits for its
+      // next check, takes over, and this loop then leaves.
+      int LoopNum_ = ++CheckTimeNum_;
 
       // 繰り返し計測
       do
@@ -146,10 +152,14 @@ namespace Common
         TimeDifference_ = UnityEngine.Mathf.FloorToInt( TimeDifference_ ) + ( MillCount_ / 100 );
         yield return null;
       }
-      while ( CheckTimeFlag_ );
+      while ( CheckTimeFlag_ && LoopNum_ == CheckTimeNum_ );
 
-      // Also reached when TimeGauge clears the flag from outside.
-      CheckTimeFlag_ = false;
+      // Also reached when TimeGauge clears the flag from outside. A loop that a newer one
+      // replaced leaves the flag to it.
+      if ( LoopNum_ == CheckTimeNum_ )
+      {
+        CheckTimeFlag_ = false;
+      }
     } //System.Collections.IEnumerator CheckTime()
 
     /// <summary>
