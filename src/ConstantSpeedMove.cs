@@ -128,7 +128,13 @@ public class ConstantSpeedMove : MonoBehaviour
     TagetMoveStop();
     MovePauseFlag_ = false;
     CallBack_ = SetCallback_;
-    TargetMoveCoroutine_ = StartCoroutine( TargetMoveForTime( TargetPosition_, Time_, LookDir_, MoveY ) );
+    // A zero time finishes inside StartCoroutine, and its callback may already have started the
+    // next move, so only a move still running keeps the handle.
+    Coroutine MoveCoroutine_ = StartCoroutine( TargetMoveForTime( TargetPosition_, Time_, LookDir_, MoveY ) );
+    if ( Time_ > 0.0f )
+    {
+      TargetMoveCoroutine_ = MoveCoroutine_;
+    }
   }
 
   /// <summary>
