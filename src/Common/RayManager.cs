@@ -39,6 +39,11 @@ namespace Common
         private bool RayLoopFlag_ = false;
 
         /// <summary>
+        /// 動いているRayLoopのコルーチン
+        /// </summary>
+        private Coroutine RayLoopCoroutine_;
+
+        /// <summary>
         /// 3Dカメラを使うかのフラグ
         /// </summary>
         private bool RayFlag3D_ = false;
@@ -136,7 +141,8 @@ namespace Common
         public void StartRay()
         {
             // Guards against starting a second loop. Setting setRayLoopFlag_ to false ends the
-            // loop on its next pass, and StartRay can then start it again.
+            // loop on its next pass, and StartRay can then start it again; a loop that has not
+            // made that pass yet is stopped here, so only one loop runs.
             if (RayLoopFlag_)
             {
                 return;
@@ -144,7 +150,11 @@ namespace Common
 
             RayLoopFlag_ = true;
 
-            StartCoroutine(RayLoop());
+            if (RayLoopCoroutine_ != null)
+            {
+                StopCoroutine(RayLoopCoroutine_);
+            }
+            RayLoopCoroutine_ = StartCoroutine(RayLoop());
         }
 
         public IEnumerator RayLoop()
