@@ -229,10 +229,12 @@ public class InfinitScroll : MonoBehaviour
             UpperItemReload();
             Debug.Log( "R" );
           }
-          else
+          //無限有限の際、リロードを判定する
+          else if ( infinitNowCount > 0 )
           {
             preFramePosition += _ItemNodeBase.sizeDelta.x;
             UpperItemReload();
+            infinitNowCount -= 1;
           }
         }
         //左にスクロールした時、
@@ -244,10 +246,12 @@ public class InfinitScroll : MonoBehaviour
             LowerItemReload();
             Debug.Log( "L" );
           }
-          else
+          //無限有限の際、リロードを判定する
+          else if ( infinitNowCount < _InfinitEndCount )
           {
             preFramePosition -= _ItemNodeBase.sizeDelta.x;
             LowerItemReload();
+            infinitNowCount += 1;
           }
         }
       }
