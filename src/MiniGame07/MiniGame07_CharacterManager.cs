@@ -123,9 +123,9 @@ namespace MiniGame07
 			for (int i = 0; i < MoveCount_; i++) {
 
 				float MovePosition_ = 0;
-				// From centre or right the enemy is sent to centre with a zero offset; only when
-				// at left does it pick a new side.
-				if (NowPosition_ == CommonDefine.eDIR.CENTER || NowPosition_ == CommonDefine.eDIR.RIGHT) {
+				// From left or right the enemy is sent back to centre (x 0); only from centre does
+				// it pick a new side.
+				if (NowPosition_ == CommonDefine.eDIR.LEFT || NowPosition_ == CommonDefine.eDIR.RIGHT) {
 					NowPosition_ = CommonDefine.eDIR.CENTER;
 					MovePosition_ = 0;
 				} else {

@@ -43,7 +43,9 @@ namespace Game.Tests
         }
 
         void Tap(Component c) { s.Tap(c.transform.position.x, c.transform.position.y); }
-        void TapPlayerCircle(int times) { for (int i = 0; i < times; i++) s.Tap(540, 1300); }
+        /// <summary>Taps the player's attack circle, which stands at the enemy's side.</summary>
+        void TapPlayerCircle(int times) { var c = Object.FindObjectOfType<MiniGame07_TouchCirclePlayer>(); for (int i = 0; i < times; i++) Tap(c); }
+        static MiniGame07_Enemy EnemyModel { get { return Object.FindObjectOfType<MiniGame07_Enemy>(); } }
 
         /// <summary>Waits out the round (the attack lands or is blocked) and returns the player's HP after it.</summary>
         int AfterAttack()
@@ -152,6 +154,16 @@ namespace Game.Tests
             Assert.Equal(5, Hp("EnemyHp"));
             foreach (var c in Enemy) Tap(c);
             Assert.Equal(100, AfterAttack());
+        }
+
+        [Fact]
+        public void Enemy_StepsToASide_AndThePlayersCircleGoesWithIt()
+        {
+            Play("NORMAL_Stage1");
+            for (int round = 0; round < 5 && NextRound() && EnemyModel.transform.position.x == 0f; round++) { foreach (var c in Enemy) Tap(c); AfterAttack(); }
+            float x = EnemyModel.transform.position.x;
+            Assert.Equal(3f, Mathf.Abs(x));
+            Assert.Equal(x < 0f ? 240f : 840f, Object.FindObjectOfType<MiniGame07_TouchCirclePlayer>().transform.position.x);
         }
 
         [Fact]
