@@ -292,8 +292,9 @@ namespace MiniGame07 {
 
             //計測中だったら終了を停止
             if (CheckDefenceTimeCoroutine_ != null) {
-                // Stops any earlier measurement so only one runs at a time.
-                StopCoroutine(CheckDefenceTimeCoroutine_);
+                // Stops any earlier measurement so only one runs at a time; it runs on the
+                // PauseManager, so it is stopped there.
+                PauseManager._Instance.StopCoroutine(CheckDefenceTimeCoroutine_);
                 CheckDefenceTimeCoroutine_ = null;
             }
 
@@ -307,12 +308,12 @@ namespace MiniGame07 {
         /// </summary>
         private IEnumerator CheckDefenceTime() {
 
-            float CheckTime = 0;  //計測用変数
+            DefenceTime_ = 0;  //計測用変数
 
             //攻撃待機中に計測
             while (_CharacterManager.getShowEnemy_.isCharacterStatus_ == MiniGame07_CharacterBase.eCHARACTER_STATUS.ATACK_WAIT)
             {
-                CheckTime += Time.deltaTime;
+                DefenceTime_ += Time.deltaTime;
                 yield return null;
             }
 
@@ -326,7 +327,7 @@ namespace MiniGame07 {
 
             //計測中だったら終了を停止
             if (CheckDefenceTimeCoroutine_ != null) {
-                StopCoroutine(CheckDefenceTimeCoroutine_);
+                PauseManager._Instance.StopCoroutine(CheckDefenceTimeCoroutine_);
                 CheckDefenceTimeCoroutine_ = null;
             }
 

@@ -167,6 +167,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ManyAttack_UnblockedWait_IsMeasuredAsTheDefenceTime()
+        {
+            Play("NORMAL_Stage1");
+            var circles = Object.FindObjectOfType<MiniGame07_TouchCircleManager>();
+            for (int round = 0; round < 10 && NextRound() && circles.getNowAtackType_ != MiniGame07_CharacterBase.eATACK_TYPE.MANY_ATACK; round++) { foreach (var c in Enemy) Tap(c); AfterAttack(); }
+            Assert.Equal(MiniGame07_CharacterBase.eATACK_TYPE.MANY_ATACK, circles.getNowAtackType_);
+            AfterAttack();
+            Assert.InRange(circles.getDefenceTime_, 1f, 4f);
+        }
+
+        [Fact]
         public void Pause_HoldsTheAttackWindowAndIgnoresTaps()
         {
             Play("NORMAL_Stage1");
