@@ -449,9 +449,10 @@ namespace MiniGame07
                             yield return StartCoroutine(PauseManager._Instance.StartCoroutineForPause(CommonCanvas._Instance.GameStartEfect("GameStart")));
 
                             // The flag is set back to true before the loop restarts; without it
-                            // GameMain would exit at once.
+                            // GameMain would exit at once. The new loop is kept so Uninitialize
+                            // stops it.
                             GameMainFlag_ = true;
-                            StartCoroutine(GameMain());
+                            _GameMain = StartCoroutine(GameMain());
 
                             break;
 
