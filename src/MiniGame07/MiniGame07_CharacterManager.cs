@@ -286,7 +286,7 @@ namespace MiniGame07
 			this.ShowPlayer_ = null;
 			if(ShowEnemy_.isStepCoroutine_ != null)
 			{
-				StopCoroutine(ShowEnemy_.isStepCoroutine_);
+				PauseManager._Instance.StopCoroutine(ShowEnemy_.isStepCoroutine_);
 				ShowEnemy_.isStepCoroutine_ = null;
 			}
 			Destroy (this.ShowEnemy_.gameObject);
