@@ -91,8 +91,10 @@ namespace MiniGame07
         public override void CircleAtack()
         {
             // Only an idle circle is removed; one already touched keeps the animation it has.
+            // Its status leaves IDLE, so a tap during the delete does nothing.
             if (CircleStatus_ == CIRCLE_STATUS.IDLE)
             {
+                CircleStatus_ = CIRCLE_STATUS.ATACK;
                 _Animator.Play("Delete");
             }
         }
