@@ -171,8 +171,6 @@ namespace MiniGame07
 			DamageTexture(1);
 			this._ConstantSpeedMove.TagetMoveForTimeStart (new Vector3(this.transform.position.x,this.transform.position.y,this.transform.position.z + cNOCKBACK_VAL), cNOCKBACK_TIME, false,true,CallBack_);
 			yield return null;
-			// The damage texture is shown for just one frame.
-			DamageTexture(0);
 			while(!MoveEndflag)
 			{
 				yield return null;
@@ -184,6 +182,8 @@ namespace MiniGame07
 			{
 				yield return null;
 			}
+			// The damage texture is shown for the whole knockback.
+			DamageTexture(0);
 			this._AnimationEvent.FaceTextureSet (0);
 			NockBackCoroutine_ = null;
 		}
