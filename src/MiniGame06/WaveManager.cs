@@ -121,12 +121,14 @@ namespace MiniGame06 {
                 if ( RandomPositionList_.Count == 0 ) {
                     // LCRリセット.
                     RandomPositionList_ = new List<ObstacleManager.ePOSITION> { ObstacleManager.ePOSITION.POSITION_L, ObstacleManager.ePOSITION.POSITION_C, ObstacleManager.ePOSITION.POSITION_R };
+                    // この列で抜き出し済みの位置は除く.
+                    RandomPositionList_.RemoveAll ( RandomList.Contains );
                 }
                 // 存在しているリストから座標リストから障害物設置数分抜き出す.
                 int RandomPosition = UnityEngine.Random.Range ( 0, RandomPositionList_.Count );
                 // Lanes are drawn without replacement from a pool that lasts across calls, so
                 // every lane is used before any repeats. For example, if the last call left only
-                // R, a count of 2 takes R, refills the pool, then takes L, C or R.
+                // R, a count of 2 takes R, refills the pool without R, then takes L or C.
                 ObstacleManager.ePOSITION Position = RandomPositionList_ [ RandomPosition ];
                 // 重複してしまうと障害物が生成できないので、抜き出したものを削除.
                 RandomPositionList_.RemoveAt ( RandomPosition );

@@ -144,5 +144,15 @@ namespace Game.Tests
             s.Wait(0.5f);
             Assert.Equal(ninja, Object.FindObjectOfType<NinjaControl>().transform.position.z);
         }
+
+        [Fact]
+        public void WaveRows_EachLaneAtMostOnceInARow()
+        {
+            Play("ENDRESS_Stage1");
+            System.Func<bool> twice = () => Object.FindObjectsOfType<ObstacleBase>().Where(b => b.CompareTag("Wave"))
+                .GroupBy(b => (b.transform.parent, b.transform.localPosition.x)).Any(g => g.Count() > 1);
+            Dodge(twice, 40f);
+            Assert.False(twice());
+        }
     }
 }
