@@ -144,9 +144,8 @@ namespace MiniGame06 {
                         continue;
                     }
                     for ( int iObject = 0; iObject < _obstacleObjList [ Type ] [ Position ].Count ; iObject++ ) {
-                        // This destroys the ObstacleBase component, not its GameObject; the
-                        // objects go away when the caller destroys this manager.
-                        Destroy ( _obstacleObjList [ Type ] [ Position ] [ iObject ] );
+                        // The piece's whole GameObject goes, not only its ObstacleBase component.
+                        Destroy ( _obstacleObjList [ Type ] [ Position ] [ iObject ].gameObject );
                     }
                 }
             }
