@@ -282,10 +282,11 @@ namespace MiniGame06 {
         /// ゲーム実行.
         /// </summary>
         private void GameSeqExec ( ) {
-            // No return follows, so in the same frame the clear check can also run after a game
-            // over.
+            // A game over returns at once, so the clear check cannot override it in the same
+            // frame.
             if ( _PlayerManager._IsGameover == true ) {
                 SetGameover ( );
+                return;
             }
             // Both the player and the ninja must report clear.
             if ( _PlayerManager.getPlayerObj_.CheckClear ( ) == true && _NinjaManager.getNinjaControl.CheckClear ( ) == true ) {
