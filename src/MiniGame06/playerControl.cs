@@ -708,8 +708,8 @@ namespace MiniGame06
 			///リカバリの移動中の設定
 			///------------------------------
 			RecoveryTimeCount_ = 0.0f;
-			// On reaching the start z, the ninja's constant-speed move is paused again and running
-			// resumes.
+			// On reaching the start z, TargetMovePause toggles the ninja's constant-speed move,
+			// paused at the hit, back on, and running resumes.
 			System.Action Action_ = () =>
 				{
 					_NinjaControl.getConstantSpeedMove.TargetMovePause();
