@@ -28,8 +28,7 @@ namespace MiniGame09
             // Repeat starts are ignored while a scroll runs.
             if (ScrollCoroutine_ != null) { return; }
 
-            // The loop runs on the pause manager, but StopScroll calls this object's StopCoroutine
-            // on that handle.
+            // The loop runs on the pause manager, so StopScroll stops it there.
             ScrollCoroutine_ = Common.PauseManager._Instance.StartCoroutine(Scroll());
         }
 
@@ -53,7 +52,7 @@ namespace MiniGame09
         {
             if (ScrollCoroutine_ != null)
             {
-                StopCoroutine(ScrollCoroutine_);
+                Common.PauseManager._Instance.StopCoroutine(ScrollCoroutine_);
                 ScrollCoroutine_ = null;
             }
         }
