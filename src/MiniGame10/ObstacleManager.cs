@@ -87,7 +87,7 @@ namespace MiniGame10
 
             //今回のステージでは障害物の生成は行われるか
             int check = Random.Range(0, 100);
-            if (check <= FieldManager_.getGameStage_.getStageLevelParam_.ObstacleCreateParcent)
+            if (check < FieldManager_.getGameStage_.getStageLevelParam_.ObstacleCreateParcent)
             {
                 CreatePositoinList = new List<CreatePosition>() {CreatePosition.Position_Back_L,
                                                                             CreatePosition.Position_Back_C,
