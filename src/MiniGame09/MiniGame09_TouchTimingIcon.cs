@@ -43,8 +43,7 @@ namespace MiniGame09
 
 			NowIcon_.gameObject.SetActive( true );
 			NowIcon_.gameObject.transform.localPosition = ShowPosition_;
-			// Runs on PauseManager's instance, though NotActiveIcon stops it through this
-			// component.
+			// Runs on PauseManager's instance, so NotActiveIcon stops it there.
 			StartAnimationCoroutine_ = Common.PauseManager._Instance.StartCoroutine( StartAnimation() );
 		}
 
@@ -69,7 +68,7 @@ namespace MiniGame09
 		{
 			if( StartAnimationCoroutine_ != null )
 			{
-				StopCoroutine( StartAnimationCoroutine_ );
+				Common.PauseManager._Instance.StopCoroutine( StartAnimationCoroutine_ );
 				StartAnimationCoroutine_ = null;
 			}
 
