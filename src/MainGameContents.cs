@@ -268,16 +268,16 @@ public class MainGameContents : ContentsBase
 	protected void SettingStageOpenFlag()
 	{
 		int stageId = this.StageParam_._StageId;
-		int num = this.StageParam_._StageId + 1;
+		int nextStageId = this.StageParam_._StageId + 1;
 		GameToStageSelectData gameToStageSelectData = new GameToStageSelectData();
 		gameToStageSelectData._OpenStageId = -1;
 		gameToStageSelectData._IsAllStageClear = false;
-		if (this._StageMasterData._StageList.Count > num)
+		if (this._StageMasterData._StageList.Count > nextStageId)
 		{
 			UserData userData = GameManager._Instance.GetUserDataManager.IsUserData;
-			if (userData._ClearStageList.ContainsKey(stageId) && !userData._ClearStageList.ContainsKey(num) && !this._StageMasterData._StageList[num]._FirstOpen)
+			if (userData._ClearStageList.ContainsKey(stageId) && !userData._ClearStageList.ContainsKey(nextStageId) && !this._StageMasterData._StageList[nextStageId]._FirstOpen)
 			{
-				gameToStageSelectData._OpenStageId = num;
+				gameToStageSelectData._OpenStageId = nextStageId;
 			}
 		}
 		if (this.IsAllNormalStageClear())
