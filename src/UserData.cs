@@ -5,7 +5,7 @@ using SelraRia;
 public class UserData
 {
     public const int cSCORE_SAVE_COUNT = 5; //記録するランキング(5位まで)
-    public const string cDEFAULT_PALYER_NAME = "- -"; //デフォのネーム(ネームの入力がなかった時)
+    public const string cDEFAULT_PLAYER_NAME = "- -"; //デフォのネーム(ネームの入力がなかった時)
     
     public Dictionary<int ,List<ScoreData> > _ScoreDataList;//ここにはランキングごとにスコアを結びつける
     public List<AchieveScoreData> _AchieveSaveList = new List<AchieveScoreData>();//実績
@@ -14,7 +14,7 @@ public class UserData
     public Dictionary<int, GarroRen.AssetBundleData> _AssetBundleDataDic = new Dictionary<int, GarroRen.AssetBundleData>(); //アセットバンドルのデータ
     public bool SEOn = true;
     public bool BGMOn = true;
-    public string _LastInputName = cDEFAULT_PALYER_NAME;
+    public string _LastInputName = cDEFAULT_PLAYER_NAME;
     /// <summary>
     /// Adds a score, sorts the list and trims it to five entries. Returns the 0-based rank, or -1
     /// for NONE or when the score drops out. _NewRecordNumList must already have an entry at index
@@ -117,7 +117,7 @@ public class ScoreData
     public ScoreData(float score)
     {
         _Score = score;
-        _PlayerName = UserData.cDEFAULT_PALYER_NAME;
+        _PlayerName = UserData.cDEFAULT_PLAYER_NAME;
     }
 }
 

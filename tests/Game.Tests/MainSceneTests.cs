@@ -196,7 +196,7 @@ namespace Game.Tests
             s.Wait(1f);
             Assert.Single(s.Log.Where(l => l == "セーブデータを初期化、生成します").Skip(1));
             var data = GameManager._Instance.GetUserDataManager.IsUserData;
-            Assert.Equal(UserData.cDEFAULT_PALYER_NAME, data._LastInputName);
+            Assert.Equal(UserData.cDEFAULT_PLAYER_NAME, data._LastInputName);
             Assert.Equal(5, data._AchieveSaveList.Count);
             Start(dir);
             Assert.Equal(5, GameManager._Instance.GetUserDataManager.IsUserData._AchieveSaveList.Count);
