@@ -143,7 +143,7 @@ namespace Host
             var player = go.AddComponent<PlayerControl>();
             var model = Model(go, Clip("WAIT", 1f, true), Clip("RUN", 0.5f, true), Clip("JUMP", 0.8f), Clip("DAMAGE", 0.5f, true),
                 Clip("ATACK", 1f, false, Event("SetEnemyDamage", 0.5f)), Clip("WIN", 1f));
-            Set(model.isAnimatior_.gameObject.AddComponent<MiniGame06_PlayerAnimationEvent>(), "_PlayerControl", player);
+            Set(model.isAnimator_.gameObject.AddComponent<MiniGame06_PlayerAnimationEvent>(), "_PlayerControl", player);
             var flash = go.AddComponent<ModelFlash>();
             Set(flash, "_FlashTime_", 1.5f);
             Set(player, "_AnimationManager", model);
@@ -179,7 +179,7 @@ namespace Host
             for (int i = 0; i < 3; i++) slots.AddTransition(null, "slot0" + i, "slotNum", i);
             var animator = Go("Model", root.transform, typeof(Animator)).GetComponent<Animator>();
             var manager = root.AddComponent<AnimationManager2>();
-            manager.isAnimatior_ = animator;
+            manager.isAnimator_ = animator;
             Set(manager, "_OverrideAnimationController", new AnimatorOverrideController(slots));
             Set(manager, "AnimationClipList_", clips.Select(c => new AnimationManager2.ClipData { AnimationClip_ = c, ClipName_ = c.name }).ToList());
             return manager;

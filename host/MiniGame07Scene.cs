@@ -147,7 +147,7 @@ namespace Host
             var slots = Controller(Clip("slot00", 1f, true), Clip("slot01", 1f, true), Clip("slot02", 1f, true));
             for (int i = 0; i < 3; i++) slots.AddTransition(null, "slot0" + i, "slotNum", i);
             var am = go.GetComponent<AnimationManager2>();
-            am.isAnimatior_ = model.GetComponent<Animator>();
+            am.isAnimator_ = model.GetComponent<Animator>();
             Set(am, "_OverrideAnimationController", new AnimatorOverrideController(slots));
             Set(am, "AnimationClipList_", clips.Select(clip => new AnimationManager2.ClipData { AnimationClip_ = clip, ClipName_ = clip.name }).ToList());
             Set(c, "_AnimationManager", am);

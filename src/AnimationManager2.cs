@@ -20,7 +20,7 @@ public class AnimationManager2 : MonoBehaviour {
     [SerializeField]
     [Header("設定するAnimator")]
     private Animator _Animator;
-    public Animator isAnimatior_
+    public Animator isAnimator_
     {
         set
         {

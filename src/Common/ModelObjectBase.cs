@@ -108,7 +108,7 @@ namespace Common
 			this._AnimationManager.AnimationManagerInit(FirstPlayAnimation_);
 			// Registers the animator with PauseManager; nothing shown removes it when the model is
 			// deleted.
-			PauseManager._Instance.getStopAnimatorList_.Add(this._AnimationManager.isAnimatior_);
+			PauseManager._Instance.getStopAnimatorList_.Add(this._AnimationManager.isAnimator_);
 		}
 
 		private void OnTriggerEnter(Collider collider)

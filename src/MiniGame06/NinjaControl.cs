@@ -290,7 +290,7 @@ namespace MiniGame06
 			Common.CommonCanvas._Instance.FlashInOutStart( Color.white, 0.01f, 0.1f );
 
 			// Root motion is turned off so the damage animation leaves the position unchanged.
-			_AnimationManager.isAnimatior_.applyRootMotion = false;
+			_AnimationManager.isAnimator_.applyRootMotion = false;
 
 			this._AnimationManager.AnimationChange( "DAMAGE", StateBlend_: true, ChangeSlot_: true );
 			Common.PauseManager._Instance.StartCoroutine( _AnimationManager.WaitAnimation() );

@@ -133,7 +133,7 @@ namespace Game.Tests
             var stage = Play("NORMAL_Stage1");
             s.Wait(1f);
             s.Click("RightButton");
-            var runner = Object.FindObjectsOfType<PlayerControl>()[0].getAnimationManager_.isAnimatior_;
+            var runner = Object.FindObjectsOfType<PlayerControl>()[0].getAnimationManager_.isAnimator_;
             float clock = Clock, anim = runner.GetCurrentAnimatorStateInfo(0).normalizedTime, field = Object.FindObjectOfType<ObstacleManager>().transform.position.z;
             s.Wait(2f);
             Assert.Equal(clock, Clock);
