@@ -111,7 +111,7 @@ public class InfinitScroll : MonoBehaviour
     {
       // Copies of _ItemNodeBase are made; the base itself stays as the template and keeps its
       // size.
-      var ItemInstance = Instantiate( _ItemNodeBase ) as RectTransform;
+      var ItemInstance = Instantiate( _ItemNodeBase );
       ItemInstance.SetParent( _ContentArea.gameObject.transform, false );
       ItemInstance.gameObject.SetActive( true );
       //アイテムノードの座標を決める

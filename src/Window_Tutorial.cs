@@ -43,7 +43,7 @@ public class Window_Tutorial : WindowBase
     {
         for (int i = 0; i < _ScrollRect.horizontalPages; i++)
         {
-            GameObject currentPage = Instantiate(_CurrentPageObject) as GameObject;
+            GameObject currentPage = Instantiate(_CurrentPageObject);
             currentPage.SetActive(true);
             currentPage.transform.SetParent(_CurrentPageObjectArea.transform,false);
             _CurrentPageObjectList.Add(currentPage);
