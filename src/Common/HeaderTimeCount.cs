@@ -64,25 +64,25 @@ namespace Common
     /// <param name="MillCount_">ミリ数値</param>
     public void SetTimeCount( float Time_, float MillCount_ )
     {
-      float Hours_ = 0;
-      float Minute_ = 0;
+      float Minutes_ = 0;
+      float Seconds_ = 0;
       // Stays all zero for a time of zero or less, so the four upper digits then show 0.
       System.Collections.Generic.List<int> TimeNumber_ = new System.Collections.Generic.List<int>() { 0, 0, 0, 0, 0, 0 };
       if ( Time_ > 0 )
       {
         //hh
-        Hours_ = UnityEngine.Mathf.Floor( Time_ / 60 );
+        Minutes_ = UnityEngine.Mathf.Floor( Time_ / 60 );
         // Clamped to 99 so the upper unit fits in two digits.
-        Hours_ = UnityEngine.Mathf.Clamp( Hours_, 0, 99 );
+        Minutes_ = UnityEngine.Mathf.Clamp( Minutes_, 0, 99 );
         //mm 10の位 1の位
-        Minute_ = UnityEngine.Mathf.Floor( Time_ - ( Hours_ * 60 ) );
+        Seconds_ = UnityEngine.Mathf.Floor( Time_ - ( Minutes_ * 60 ) );
         // Clamped to 59 so the lower unit never shows more than one minute's worth.
-        Minute_ = UnityEngine.Mathf.Clamp( Minute_, 0, 59 );
-        TimeNumber_[ 2 ] = UnityEngine.Mathf.FloorToInt( Minute_ % 10 );
-        TimeNumber_[ 3 ] = UnityEngine.Mathf.FloorToInt( Minute_ / 10 );
+        Seconds_ = UnityEngine.Mathf.Clamp( Seconds_, 0, 59 );
+        TimeNumber_[ 2 ] = UnityEngine.Mathf.FloorToInt( Seconds_ % 10 );
+        TimeNumber_[ 3 ] = UnityEngine.Mathf.FloorToInt( Seconds_ / 10 );
         //hh 10の位 1の位
-        TimeNumber_[ 4 ] = UnityEngine.Mathf.FloorToInt( Hours_ % 10 );
-        TimeNumber_[ 5 ] = UnityEngine.Mathf.FloorToInt( Hours_ / 10 );
+        TimeNumber_[ 4 ] = UnityEngine.Mathf.FloorToInt( Minutes_ % 10 );
+        TimeNumber_[ 5 ] = UnityEngine.Mathf.FloorToInt( Minutes_ / 10 );
       }
 
       // Starts at 2 because images 0 and 1 show the hundredths, set from MillCount_ below.
