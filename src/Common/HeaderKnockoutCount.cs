@@ -90,15 +90,15 @@ namespace Common
       ScoreCount_ += AddScore_;
       ScoreCount_ = UnityEngine.Mathf.Clamp( ScoreCount_, 0, cVIEW_SCORE_MAX );
       int HundredPlace_ = 0;
-      int Sebden_ = 0;
+      int TenPlace_ = 0;
       int OnePlace_ = 0;
 
       // Splits into digits, for example 407 gives ones 7, hundreds 4 and tens (407 - 7 - 400) / 10
       // = 0.
       OnePlace_ = ScoreCount_ % 10;
       HundredPlace_ = ScoreCount_ / 100;
-      Sebden_ = ( ScoreCount_ - OnePlace_ - ( HundredPlace_ * 100 ) ) / 10;
-      int[] Count_ = new int[] { OnePlace_, Sebden_, HundredPlace_ };
+      TenPlace_ = ( ScoreCount_ - OnePlace_ - ( HundredPlace_ * 100 ) ) / 10;
+      int[] Count_ = new int[] { OnePlace_, TenPlace_, HundredPlace_ };
 
       // Stays true only while leading zeros are being walked from the highest place, so a middle
       // zero such as in 407 still shows.
