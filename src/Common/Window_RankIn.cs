@@ -157,9 +157,9 @@ namespace Common
                     // 12.34 gives 12 and 34. The hundredths are read from the score as it prints
                     // (decimal keeps a float's seven digits): flooring the float itself drops one
                     // when it lies just under the value (1.13f is 1.1299999...).
-                    float min = Mathf.FloorToInt(Score_);
-                    float sec = (int)((decimal)Score_ * 100) % 100;
-                    _TimeCount.SetTimeCount(min, sec);
+                    float Seconds_ = Mathf.FloorToInt(Score_);
+                    float MillCount_ = (int)((decimal)Score_ * 100) % 100;
+                    _TimeCount.SetTimeCount(Seconds_, MillCount_);
                     break;
             }
 
