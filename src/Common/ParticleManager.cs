@@ -76,18 +76,18 @@ namespace Common
 			{
 				return -1;
 			}
-			int num = this.CreatePossibleList_[Num_][0];
-			this.CreateParticleList_[Num_][num].gameObject.transform.SetParent(Parent_, false);
+			int ListNum_ = this.CreatePossibleList_[Num_][0];
+			this.CreateParticleList_[Num_][ListNum_].gameObject.transform.SetParent(Parent_, false);
 			if (SetTransform_)
 			{
-				this.CreateParticleList_[Num_][num].transform.position = new Vector3(Position_.x, Position_.y, Position_.z);
+				this.CreateParticleList_[Num_][ListNum_].transform.position = new Vector3(Position_.x, Position_.y, Position_.z);
 			}
-			this.CreateParticleList_[Num_][num].setParticleManager_ = this;
-			this.CreateParticleList_[Num_][num].isId_ = Num_;
-			this.CreateParticleList_[Num_][num].isListNum_ = num;
-			this.CreateParticleList_[Num_][num].gameObject.SetActive(true);
+			this.CreateParticleList_[Num_][ListNum_].setParticleManager_ = this;
+			this.CreateParticleList_[Num_][ListNum_].isId_ = Num_;
+			this.CreateParticleList_[Num_][ListNum_].isListNum_ = ListNum_;
+			this.CreateParticleList_[Num_][ListNum_].gameObject.SetActive(true);
 			this.CreatePossibleList_[Num_].RemoveAt(0);
-			return num;
+			return ListNum_;
 		}
 
 		public DestroyParticle GetParticle(int Id_, int ListNum_)
@@ -114,19 +114,19 @@ namespace Common
 		/// </summary>
 		public void ParticleReset()
 		{
-			List<int> list = new List<int>(this.CreateParticleList_.Keys);
-			for (int i = 0; i < list.Count; i++)
+			List<int> IdList_ = new List<int>(this.CreateParticleList_.Keys);
+			for (int i = 0; i < IdList_.Count; i++)
 			{
-				if (this.CreateParticleList_.ContainsKey(list[i]))
+				if (this.CreateParticleList_.ContainsKey(IdList_[i]))
 				{
-					this.CreatePossibleList_[list[i]] = new List<int>();
-					for (int j = 0; j < this.CreateParticleList_[list[i]].Count; j++)
+					this.CreatePossibleList_[IdList_[i]] = new List<int>();
+					for (int j = 0; j < this.CreateParticleList_[IdList_[i]].Count; j++)
 					{
-						if (this.CreateParticleList_[list[i]][j] != null)
+						if (this.CreateParticleList_[IdList_[i]][j] != null)
 						{
-							this.CreateParticleList_[list[i]][j].gameObject.SetActive(false);
-							this.CreateParticleList_[list[i]][j].gameObject.transform.SetParent(base.transform, false);
-							this.CreatePossibleList_[list[i]].Add(j);
+							this.CreateParticleList_[IdList_[i]][j].gameObject.SetActive(false);
+							this.CreateParticleList_[IdList_[i]][j].gameObject.transform.SetParent(base.transform, false);
+							this.CreatePossibleList_[IdList_[i]].Add(j);
 						}
 					}
 				}
