@@ -80,7 +80,7 @@ namespace Common
 			this.CreateParticleList_[Num_][ListNum_].gameObject.transform.SetParent(Parent_, false);
 			if (SetTransform_)
 			{
-				this.CreateParticleList_[Num_][ListNum_].transform.position = new Vector3(Position_.x, Position_.y, Position_.z);
+				this.CreateParticleList_[Num_][ListNum_].transform.position = Position_;
 			}
 			this.CreateParticleList_[Num_][ListNum_].setParticleManager_ = this;
 			this.CreateParticleList_[Num_][ListNum_].isId_ = Num_;
