@@ -107,8 +107,7 @@ namespace Common
             // entries; "10,20,30,40,50" with rank 2 gives 30.
             string[] ScoreList = _AchieveData.sheets[0].list[AchieveId_].TargetValue_.Split(',');
             // float.Parse uses the current culture and throws on an empty or non-numeric entry.
-            float nowTarget = float.Parse(ScoreList[Rank_]);
-            return nowTarget;
+            return float.Parse(ScoreList[Rank_]);
         }
 
         /// <summary>
