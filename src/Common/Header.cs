@@ -31,14 +31,14 @@ namespace Common
     /// <summary>
     /// 共通ヘッダー設定
     /// </summary>
-    /// <param name="MainHeaderFlag__"></param>
+    /// <param name="MainHeaderFlag_"></param>
     /// <param name="BackButtonFlag_"></param>
     /// <param name="RightButtonFlag_"></param>
-    public void HeaderSetting( bool MainHeaderFlag__, bool BackButtonFlag_, bool RightButtonFlag_ )
+    public void HeaderSetting( bool MainHeaderFlag_, bool BackButtonFlag_, bool RightButtonFlag_ )
     {
       // Each part is toggled on its own, so the back and right buttons can be hidden while the
       // main bar stays visible.
-      _Main.SetActive( MainHeaderFlag__ );
+      _Main.SetActive( MainHeaderFlag_ );
       _BackButton.gameObject.SetActive( BackButtonFlag_ );
       _RightButton.gameObject.SetActive( RightButtonFlag_ );
       // The right button always starts non-interactable here, even when shown; whoever uses it

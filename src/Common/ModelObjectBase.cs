@@ -79,7 +79,7 @@ namespace Common
 			}
 		}
 
-		public int getModelListId__
+		public int getModelListId_
 		{
 			get
 			{
