@@ -102,7 +102,7 @@ namespace Common
     private IEnumerator DamageBarMove()
     {
       // The wait goes through PauseManager, which the pause handling is expected to hold back.
-      yield return PauseManager._Instance.StartCoroutine( PauseManager._Instance.CoroutineWaitForSeccond( cDAMAGE_GAUGE_MINUS_WAIT, null ) );
+      yield return PauseManager._Instance.StartCoroutine( PauseManager._Instance.CoroutineWaitForSecond( cDAMAGE_GAUGE_MINUS_WAIT, null ) );
       while ( _DamageSlider.fillAmount > _HpSlider.fillAmount )
       {
         // 0.01 a frame, so the speed depends on frame rate: 100 frames to empty a full bar.

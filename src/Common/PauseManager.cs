@@ -143,7 +143,7 @@ namespace Common
         /// </summary>
         /// <param name="Second_">待つ秒数</param>
         /// <param name="EndAction_">待ち終わった時に呼ぶ処理 (may be null)</param>
-        public IEnumerator CoroutineWaitForSeccond(float Second_, System.Action EndAction_ = null)
+        public IEnumerator CoroutineWaitForSecond(float Second_, System.Action EndAction_ = null)
         {
             float Count_ = 0.0f;
             while (Count_ < Second_)

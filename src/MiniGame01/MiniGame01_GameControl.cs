@@ -267,7 +267,7 @@ namespace MiniGame01
 
         IEnumerator EndlessModePlayerStart()
         {
-            yield return Common.PauseManager._Instance.StartCoroutine(Common.PauseManager._Instance.CoroutineWaitForSeccond(_MinigameData.EndlessModePlayerStartTime_));
+            yield return Common.PauseManager._Instance.StartCoroutine(Common.PauseManager._Instance.CoroutineWaitForSecond(_MinigameData.EndlessModePlayerStartTime_));
             _PlayerManager.getPlayerObj_.SetPlayerStateStart();
         }
 

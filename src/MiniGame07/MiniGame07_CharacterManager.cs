@@ -116,7 +116,7 @@ namespace MiniGame07
 			this.ShowEnemy_.getAnimationManager_.AnimationChange (STRING_CONST.MINIGAME07.ENEMY_ANIM.STAY, true);
 			ShowEnemy_.isCharacterStatus_ = MiniGame07_CharacterBase.eCHARACTER_STATUS.STAY;
 			// Pause-aware wait, so the delay stops while the game is paused.
-			yield return PauseManager._Instance.StartCoroutine (PauseManager._Instance.StartCoroutineForPause (PauseManager._Instance.CoroutineWaitForSeccond (cACTION_START_WAIT)));
+			yield return PauseManager._Instance.StartCoroutine (PauseManager._Instance.StartCoroutineForPause (PauseManager._Instance.CoroutineWaitForSecond (cACTION_START_WAIT)));
 			// Range on ints excludes the upper bound, hence +1: the enemy makes 0 to 4 steps.
 			int MoveCount_ = UnityEngine.Random.Range (cMOVE_LOWEST,cMOVE_MAX+1);
 
@@ -146,7 +146,7 @@ namespace MiniGame07
 				ShowEnemy_.getAnimationManager_.AnimationChange (STRING_CONST.MINIGAME07.ENEMY_ANIM.STAY, true);
 				// Float Range, so the pause after each step falls between 0 and 0.5 seconds.
 				float WaitTime_ = UnityEngine.Random.Range (cMOVE_INTERVAL_LOWEST, cMOVE_INTERVAL_MAX);
-				yield return PauseManager._Instance.StartCoroutine (PauseManager._Instance.StartCoroutineForPause (PauseManager._Instance.CoroutineWaitForSeccond (WaitTime_)));
+				yield return PauseManager._Instance.StartCoroutine (PauseManager._Instance.StartCoroutineForPause (PauseManager._Instance.CoroutineWaitForSecond (WaitTime_)));
 			}
 		}
 
@@ -257,7 +257,7 @@ namespace MiniGame07
 				ShowEnemy_.getAnimationManager_.AnimationChange (STRING_CONST.MINIGAME07.ENEMY_ANIM.WIN, true);
 			} else {
 				yield return StartCoroutine(CommonCanvas._Instance.SetFlash (Color.white,0.01f));
-				yield return PauseManager._Instance.StartCoroutine (PauseManager._Instance.StartCoroutineForPause (PauseManager._Instance.CoroutineWaitForSeccond (0.05f)));
+				yield return PauseManager._Instance.StartCoroutine (PauseManager._Instance.StartCoroutineForPause (PauseManager._Instance.CoroutineWaitForSecond (0.05f)));
 				yield return StartCoroutine(CommonCanvas._Instance.FlashOut (Color.white,0.01f));
 
 				//Particleを動かす

@@ -431,7 +431,7 @@ namespace MiniGame07
                             // Holds the black screen for 1.5 seconds; the wait pauses while the
                             // game is paused.
                             yield return PauseManager._Instance.StartCoroutine(PauseManager._Instance.
-                                StartCoroutineForPause(PauseManager._Instance.CoroutineWaitForSeccond(1.5f)));
+                                StartCoroutineForPause(PauseManager._Instance.CoroutineWaitForSecond(1.5f)));
 
 
                             StartCoroutine(
