@@ -63,7 +63,7 @@ namespace Common
       }
     }
 
-    public void SetingCountImage( UnityEngine.Sprite SetSprite_, float ParentLeftPosition_ )
+    public void SettingCountImage( UnityEngine.Sprite SetSprite_, float ParentLeftPosition_ )
     {
       _TextImage.sprite = SetSprite_;
       _TextImage.SetNativeSize();

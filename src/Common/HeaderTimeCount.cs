@@ -46,7 +46,7 @@ namespace Common
       }
     }
 
-    public void SetingCountImage( UnityEngine.Sprite SetSprite_, float ParentLeftPosition_ )
+    public void SettingCountImage( UnityEngine.Sprite SetSprite_, float ParentLeftPosition_ )
     {
       // The label image is optional; when it is missing, the digit parent is not moved either.
       if ( _TextImage != null )

@@ -123,7 +123,7 @@ namespace MiniGame02
                     _CommonSettingParameter._SubScore = false;
 
                     //残り時間に合わせた画像表示
-                    CommonCanvas._Instance.GetSubHeader_.getHeaderTimeCount.SetingCountImage(_TimeLimitScoreSprite, 105f);
+                    CommonCanvas._Instance.GetSubHeader_.getHeaderTimeCount.SettingCountImage(_TimeLimitScoreSprite, 105f);
                     break;
 
                 //移動回数制限らステージ
@@ -133,7 +133,7 @@ namespace MiniGame02
                     _CommonSettingParameter._SubScore = true;
 
                     //Moveフェイスに基づいた画像表示
-                    CommonCanvas._Instance.GetSubHeader_.getHeaderKnockoutCount.SetingCountImage(_MoveLimitScoreSprite, _MiniGameData._MoveLimitScorePositionX);
+                    CommonCanvas._Instance.GetSubHeader_.getHeaderKnockoutCount.SettingCountImage(_MoveLimitScoreSprite, _MiniGameData._MoveLimitScorePositionX);
                     break;
             }
             yield return base.SettingCommonCanvas();

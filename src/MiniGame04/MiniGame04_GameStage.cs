@@ -116,17 +116,17 @@ public class MiniGame04_GameStage : MainGameContents
     protected override IEnumerator SettingCommonCanvas()
     {
         // Timer画像
-        CommonCanvas._Instance.GetSubHeader_.getHeaderTimeCount.SetingCountImage( _TimeLimitImage, 105.0f );
+        CommonCanvas._Instance.GetSubHeader_.getHeaderTimeCount.SettingCountImage( _TimeLimitImage, 105.0f );
 
         // 敵倒した数
         switch( StageParam_._StageType )
         {
         // The image and offset differ per mode; other stage types set no knockout image.
         case StageParam.eSTAGE_TYPE.NORMAL:
-            CommonCanvas._Instance.GetSubHeader_.getHeaderKnockoutCount.SetingCountImage( _AfterEnemyImage, 90.0f );
+            CommonCanvas._Instance.GetSubHeader_.getHeaderKnockoutCount.SettingCountImage( _AfterEnemyImage, 90.0f );
             break;
         case StageParam.eSTAGE_TYPE.ENDRESS:
-            CommonCanvas._Instance.GetSubHeader_.getHeaderKnockoutCount.SetingCountImage( _KnockOutEnemyCountImage, 32.0f );
+            CommonCanvas._Instance.GetSubHeader_.getHeaderKnockoutCount.SettingCountImage( _KnockOutEnemyCountImage, 32.0f );
             break;
         }
 

@@ -77,7 +77,7 @@ namespace MiniGame10
 					// Endless mode shows the knockout counter with its own score sprite.
 					case StageParam.eSTAGE_TYPE.ENDRESS:
 						_CommonSettingParameter._SubScore = true;
-						Common.CommonCanvas._Instance.GetSubHeader_.getHeaderKnockoutCount.SetingCountImage(_EndressModeScoreText, _MiniGameData._KnockOutCountPositionX);
+						Common.CommonCanvas._Instance.GetSubHeader_.getHeaderKnockoutCount.SettingCountImage(_EndressModeScoreText, _MiniGameData._KnockOutCountPositionX);
 						break;
 					default:
 						break;
