@@ -126,7 +126,7 @@ namespace Common
                     {
                         Touch Touch_ = Input.GetTouch(i);
                         // TouchInfo follows TouchPhase's values.
-                        SetTouch(i, (TouchInfo)(int)Touch_.phase, new Vector3(Touch_.position.x, Touch_.position.y, 0.0f));
+                        SetTouch(i, (TouchInfo)Touch_.phase, new Vector3(Touch_.position.x, Touch_.position.y, 0.0f));
                     }
                     else
                     {
