@@ -232,15 +232,15 @@ namespace Common
 
                 Ray Ray = _2DCamera.ScreenPointToRay(TouchPos_);
 
-                // Every hit along the ray gets OnTouch, not just the nearest. This local array
-                // hides the Hit2D_ field, so the field is not touched by this method.
-                RaycastHit2D[] Hit2D_ = Physics2D.RaycastAll(Ray.origin, Ray.direction, 1000, _LayerMask2D);
-                if (Hit2D_ != null)
+                // Every hit along the ray gets OnTouch, not just the nearest. The hits are kept in
+                // a local array, so the Hit2D_ field is not touched by this method.
+                RaycastHit2D[] Hits2D_ = Physics2D.RaycastAll(Ray.origin, Ray.direction, 1000, _LayerMask2D);
+                if (Hits2D_ != null)
                 {
 
-                    for (int i = 0; i < Hit2D_.Length; i++)
+                    for (int i = 0; i < Hits2D_.Length; i++)
                     {
-                        HitRayBase RayBase_ = Hit2D_[i].collider.gameObject.GetComponent<HitRayBase>();
+                        HitRayBase RayBase_ = Hits2D_[i].collider.gameObject.GetComponent<HitRayBase>();
                         if (RayBase_ != null)
                         {
                             RayBase_.OnTouch(TouchPos_, TouchManager.Instance.getTouchInfo[0].TouchInfo_);
