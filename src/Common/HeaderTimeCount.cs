@@ -70,17 +70,17 @@ namespace Common
       System.Collections.Generic.List<int> TimeNumber_ = new System.Collections.Generic.List<int>() { 0, 0, 0, 0, 0, 0 };
       if ( Time_ > 0 )
       {
-        //hh
+        //mm
         Minutes_ = UnityEngine.Mathf.Floor( Time_ / 60 );
         // Clamped to 99 so the upper unit fits in two digits.
         Minutes_ = UnityEngine.Mathf.Clamp( Minutes_, 0, 99 );
-        //mm 10の位 1の位
+        //ss 10の位 1の位
         Seconds_ = UnityEngine.Mathf.Floor( Time_ - ( Minutes_ * 60 ) );
         // Clamped to 59 so the lower unit never shows more than one minute's worth.
         Seconds_ = UnityEngine.Mathf.Clamp( Seconds_, 0, 59 );
         TimeNumber_[ 2 ] = UnityEngine.Mathf.FloorToInt( Seconds_ % 10 );
         TimeNumber_[ 3 ] = UnityEngine.Mathf.FloorToInt( Seconds_ / 10 );
-        //hh 10の位 1の位
+        //mm 10の位 1の位
         TimeNumber_[ 4 ] = UnityEngine.Mathf.FloorToInt( Minutes_ % 10 );
         TimeNumber_[ 5 ] = UnityEngine.Mathf.FloorToInt( Minutes_ / 10 );
       }
