@@ -91,7 +91,7 @@ namespace MainTitle
 		/// <summary>
 		/// ステージボタンのオンオフ設定
 		/// </summary>
-		public void BouttonOnOff( bool isFlag )
+		public void ButtonOnOff( bool isFlag )
 		{
 				//ステージボタンの押下可否を切り替え
 				for( int i = 0 ; i < _StageButtonList.Count ; i++ )

@@ -69,7 +69,7 @@ using UnityEngine;
 						_StageSelectWindowList[i].StageLock();
 
 						//ステージボタンを押下不可に
-						_StageSelectWindowList[i].BouttonOnOff( false );
+						_StageSelectWindowList[i].ButtonOnOff( false );
 
 						// Data is null when coming from somewhere other than a finished game; then
 						// no unlock effect is shown.
@@ -125,7 +125,7 @@ using UnityEngine;
 					if( _StageSelectWindowList[i] != null )
 					{
 						//ステージボタンを押下可能に
-						_StageSelectWindowList[i].BouttonOnOff( true );
+						_StageSelectWindowList[i].ButtonOnOff( true );
 					}
 				}
 				
