@@ -248,10 +248,10 @@ namespace MainTitle
 		/// <summary>
 		/// スクロールの更新
 		/// </summary>
-		/// <param name="Posisiton"></param>
-		public void UpdateScroll( Vector3 Posisiton )
+		/// <param name="Position"></param>
+		public void UpdateScroll( Vector3 Position )
 		{
-			_RankingBaseParent.transform.localPosition	= Posisiton;
+			_RankingBaseParent.transform.localPosition	= Position;
 		}
 
 		/// <summary>
@@ -352,7 +352,7 @@ namespace MainTitle
 				// The ScrollRect is disabled during the tween so its own drag and inertia do not
 				// fight the iTween movement.
 				_ScrollRect.enabled				= false;
-				Vector3 TargetPosisiton			= Vector3.zero;
+				Vector3 TargetPosition			= Vector3.zero;
 
 				//実績ボタンのロック
 				AchieveAndRanking_.getAchieveTabButton.GetButton.interactable	= false;
@@ -360,13 +360,13 @@ namespace MainTitle
 				switch( Dir_ )
 				{
 					case CommonDefine.eDIR.LEFT:
-						TargetPosisiton		= new Vector3( -_ScrollRectTransform.sizeDelta.x , _RankingBaseParent.transform.localPosition.y , _RankingBaseParent.transform.localPosition.z );
+						TargetPosition		= new Vector3( -_ScrollRectTransform.sizeDelta.x , _RankingBaseParent.transform.localPosition.y , _RankingBaseParent.transform.localPosition.z );
 							break;
 					case CommonDefine.eDIR.CENTER:
-						TargetPosisiton		= new Vector3( 0 , _RankingBaseParent.transform.localPosition.y , _RankingBaseParent.transform.localPosition.z );
+						TargetPosition		= new Vector3( 0 , _RankingBaseParent.transform.localPosition.y , _RankingBaseParent.transform.localPosition.z );
 							break;
 					case CommonDefine.eDIR.RIGHT:
-						TargetPosisiton		= new Vector3( _ScrollRectTransform.sizeDelta.x , _RankingBaseParent.transform.localPosition.y , _RankingBaseParent.transform.localPosition.z );
+						TargetPosition		= new Vector3( _ScrollRectTransform.sizeDelta.x , _RankingBaseParent.transform.localPosition.y , _RankingBaseParent.transform.localPosition.z );
 							break;
 
 				}
@@ -374,7 +374,7 @@ namespace MainTitle
 				//ランキングベースを動かす処理ここから
 				Hashtable ChangeRankingHash_		= new Hashtable();
 				ChangeRankingHash_.Add( "from" , _RankingBaseParent.gameObject.transform.localPosition );
-				ChangeRankingHash_.Add( "to" , TargetPosisiton );
+				ChangeRankingHash_.Add( "to" , TargetPosition );
 				ChangeRankingHash_.Add( "time" , _ScrollSpeed );
 				ChangeRankingHash_.Add( "easetype" , "easeOutQuad" );
 				ChangeRankingHash_.Add( "onupdatetarget" , gameObject );
