@@ -285,13 +285,13 @@ namespace MainTitle
 
 				int ChangeRankingId_									= _RankingParentList[TargetNum].getRankingId_;
 
-				_RankingParentList[1].SetRankingBase( ChangeRankingId_ , _RankingMasterData._DataList[ChangeRankingId_] , _RankSpriteList , _RankingBaseSpriteList , AnimationPlayTime_ );
+				_RankingParentList[cLIST_CENTER_NUM].SetRankingBase( ChangeRankingId_ , _RankingMasterData._DataList[ChangeRankingId_] , _RankSpriteList , _RankingBaseSpriteList , AnimationPlayTime_ );
 
 				//それぞれの前後にあたるIDを計算しながらスクロールバーの付け替えを行う
 				//左画像の新規設定
 				int NewRankingId_				= 0;
 
-				NewRankingId_					= _RankingParentList[1].getRankingId_ - 1;
+				NewRankingId_					= _RankingParentList[cLIST_CENTER_NUM].getRankingId_ - 1;
 				// Neighbour IDs wrap round both ends of the ranking list.
 				if( NewRankingId_ < 0 )
 				{
@@ -301,7 +301,7 @@ namespace MainTitle
 				_RankingParentList[0].SetRankingBase( NewRankingId_ , _RankingMasterData._DataList[NewRankingId_] , _RankSpriteList , _RankingBaseSpriteList );
 
 				//右画像の新規設定
-				NewRankingId_					= _RankingParentList[1].getRankingId_ + 1;
+				NewRankingId_					= _RankingParentList[cLIST_CENTER_NUM].getRankingId_ + 1;
 				if( NewRankingId_ >= _RankingMasterData._DataList.Count )
 				{
 					NewRankingId_				= 0;
@@ -320,7 +320,7 @@ namespace MainTitle
 				}
 
 				//トグルを切り替える
-				CreateToggleList_[_RankingParentList[1].getRankingId_].isOn = true;
+				CreateToggleList_[_RankingParentList[cLIST_CENTER_NUM].getRankingId_].isOn = true;
 			}
 
 			//スクロールを可能状態に戻す
