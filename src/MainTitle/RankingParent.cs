@@ -49,7 +49,7 @@ namespace MainTitle
 			StageId_						= RankingParam_._StageId;
 			// Five rows per ranking, so each score list, the rank sprite lists and
 			// _RankingBaseList need at least five entries.
-			int RankingConst				= 5;
+			int RankingConst				= UserData.cSCORE_SAVE_COUNT;
 
 			for( int i = 0 ; i < RankingConst ; i++ )
 			{
