@@ -117,12 +117,12 @@ namespace MainTitle
 		/// <returns></returns>
 		public float GetNewRecordAnimatorPlayTime()
 		{
-			int Number				= GameManager._Instance.GetUserDataManager.IsUserData._NewRecordNumList[RankingId_];
+			int NewRecordNum				= GameManager._Instance.GetUserDataManager.IsUserData._NewRecordNumList[RankingId_];
 
 			// Returns -1 when there is no new record; RankingBase treats -1 as "play from start".
-			if( ( Number != -1 ) && ( _RankingBaseList.Count > Number ) )
+			if( ( NewRecordNum != -1 ) && ( _RankingBaseList.Count > NewRecordNum ) )
 			{
-				return _RankingBaseList[Number].getNewRecordAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime;
+				return _RankingBaseList[NewRecordNum].getNewRecordAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime;
 			}
 			return -1;
 		}
