@@ -62,11 +62,11 @@ namespace GarroRen
         /// </summary>
         public IEnumerator initialize()
         {
-            // The server list must be loaded before AllDataCheack can compare it with the local
+            // The server list must be loaded before AllDataCheck can compare it with the local
             // records.
             yield return _AssetBundleVersion.LoadAssetBundleData();
 
-            List<AssetBundleData> updateBundleList = _AssetBundleVersion.AllDataCheack();
+            List<AssetBundleData> updateBundleList = _AssetBundleVersion.AllDataCheck();
 
             yield return _AssetBundleLoader.InitLoadAll(updateBundleList);
 

@@ -64,7 +64,7 @@ namespace GarroRen
         /// <summary>
         /// 現在の抽出されたデータの中で未所持分・更新分をリストにして返す
         /// </summary>
-        public List<AssetBundleData> AllDataCheack()
+        public List<AssetBundleData> AllDataCheck()
         {
             List<AssetBundleData> assetBundleDataList = new List<AssetBundleData>();
             //==================================
