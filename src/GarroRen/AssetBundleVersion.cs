@@ -32,26 +32,26 @@ namespace GarroRen
                 www.Dispose();
                 yield break;
             }
-            string s = www.text;
+            string csvText = www.text;
             www.Dispose();
-            StringReader sr = new StringReader(s);
+            StringReader sr = new StringReader(csvText);
             bool firstFlg = true;
             while (sr.Peek() > -1)
             {
                 string line = sr.ReadLine();
-                string[] stringArray = line.Split(',');
+                string[] columns = line.Split(',');
                 //1行目は説明なので入れない
                 if (firstFlg == false)
                 {
                     Debug.Log("数値読み込み");
                     AssetBundleData abd = new AssetBundleData();
-                    Debug.Log(stringArray[0]);
-                    abd._ID = int.Parse(stringArray[0]);
-                    abd._Name = stringArray[1];
-                    abd._Version = int.Parse(stringArray[2]);
+                    Debug.Log(columns[0]);
+                    abd._ID = int.Parse(columns[0]);
+                    abd._Name = columns[1];
+                    abd._Version = int.Parse(columns[2]);
                     Debug.Log("バージョン" + abd._Version);
-                    abd._AndroidURL = stringArray[3];
-                    abd._iOSURL = stringArray[4];
+                    abd._AndroidURL = columns[3];
+                    abd._iOSURL = columns[4];
                     _ServerAssetBundleDataDic.Add(abd._ID, abd);
                 }
                 else
