@@ -150,8 +150,7 @@ namespace GarroRen
         public AssetBundleBase GetAssetBundleBase( AssetBundleManager.eAssetData adata)
         {
             AssetBundleBase TempAssetBundleBase = null;
-            List<AssetBundleBase> l = AssetBundleManager.Instance.GetAssetBundleStorage.GetAssetBundleBaseList;
-            foreach (AssetBundleBase abb in l)
+            foreach (AssetBundleBase abb in AssetBundleManager.Instance.GetAssetBundleStorage.GetAssetBundleBaseList)
             {
                 if (adata == abb.GetAssetDataId)
                 {
