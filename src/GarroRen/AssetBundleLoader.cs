@@ -331,7 +331,7 @@ namespace GarroRen
                 if (Instance_ == null)
                 {
                     // LoadAssetBundleクラスのオブジェクトを探す
-                    Instance_ = FindObjectOfType<AssetBundleLoader>() as AssetBundleLoader;
+                    Instance_ = FindObjectOfType<AssetBundleLoader>();
 
                     // オブジェクトがなければ
                     if (Instance_ == null)

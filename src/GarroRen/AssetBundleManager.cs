@@ -131,7 +131,7 @@ namespace GarroRen
                 if (Instance_ == null)
                 {
                     // AssetBundleManagerクラスのオブジェクトを探す
-                    Instance_ = FindObjectOfType<AssetBundleManager>() as AssetBundleManager;
+                    Instance_ = FindObjectOfType<AssetBundleManager>();
 
                     // オブジェクトがなければ
                     if (Instance_ == null)
