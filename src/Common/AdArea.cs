@@ -166,7 +166,7 @@ namespace Common
         {
             // Clears Unity's download cache as well as the asset bundle manager's local data.
             Caching.CleanCache();
-            GarroRen.AssetBundleManager.Instance.AssetBundleLocalAClear();
+            GarroRen.AssetBundleManager.Instance.AssetBundleLocalAllClear();
         }
     }
 }

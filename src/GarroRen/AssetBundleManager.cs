@@ -76,7 +76,7 @@ namespace GarroRen
         /// <summary>
         /// アセットバンドルローカルファイルの削除
         /// </summary>
-        public void AssetBundleLocalAClear()
+        public void AssetBundleLocalAllClear()
         {
             // The user data is reset only when the folder exists, so records stay if the folder is
             // missing.
