@@ -150,8 +150,7 @@ namespace GarroRen
         public AssetBundleBase GetAssetBundleBase( AssetBundleManager.eAssetData adata)
         {
             AssetBundleBase TempAssetBundleBase = null;
-            List<AssetBundleBase> l = AssetBundleManager.Instance.GetAssetBundleStorage.GetAssetBundleBaseList;
-            foreach (AssetBundleBase abb in l)
+            foreach (AssetBundleBase abb in AssetBundleManager.Instance.GetAssetBundleStorage.GetAssetBundleBaseList)
             {
                 if (adata == abb.GetAssetDataId)
                 {
@@ -332,7 +331,7 @@ namespace GarroRen
                 if (Instance_ == null)
                 {
                     // LoadAssetBundleクラスのオブジェクトを探す
-                    Instance_ = FindObjectOfType<AssetBundleLoader>() as AssetBundleLoader;
+                    Instance_ = FindObjectOfType<AssetBundleLoader>();
 
                     // オブジェクトがなければ
                     if (Instance_ == null)

@@ -62,11 +62,11 @@ namespace GarroRen
         /// </summary>
         public IEnumerator initialize()
         {
-            // The server list must be loaded before AllDataCheack can compare it with the local
+            // The server list must be loaded before AllDataCheck can compare it with the local
             // records.
             yield return _AssetBundleVersion.LoadAssetBundleData();
 
-            List<AssetBundleData> updateBundleList = _AssetBundleVersion.AllDataCheack();
+            List<AssetBundleData> updateBundleList = _AssetBundleVersion.AllDataCheck();
 
             yield return _AssetBundleLoader.InitLoadAll(updateBundleList);
 
@@ -76,7 +76,7 @@ namespace GarroRen
         /// <summary>
         /// アセットバンドルローカルファイルの削除
         /// </summary>
-        public void AssetBundleLocalAClear()
+        public void AssetBundleLocalAllClear()
         {
             // The user data is reset only when the folder exists, so records stay if the folder is
             // missing.
@@ -131,7 +131,7 @@ namespace GarroRen
                 if (Instance_ == null)
                 {
                     // AssetBundleManagerクラスのオブジェクトを探す
-                    Instance_ = FindObjectOfType<AssetBundleManager>() as AssetBundleManager;
+                    Instance_ = FindObjectOfType<AssetBundleManager>();
 
                     // オブジェクトがなければ
                     if (Instance_ == null)

@@ -248,10 +248,10 @@ namespace MainTitle
 		/// <summary>
 		/// スクロールの更新
 		/// </summary>
-		/// <param name="Posisiton"></param>
-		public void UpdateScroll( Vector3 Posisiton )
+		/// <param name="Position"></param>
+		public void UpdateScroll( Vector3 Position )
 		{
-			_RankingBaseParent.transform.localPosition	= Posisiton;
+			_RankingBaseParent.transform.localPosition	= Position;
 		}
 
 		/// <summary>
@@ -285,13 +285,13 @@ namespace MainTitle
 
 				int ChangeRankingId_									= _RankingParentList[TargetNum].getRankingId_;
 
-				_RankingParentList[1].SetRankingBase( ChangeRankingId_ , _RankingMasterData._DataList[ChangeRankingId_] , _RankSpriteList , _RankingBaseSpriteList , AnimationPlayTime_ );
+				_RankingParentList[cLIST_CENTER_NUM].SetRankingBase( ChangeRankingId_ , _RankingMasterData._DataList[ChangeRankingId_] , _RankSpriteList , _RankingBaseSpriteList , AnimationPlayTime_ );
 
 				//それぞれの前後にあたるIDを計算しながらスクロールバーの付け替えを行う
 				//左画像の新規設定
 				int NewRankingId_				= 0;
 
-				NewRankingId_					= _RankingParentList[1].getRankingId_ - 1;
+				NewRankingId_					= _RankingParentList[cLIST_CENTER_NUM].getRankingId_ - 1;
 				// Neighbour IDs wrap round both ends of the ranking list.
 				if( NewRankingId_ < 0 )
 				{
@@ -301,7 +301,7 @@ namespace MainTitle
 				_RankingParentList[0].SetRankingBase( NewRankingId_ , _RankingMasterData._DataList[NewRankingId_] , _RankSpriteList , _RankingBaseSpriteList );
 
 				//右画像の新規設定
-				NewRankingId_					= _RankingParentList[1].getRankingId_ + 1;
+				NewRankingId_					= _RankingParentList[cLIST_CENTER_NUM].getRankingId_ + 1;
 				if( NewRankingId_ >= _RankingMasterData._DataList.Count )
 				{
 					NewRankingId_				= 0;
@@ -320,7 +320,7 @@ namespace MainTitle
 				}
 
 				//トグルを切り替える
-				CreateToggleList_[_RankingParentList[1].getRankingId_].isOn = true;
+				CreateToggleList_[_RankingParentList[cLIST_CENTER_NUM].getRankingId_].isOn = true;
 			}
 
 			//スクロールを可能状態に戻す
@@ -352,7 +352,7 @@ namespace MainTitle
 				// The ScrollRect is disabled during the tween so its own drag and inertia do not
 				// fight the iTween movement.
 				_ScrollRect.enabled				= false;
-				Vector3 TargetPosisiton			= Vector3.zero;
+				Vector3 TargetPosition			= Vector3.zero;
 
 				//実績ボタンのロック
 				AchieveAndRanking_.getAchieveTabButton.GetButton.interactable	= false;
@@ -360,13 +360,13 @@ namespace MainTitle
 				switch( Dir_ )
 				{
 					case CommonDefine.eDIR.LEFT:
-						TargetPosisiton		= new Vector3( -_ScrollRectTransform.sizeDelta.x , _RankingBaseParent.transform.localPosition.y , _RankingBaseParent.transform.localPosition.z );
+						TargetPosition		= new Vector3( -_ScrollRectTransform.sizeDelta.x , _RankingBaseParent.transform.localPosition.y , _RankingBaseParent.transform.localPosition.z );
 							break;
 					case CommonDefine.eDIR.CENTER:
-						TargetPosisiton		= new Vector3( 0 , _RankingBaseParent.transform.localPosition.y , _RankingBaseParent.transform.localPosition.z );
+						TargetPosition		= new Vector3( 0 , _RankingBaseParent.transform.localPosition.y , _RankingBaseParent.transform.localPosition.z );
 							break;
 					case CommonDefine.eDIR.RIGHT:
-						TargetPosisiton		= new Vector3( _ScrollRectTransform.sizeDelta.x , _RankingBaseParent.transform.localPosition.y , _RankingBaseParent.transform.localPosition.z );
+						TargetPosition		= new Vector3( _ScrollRectTransform.sizeDelta.x , _RankingBaseParent.transform.localPosition.y , _RankingBaseParent.transform.localPosition.z );
 							break;
 
 				}
@@ -374,7 +374,7 @@ namespace MainTitle
 				//ランキングベースを動かす処理ここから
 				Hashtable ChangeRankingHash_		= new Hashtable();
 				ChangeRankingHash_.Add( "from" , _RankingBaseParent.gameObject.transform.localPosition );
-				ChangeRankingHash_.Add( "to" , TargetPosisiton );
+				ChangeRankingHash_.Add( "to" , TargetPosition );
 				ChangeRankingHash_.Add( "time" , _ScrollSpeed );
 				ChangeRankingHash_.Add( "easetype" , "easeOutQuad" );
 				ChangeRankingHash_.Add( "onupdatetarget" , gameObject );
