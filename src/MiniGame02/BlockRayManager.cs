@@ -19,7 +19,7 @@ namespace MiniGame02
         /// Made with `new`, it has no engine object and compares equal to null, so the first
         /// SelectRayHitObject selects; BlockSelectInfoUnInitialize sets it back to null.
         /// </summary>
-        private BlockParent     SelectBlockParrent  = new BlockParent();
+        private BlockParent     SelectBlockParent  = new BlockParent();
         
         private Coroutine TouchCheckCoroutine_;
 
@@ -28,13 +28,13 @@ namespace MiniGame02
         {
             // Only one selection at a time; touches on other cells are ignored until the touch
             // ends.
-            if(SelectBlockParrent == null)
+            if(SelectBlockParent == null)
             {
                 if (HitBlockParent_.getChildBlockType_ != BlockBase.eBLOCK_TYPE.NONE)
                 {
-                    SelectBlockParrent = HitBlockParent_;
+                    SelectBlockParent = HitBlockParent_;
 
-                    SelectRayHitPosition_ = SelectBlockParrent.gameObject.transform.position;
+                    SelectRayHitPosition_ = SelectBlockParent.gameObject.transform.position;
 
                     //このブロックをClickしている間
                     TouchCheckCoroutine_ = StartCoroutine(CheckTouchEnd());
@@ -45,11 +45,11 @@ namespace MiniGame02
         public void RayHitMove(BlockParent HitBlockParent_)
         {
             //すでにブロックを選択している場合
-            if (SelectBlockParrent != null)
+            if (SelectBlockParent != null)
             {
                 //ゴールの場合は動けない
                 if(HitBlockParent_.getGoalFlag
-                    && SelectBlockParrent.getChildBlockType_ != BlockBase.eBLOCK_TYPE.PLAYR)
+                    && SelectBlockParent.getChildBlockType_ != BlockBase.eBLOCK_TYPE.PLAYR)
                 {
                     return;
                 }
@@ -57,17 +57,17 @@ namespace MiniGame02
                 //どのブロックも置いていない場合
                 if (HitBlockParent_.getChildBlockType_ == BlockBase.eBLOCK_TYPE.NONE)
                 {
-                    BlockBase MoveBlock = SelectBlockParrent.getChildBlock_;
+                    BlockBase MoveBlock = SelectBlockParent.getChildBlock_;
                     // Saved before the move so the selection can follow the same part of the block
                     // to its new cell.
-                    int MovePositionListId = MoveBlock.GetPositionListId(SelectBlockParrent.isParentId_);
+                    int MovePositionListId = MoveBlock.GetPositionListId(SelectBlockParent.isParentId_);
 
                     //移動する向きと移動できるか
                     BlockManager.eMOVE_DIR MoveDir = HitOutDir(HitBlockParent_.transform.position);
-                    if (_BlockManager.MoveBlock(SelectBlockParrent.getChildBlock_.getCreateBlockId_, MoveDir))
+                    if (_BlockManager.MoveBlock(SelectBlockParent.getChildBlock_.getCreateBlockId_, MoveDir))
                     {
-                        SelectBlockParrent = _BlockManager.getAllBlockArrangement_ [MoveBlock.isPositionIdList_[MovePositionListId]] ;
-                        SelectRayHitPosition_ = SelectBlockParrent.gameObject.transform.position;
+                        SelectBlockParent = _BlockManager.getAllBlockArrangement_ [MoveBlock.isPositionIdList_[MovePositionListId]] ;
+                        SelectRayHitPosition_ = SelectBlockParent.gameObject.transform.position;
                     }
                 }
                 //ブロックがある場合
@@ -75,11 +75,11 @@ namespace MiniGame02
                 {
                     // Moving onto another cell of the same block moves the anchor there, so the
                     // next direction is measured from that cell.
-                    if (SelectBlockParrent.isParentId_ != HitBlockParent_.isParentId_
-                        && SelectBlockParrent.getChildBlock_.getCreateBlockId_ == HitBlockParent_.getChildBlock_.getCreateBlockId_)
+                    if (SelectBlockParent.isParentId_ != HitBlockParent_.isParentId_
+                        && SelectBlockParent.getChildBlock_.getCreateBlockId_ == HitBlockParent_.getChildBlock_.getCreateBlockId_)
                     {
-                        SelectBlockParrent = HitBlockParent_;
-                        SelectRayHitPosition_ = SelectBlockParrent.gameObject.transform.position;
+                        SelectBlockParent = HitBlockParent_;
+                        SelectRayHitPosition_ = SelectBlockParent.gameObject.transform.position;
                     }
 
                 }
@@ -105,7 +105,7 @@ namespace MiniGame02
         public void BlockSelectInfoUnInitialize()
         {
             SelectRayHitPosition_ = Vector3.zero;
-            SelectBlockParrent = null;
+            SelectBlockParent = null;
         }
 
         //移動する向きを決める
