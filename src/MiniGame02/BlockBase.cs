@@ -103,7 +103,7 @@ namespace MiniGame02
 
 			// Converts the viewport position into canvas units centred on the origin. For example,
 			// on an 800-wide canvas a viewport x of 0.75 becomes 200.
-			Vector3 viewSize = new Vector3(
+			Vector3 canvasPos = new Vector3(
 				(viewPos.x * CanvasRect.sizeDelta.x - (CanvasRect.sizeDelta.x * 0.5f)), 
 				(viewPos.y * CanvasRect.sizeDelta.y - (CanvasRect.sizeDelta.y * 0.5f)), 
 				viewPos.z
@@ -112,16 +112,16 @@ namespace MiniGame02
             switch (MoveDir_)
             {
                 case BlockManager.eMOVE_DIR.UP:
-                    viewSize += Vector3.up * StageCreateManager_.getBlockSize_.y;
+                    canvasPos += Vector3.up * StageCreateManager_.getBlockSize_.y;
                     break;
                 case BlockManager.eMOVE_DIR.DOWN:
-                    viewSize += Vector3.down * StageCreateManager_.getBlockSize_.y;
+                    canvasPos += Vector3.down * StageCreateManager_.getBlockSize_.y;
                     break;
                 case BlockManager.eMOVE_DIR.LEFT:
-                    viewSize += Vector3.left * StageCreateManager_.getBlockSize_.x;
+                    canvasPos += Vector3.left * StageCreateManager_.getBlockSize_.x;
                     break;
                 case BlockManager.eMOVE_DIR.RIGHT:
-                    viewSize += Vector3.right * StageCreateManager_.getBlockSize_.x;
+                    canvasPos += Vector3.right * StageCreateManager_.getBlockSize_.x;
                     break;
                 default:
                     break;
@@ -130,8 +130,8 @@ namespace MiniGame02
             // Reverses the conversion: 200 plus one 100-wide block is 300, and (300 + 400) / 800
             // gives a viewport x of 0.875.
             viewPos = new Vector3(
-                (viewSize.x + (CanvasRect.sizeDelta.x * 0.5f)) / CanvasRect.sizeDelta.x,
-                (viewSize.y + (CanvasRect.sizeDelta.y * 0.5f)) / CanvasRect.sizeDelta.y,
+                (canvasPos.x + (CanvasRect.sizeDelta.x * 0.5f)) / CanvasRect.sizeDelta.x,
+                (canvasPos.y + (CanvasRect.sizeDelta.y * 0.5f)) / CanvasRect.sizeDelta.y,
                 viewPos.z);
 
             StartCoroutine(MoveBlockCoroutine(Camera.main.ViewportToWorldPoint(viewPos)));
