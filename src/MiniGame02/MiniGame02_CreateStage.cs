@@ -167,10 +167,10 @@ namespace MiniGame02 {
                 case BlockBase.eBLOCK_TYPE.HEIGHT:
 
                     //下に移動
-                    int CheckAroundBlockPosition = _BlockManager.GetNextMovePoint(SetPositionId_, BlockManager.eMOVE_DIR.DOWN);
+                    int HeightBelowPosition = _BlockManager.GetNextMovePoint(SetPositionId_, BlockManager.eMOVE_DIR.DOWN);
 
                     //移動場所がそもそもステージ外であれば中止
-                    if (CheckAroundBlockPosition == -1)
+                    if (HeightBelowPosition == -1)
                     {
                         // If the cell below lies outside the stage (-1), no cell is marked and the
                         // block gets no Init.
@@ -181,11 +181,11 @@ namespace MiniGame02 {
                                                                                                                                                              SetBlockBase_,
                                                                                                                                                              false);
 
-                    _BlockManager.getAllBlockArrangement_[CheckAroundBlockPosition].SetChildBlockInfo(SetBlockType_,
+                    _BlockManager.getAllBlockArrangement_[HeightBelowPosition].SetChildBlockInfo(SetBlockType_,
                                                                                                                                                                     SetBlockBase_,
                                                                                                                                                                     false);
                     //移動不可能情報を格納
-                    NextBlockRange_.Add(CheckAroundBlockPosition);
+                    NextBlockRange_.Add(HeightBelowPosition);
 
                     break;
 
@@ -193,10 +193,10 @@ namespace MiniGame02 {
                 case BlockBase.eBLOCK_TYPE.WIDTH:
 
                     //横に移動
-                    int CheckAroundBlockPosition2 = _BlockManager.GetNextMovePoint(SetPositionId_, BlockManager.eMOVE_DIR.RIGHT);
+                    int WidthRightPosition = _BlockManager.GetNextMovePoint(SetPositionId_, BlockManager.eMOVE_DIR.RIGHT);
 
                     //移動場所がそもそもステージ外であれば中止
-                    if (CheckAroundBlockPosition2 == -1)
+                    if (WidthRightPosition == -1)
                     {
                         // If the cell to the right lies outside the stage (-1), no cell is marked
                         // and the block gets no Init.
@@ -207,11 +207,11 @@ namespace MiniGame02 {
                                                                                                                                        SetBlockBase_,
                                                                                                                                         false);
 
-                    _BlockManager.getAllBlockArrangement_[CheckAroundBlockPosition2].SetChildBlockInfo(SetBlockType_,
+                    _BlockManager.getAllBlockArrangement_[WidthRightPosition].SetChildBlockInfo(SetBlockType_,
                                                                                                                                        SetBlockBase_,
                                                                                                                                         false);
                     //移動不可能情報を格納
-                    NextBlockRange_.Add(CheckAroundBlockPosition2);
+                    NextBlockRange_.Add(WidthRightPosition);
 
                     break;
 
@@ -220,16 +220,16 @@ namespace MiniGame02 {
                 case BlockBase.eBLOCK_TYPE.FOUR:
 
                     //下に移動
-                    int CheckAroundBlockPosition3_1 = _BlockManager.GetNextMovePoint(SetPositionId_, BlockManager.eMOVE_DIR.DOWN);
+                    int FourBelowPosition = _BlockManager.GetNextMovePoint(SetPositionId_, BlockManager.eMOVE_DIR.DOWN);
                     //横に移動
-                    int CheckAroundBlockPosition3_2 = _BlockManager.GetNextMovePoint(SetPositionId_, BlockManager.eMOVE_DIR.RIGHT);
+                    int FourRightPosition = _BlockManager.GetNextMovePoint(SetPositionId_, BlockManager.eMOVE_DIR.RIGHT);
                     //さらに右下に移動
-                    int CheckAroundBlockPosition3_3 = _BlockManager.GetNextMovePoint(CheckAroundBlockPosition3_1, BlockManager.eMOVE_DIR.RIGHT);
+                    int FourBelowRightPosition = _BlockManager.GetNextMovePoint(FourBelowPosition, BlockManager.eMOVE_DIR.RIGHT);
 
                     //移動場所がそもそもステージ外であれば中止
-                    if (CheckAroundBlockPosition3_2 == -1
-                        || CheckAroundBlockPosition3_1 == -1
-                        || CheckAroundBlockPosition3_3 == -1)
+                    if (FourRightPosition == -1
+                        || FourBelowPosition == -1
+                        || FourBelowRightPosition == -1)
                     {
                         // All three neighbours are looked up before any cell is marked, so a block
                         // that would hang off the edge claims none of them. The bottom-right cell
@@ -242,21 +242,21 @@ namespace MiniGame02 {
                     _BlockManager.getAllBlockArrangement_[SetPositionId_].SetChildBlockInfo(SetBlockType_,
                                                                                                                                                              SetBlockBase_,
                                                                                                                                                              false);
-                    _BlockManager.getAllBlockArrangement_[CheckAroundBlockPosition3_1].SetChildBlockInfo(SetBlockType_,
+                    _BlockManager.getAllBlockArrangement_[FourBelowPosition].SetChildBlockInfo(SetBlockType_,
                                                                                                                                                                                  SetBlockBase_,
                                                                                                                                                                                 false);
-                    _BlockManager.getAllBlockArrangement_[CheckAroundBlockPosition3_2].SetChildBlockInfo(SetBlockType_,
+                    _BlockManager.getAllBlockArrangement_[FourRightPosition].SetChildBlockInfo(SetBlockType_,
                                                                                                                                                                                  SetBlockBase_,
                                                                                                                                                                                 false);
-                    _BlockManager.getAllBlockArrangement_[CheckAroundBlockPosition3_3].SetChildBlockInfo(SetBlockType_,
+                    _BlockManager.getAllBlockArrangement_[FourBelowRightPosition].SetChildBlockInfo(SetBlockType_,
                                                                                                                                                                                  SetBlockBase_,
                                                                                                                                                                                  false);
 
 
                     //ほかの4マスに移動できない情報を格納
-                    NextBlockRange_.Add(CheckAroundBlockPosition3_1);
-                    NextBlockRange_.Add(CheckAroundBlockPosition3_2);
-                    NextBlockRange_.Add(CheckAroundBlockPosition3_3);
+                    NextBlockRange_.Add(FourBelowPosition);
+                    NextBlockRange_.Add(FourRightPosition);
+                    NextBlockRange_.Add(FourBelowRightPosition);
 
                     break;
             }
