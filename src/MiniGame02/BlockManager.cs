@@ -111,9 +111,7 @@ namespace MiniGame02
 
             // PositionNum must be a valid cell index. The block is parented to that cell and keeps
             // its local layout.
-            var Block =Instantiate(BlockBaseDictionary_[BlockType_], AllBlockArrangement_[PositionNum].gameObject.transform, false);
-
-            return Block;
+            return Instantiate(BlockBaseDictionary_[BlockType_], AllBlockArrangement_[PositionNum].gameObject.transform, false);
         }
 
         /// <summary>
