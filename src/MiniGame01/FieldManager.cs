@@ -83,12 +83,12 @@ namespace MiniGame01
         [SerializeField]
         private Minigame01_GameStage _GameStage;
 
-        private List<LaneControl> _filedObjList = new List<LaneControl>();
-        private List<GameObject> _filedHouseObjList = new List<GameObject>();
+        private List<LaneControl> _fieldObjList = new List<LaneControl>();
+        private List<GameObject> _fieldHouseObjList = new List<GameObject>();
 
         public List<LaneControl> GetLaneList
         {
-            get { return _filedObjList; }
+            get { return _fieldObjList; }
         }
 
         private List<LaneControl.LaneInfo> LaneInfoList_ = new List<LaneControl.LaneInfo>();
@@ -131,9 +131,9 @@ namespace MiniGame01
         {
             // Places the new lane one FieldDistance_Load further along -z than the current last
             // lane, so the list must not be empty and must stay ordered from front to back.
-            Vector3 create_pos = new Vector3(transform.position.x, transform.position.y, _filedObjList[_filedObjList.Count - 1].transform.position.z - _MinigameData.FieldDistance_Load);
+            Vector3 create_pos = new Vector3(transform.position.x, transform.position.y, _fieldObjList[_fieldObjList.Count - 1].transform.position.z - _MinigameData.FieldDistance_Load);
             LaneControl create_obj = Instantiate(_LaneControlPrefab, create_pos, Quaternion.identity);
-            _filedObjList.Add(create_obj);
+            _fieldObjList.Add(create_obj);
 
             LaneControl laneControl = create_obj.GetComponent<LaneControl>();
             laneControl._FieldManager = this;
@@ -160,9 +160,9 @@ namespace MiniGame01
         {
             // Same rule as CreateField, for houses: one FieldDistance_House behind the last house,
             // which must exist.
-            Vector3 create_pos = new Vector3(transform.position.x, transform.position.y, _filedHouseObjList[_filedHouseObjList.Count - 1].transform.position.z - _MinigameData.FieldDistance_House);
+            Vector3 create_pos = new Vector3(transform.position.x, transform.position.y, _fieldHouseObjList[_fieldHouseObjList.Count - 1].transform.position.z - _MinigameData.FieldDistance_House);
             GameObject create_obj = Instantiate(_HousePrefab, create_pos, Quaternion.identity);
-            _filedHouseObjList.Add(create_obj);
+            _fieldHouseObjList.Add(create_obj);
 
             create_obj.transform.parent = transform;
         }
@@ -651,10 +651,10 @@ namespace MiniGame01
                 Vector3 _HouseCreatePos = new Vector3(transform.position.x, transform.position.y, transform.position.z + (-_MinigameData.FieldDistance_House * i));
 
                 LaneControl create_Lane_obj = Instantiate(_LaneControlPrefab, _laneCreatePos, Quaternion.identity);
-                _filedHouseObjList.Add(Instantiate(_HousePrefab, _HouseCreatePos, Quaternion.identity, transform));
+                _fieldHouseObjList.Add(Instantiate(_HousePrefab, _HouseCreatePos, Quaternion.identity, transform));
 
                 create_Lane_obj._FieldManager = this;
-                _filedObjList.Add(create_Lane_obj);
+                _fieldObjList.Add(create_Lane_obj);
                 create_Lane_obj.CreateForStageData(LaneControl.BridgeType.BRDTYPE_NONE, LaneInfoList_.Count, StageGoalPosition_, i, LaneControl.eLANE_POS.LANEPOS_NONE, LaneControl.eITEM_TYPE.NONE, _GameStage.getStageLevelData_);
 
                 create_Lane_obj.transform.parent = transform;
@@ -674,24 +674,24 @@ namespace MiniGame01
                 // right side game over, and a right goal makes the left side game over.
                 if (StageGoalPosition_ == LaneControl.eLANE_POS.LANEPOS_C && LaneInfoList_.Count <= i)
                 {
-                    _filedHouseObjList.Add(Instantiate(_HousePrefabLeftRightGameOver, _HouseCreatePos, Quaternion.identity, transform));
+                    _fieldHouseObjList.Add(Instantiate(_HousePrefabLeftRightGameOver, _HouseCreatePos, Quaternion.identity, transform));
                 }
                 else if (StageGoalPosition_ == LaneControl.eLANE_POS.LANEPOS_L && LaneInfoList_.Count <= i)
                 {
-                    _filedHouseObjList.Add(Instantiate(_HousePrefabRightGameOver, _HouseCreatePos, Quaternion.identity, transform));
+                    _fieldHouseObjList.Add(Instantiate(_HousePrefabRightGameOver, _HouseCreatePos, Quaternion.identity, transform));
                 }
                 else if (StageGoalPosition_ == LaneControl.eLANE_POS.LANEPOS_R && LaneInfoList_.Count <= i)
                 {
-                    _filedHouseObjList.Add(Instantiate(_HousePrefabLeftGameOver, _HouseCreatePos, Quaternion.identity, transform));
+                    _fieldHouseObjList.Add(Instantiate(_HousePrefabLeftGameOver, _HouseCreatePos, Quaternion.identity, transform));
                 }
                 else
                 {
-                    _filedHouseObjList.Add(Instantiate(_HousePrefab, _HouseCreatePos, Quaternion.identity, transform));
+                    _fieldHouseObjList.Add(Instantiate(_HousePrefab, _HouseCreatePos, Quaternion.identity, transform));
                 }
 
                 
                 create_Lane_obj._FieldManager = this;
-                _filedObjList.Add(create_Lane_obj);
+                _fieldObjList.Add(create_Lane_obj);
 
                 if (LaneInfoList_.Count <= i)
                 {
@@ -716,10 +716,10 @@ namespace MiniGame01
                 Vector3 _laneCreatePos = new Vector3(transform.position.x, transform.position.y, transform.position.z + (-_MinigameData.FieldDistance_Load * i));
                 Vector3 _HouseCreatePos = new Vector3(transform.position.x, transform.position.y, transform.position.z + (-_MinigameData.FieldDistance_House * i));
                 LaneControl create_Lane_obj = Instantiate(_LaneControlPrefab, _laneCreatePos, Quaternion.identity);
-                _filedHouseObjList.Add(Instantiate(_HousePrefab, _HouseCreatePos, Quaternion.identity, transform));
+                _fieldHouseObjList.Add(Instantiate(_HousePrefab, _HouseCreatePos, Quaternion.identity, transform));
 
                 create_Lane_obj._FieldManager = this;
-                _filedObjList.Add(create_Lane_obj);
+                _fieldObjList.Add(create_Lane_obj);
                 create_Lane_obj.CreateForStageData(LaneControl.BridgeType.BRDTYPE_NONE, LaneInfoList_.Count, StageGoalPosition_, i, LaneControl.eLANE_POS.LANEPOS_NONE, LaneControl.eITEM_TYPE.NONE, _GameStage.getStageLevelData_);
 
                 create_Lane_obj.transform.parent = transform;
@@ -739,10 +739,10 @@ namespace MiniGame01
                 Vector3 _laneCreatePos = new Vector3(transform.position.x, transform.position.y, transform.position.z + (-_MinigameData.FieldDistance_Load * (_MinigameData.FirstFieldNothingLane + i)));
                 Vector3 _HouseCreatePos = new Vector3(transform.position.x, transform.position.y, transform.position.z + (-_MinigameData.FieldDistance_House * (_MinigameData.FirstFieldNothingLane + i)));
                 LaneControl create_Lane_obj = Instantiate(_LaneControlPrefab, _laneCreatePos, Quaternion.identity);
-                _filedHouseObjList.Add(Instantiate(_HousePrefab, _HouseCreatePos, Quaternion.identity, transform));
+                _fieldHouseObjList.Add(Instantiate(_HousePrefab, _HouseCreatePos, Quaternion.identity, transform));
 
                 create_Lane_obj._FieldManager = this;
-                _filedObjList.Add(create_Lane_obj);
+                _fieldObjList.Add(create_Lane_obj);
 
                 create_Lane_obj.CreateForStageData(DeleteLaneInfoList[i]._BridgeType, DeleteLaneInfoList.Count, StageGoalPosition_, i, DeleteLaneInfoList[i]._ItemPos, DeleteLaneInfoList[i].SetItemType_, _GameStage.getStageLevelData_);
                 create_Lane_obj.transform.parent = transform;
@@ -785,13 +785,13 @@ namespace MiniGame01
             //フィールド生成用に間引いた用回数カウント
             int _fieldListCount = 0;
 
-            for (int i = 0; i < _filedObjList.Count; i++)
+            for (int i = 0; i < _fieldObjList.Count; i++)
             {
-                _filedObjList[i].transform.position = new Vector3(_filedObjList[i].transform.position.x, _filedObjList[i].transform.position.y, _filedObjList[i].transform.position.z + _GameStage.getStageLevelData_.MoveSpeed_ * _MinigameData.PlayerMoveSpeed * Time.deltaTime);
+                _fieldObjList[i].transform.position = new Vector3(_fieldObjList[i].transform.position.x, _fieldObjList[i].transform.position.y, _fieldObjList[i].transform.position.z + _GameStage.getStageLevelData_.MoveSpeed_ * _MinigameData.PlayerMoveSpeed * Time.deltaTime);
 
                 //フィールド生成用に間引いたリストだとイレギュラー発生するのでここで対応する
-                if (_filedHouseObjList.Count > i) {
-                    _filedHouseObjList[i].transform.position = new Vector3(_filedHouseObjList[i].transform.position.x, _filedHouseObjList[i].transform.position.y, _filedHouseObjList[i].transform.position.z + _GameStage.getStageLevelData_.MoveSpeed_ * _MinigameData.PlayerMoveSpeed * Time.deltaTime);
+                if (_fieldHouseObjList.Count > i) {
+                    _fieldHouseObjList[i].transform.position = new Vector3(_fieldHouseObjList[i].transform.position.x, _fieldHouseObjList[i].transform.position.y, _fieldHouseObjList[i].transform.position.z + _GameStage.getStageLevelData_.MoveSpeed_ * _MinigameData.PlayerMoveSpeed * Time.deltaTime);
                 }
 
                 _fieldListCount++;
@@ -799,20 +799,20 @@ namespace MiniGame01
 
             // Moves any houses beyond the lane count, so every house moves by the same amount each
             // step.
-            for (int i = 0; i < _filedHouseObjList.Count - _fieldListCount; i++)
+            for (int i = 0; i < _fieldHouseObjList.Count - _fieldListCount; i++)
             {
-                _filedHouseObjList[_fieldListCount + i].transform.position = new Vector3(_filedHouseObjList[_fieldListCount + i].transform.position.x, _filedHouseObjList[_fieldListCount + i].transform.position.y, _filedHouseObjList[_fieldListCount + i].transform.position.z + _GameStage.getStageLevelData_.MoveSpeed_ * _MinigameData.PlayerMoveSpeed * Time.deltaTime);
+                _fieldHouseObjList[_fieldListCount + i].transform.position = new Vector3(_fieldHouseObjList[_fieldListCount + i].transform.position.x, _fieldHouseObjList[_fieldListCount + i].transform.position.y, _fieldHouseObjList[_fieldListCount + i].transform.position.z + _GameStage.getStageLevelData_.MoveSpeed_ * _MinigameData.PlayerMoveSpeed * Time.deltaTime);
             }
             
 
             // Removes at most one lane per step, and only from the front. Lists with no lanes
             // would throw here.
-            if(_filedObjList[0].transform.position.z >= _MinigameData.FieldDistance_Load + _MinigameData.FieldOutPos)
+            if(_fieldObjList[0].transform.position.z >= _MinigameData.FieldDistance_Load + _MinigameData.FieldOutPos)
             {
                 // DestroyLane runs as a coroutine on the PauseManager instance rather than on this
                 // component.
-                PauseManager._Instance.StartCoroutine(_filedObjList[0].DestroyLane());
-                _filedObjList.RemoveAt(0);
+                PauseManager._Instance.StartCoroutine(_fieldObjList[0].DestroyLane());
+                _fieldObjList.RemoveAt(0);
 
                 if (_GameStage.getStageParam_._StageType == StageParam.eSTAGE_TYPE.ENDRESS)
                 {
@@ -823,10 +823,10 @@ namespace MiniGame01
             }
 
             // Houses are recycled on their own threshold, independently of lanes.
-            if (_filedHouseObjList[0].transform.position.z >= _MinigameData.FieldDistance_House + _MinigameData.FieldOutPos)
+            if (_fieldHouseObjList[0].transform.position.z >= _MinigameData.FieldDistance_House + _MinigameData.FieldOutPos)
             {
-                Destroy(_filedHouseObjList[0].gameObject);
-                _filedHouseObjList.RemoveAt(0);
+                Destroy(_fieldHouseObjList[0].gameObject);
+                _fieldHouseObjList.RemoveAt(0);
 
                 if (_GameStage.getStageParam_._StageType == StageParam.eSTAGE_TYPE.ENDRESS)
                 {
