@@ -183,7 +183,7 @@ namespace MiniGame01
             var obstacleNum = Mathf.RoundToInt(allNum * (_GameStage.getStageLevelData_.ObstacleParcent_ / 100f));
 
             var LanePosList = new List<LaneControl.eLANE_POS>();
-            var ItemPosList = new Dictionary<int, LaneControl.BridgeType>();
+            var edgeBridgeList = new Dictionary<int, LaneControl.BridgeType>();
             var startPos = (LaneControl.eLANE_POS)Random.Range((int)LaneControl.eLANE_POS.LANEPOS_L, (int)LaneControl.eLANE_POS.LANEPOS_R + 1);
             var goalRemoveLanePos = new Dictionary<int, List<LaneControl.eLANE_POS>>();
             var bridgeList = new Dictionary<int, LaneControl.BridgeType>(allNum - 2);
@@ -311,51 +311,51 @@ namespace MiniGame01
                     (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_R && bridgeList[i] == 0)) {
                     //両端レーンのゴールへ向かうルーチが壊してあったらその方向からやってくるルートは壊さない
                     if (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_L)
-                        ItemPosList.Add(i, LaneControl.BridgeType.BRDTYPE_R);
+                        edgeBridgeList.Add(i, LaneControl.BridgeType.BRDTYPE_R);
 
                     if (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_R)
-                        ItemPosList.Add(i, LaneControl.BridgeType.BRDTYPE_L);
+                        edgeBridgeList.Add(i, LaneControl.BridgeType.BRDTYPE_L);
                 }
             }
 
             //半端に余っている橋の数だけ回る
             //ゴールからの橋の始まるポジションに被らないようにする
             //被ると亀裂が入る現象
-            var resultXX = new List<int>(ItemPosList.Keys);
+            var laneKeys = new List<int>(edgeBridgeList.Keys);
             // This is the number of inner lanes used by neither the route nor the still-pending
             // random bridges. Because bridgeNum was decremented above, the count depends on how
             // many route bridges were changed.
             var notBridgeResidueNum = Mathf.RoundToInt((restNum - goalHalfNum - bridgeNum));
             for (int i = 0; i < notBridgeResidueNum; i++) {
-                if (resultXX.Count <= 0) {
+                if (laneKeys.Count <= 0) {
                     break;
                 }
 
-                var goalHalfRand = Random.Range(0, resultXX.Count);
+                var goalHalfRand = Random.Range(0, laneKeys.Count);
                 // A lane chosen here gets the recorded opposite-side type and leaves the free set,
                 // so the next pass cannot place a bridge there.
-                bridgeList[resultXX[goalHalfRand]] = ItemPosList[resultXX[goalHalfRand]];
-                emptyBridgeDictionary.Remove(resultXX[goalHalfRand]);
+                bridgeList[laneKeys[goalHalfRand]] = edgeBridgeList[laneKeys[goalHalfRand]];
+                emptyBridgeDictionary.Remove(laneKeys[goalHalfRand]);
 
-                resultXX.RemoveAt(goalHalfRand);
+                laneKeys.RemoveAt(goalHalfRand);
             }
 
             //残りを橋にする(被り非考慮)
-            resultXX = new List<int>(emptyBridgeDictionary.Keys);
+            laneKeys = new List<int>(emptyBridgeDictionary.Keys);
             // Places the remaining bridges on free lanes only. There is no overlap check with
             // neighbouring lanes, and the loop stops early if free lanes run out.
             for (int i = 0; i < bridgeNum; i++) {
-                if (resultXX.Count <= 0) {
+                if (laneKeys.Count <= 0) {
                     break;
                 }
 
-                var remainningBridgeRand = Random.Range(0, resultXX.Count);
+                var remainingBridgeRand = Random.Range(0, laneKeys.Count);
 
                 // Only the range from L_NOT to R_NOT is used for random bridges, so these never
                 // take the route-bridge types.
                 goalHalfBridgeType = (LaneControl.BridgeType)Random.Range((int)LaneControl.BridgeType.BRDTYPE_L_NOT, (int)LaneControl.BridgeType.BRDTYPE_R_NOT + 1);
-                bridgeList[resultXX[remainningBridgeRand]] = goalHalfBridgeType;
-                resultXX.RemoveAt(remainningBridgeRand);
+                bridgeList[laneKeys[remainingBridgeRand]] = goalHalfBridgeType;
+                laneKeys.RemoveAt(remainingBridgeRand);
             }
 
             //消去許可が降りているレーンにランダムでアイテムをまく
@@ -425,7 +425,7 @@ namespace MiniGame01
             var obstacleNum = Mathf.RoundToInt(allNum * (_GameStage.getStageLevelData_.ObstacleParcent_ / 100f));
 
             var LanePosList = new List<LaneControl.eLANE_POS>();
-            var ItemPosList = new Dictionary<int, LaneControl.BridgeType>();
+            var edgeBridgeList = new Dictionary<int, LaneControl.BridgeType>();
             var startPos = (LaneControl.eLANE_POS)Random.Range((int)LaneControl.eLANE_POS.LANEPOS_L, (int)LaneControl.eLANE_POS.LANEPOS_R + 1);
             var goalRemoveLanePos = new Dictionary<int, List<LaneControl.eLANE_POS>>();
             var bridgeList = new Dictionary<int, LaneControl.BridgeType>(allNum - 2);
@@ -542,46 +542,46 @@ namespace MiniGame01
                 {
                     //両端レーンのゴールへ向かうルーチが壊してあったらその方向からやってくるルートは壊さない
                     if (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_L)
-                        ItemPosList.Add(i, LaneControl.BridgeType.BRDTYPE_R);
+                        edgeBridgeList.Add(i, LaneControl.BridgeType.BRDTYPE_R);
 
                     if (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_R)
-                        ItemPosList.Add(i, LaneControl.BridgeType.BRDTYPE_L);
+                        edgeBridgeList.Add(i, LaneControl.BridgeType.BRDTYPE_L);
                 }
             }
 
             //半端に余っている橋の数だけ回る
             //ゴールからの橋の始まるポジションに被らないようにする
             //被ると亀裂が入る現象
-            var resultXX = new List<int>(ItemPosList.Keys);
+            var laneKeys = new List<int>(edgeBridgeList.Keys);
             var notBridgeResidueNum = Mathf.RoundToInt((restNum - goalHalfNum - bridgeNum));
             for (int i = 0; i < notBridgeResidueNum; i++)
             {
-                if (resultXX.Count <= 0)
+                if (laneKeys.Count <= 0)
                 {
                     break;
                 }
 
-                var goalHalfRand = Random.Range(0, resultXX.Count);
-                bridgeList[resultXX[goalHalfRand]] = ItemPosList[resultXX[goalHalfRand]];
-                emptyBridgeDictionary.Remove(resultXX[goalHalfRand]);
+                var goalHalfRand = Random.Range(0, laneKeys.Count);
+                bridgeList[laneKeys[goalHalfRand]] = edgeBridgeList[laneKeys[goalHalfRand]];
+                emptyBridgeDictionary.Remove(laneKeys[goalHalfRand]);
 
-                resultXX.RemoveAt(goalHalfRand);
+                laneKeys.RemoveAt(goalHalfRand);
             }
 
             //残りを橋にする(被り非考慮)
-            resultXX = new List<int>(emptyBridgeDictionary.Keys);
+            laneKeys = new List<int>(emptyBridgeDictionary.Keys);
             for (int i = 0; i < bridgeNum; i++)
             {
-                if (resultXX.Count <= 0)
+                if (laneKeys.Count <= 0)
                 {
                     break;
                 }
 
-                var remainningBridgeRand = Random.Range(0, resultXX.Count);
+                var remainingBridgeRand = Random.Range(0, laneKeys.Count);
 
                 goalHalfBridgeType = (LaneControl.BridgeType)Random.Range((int)LaneControl.BridgeType.BRDTYPE_L_NOT, (int)LaneControl.BridgeType.BRDTYPE_R_NOT + 1);
-                bridgeList[resultXX[remainningBridgeRand]] = goalHalfBridgeType;
-                resultXX.RemoveAt(remainningBridgeRand);
+                bridgeList[laneKeys[remainingBridgeRand]] = goalHalfBridgeType;
+                laneKeys.RemoveAt(remainingBridgeRand);
             }
 
             //消去許可が降りているレーンにランダムでアイテムをまく
