@@ -307,8 +307,8 @@ namespace MiniGame01
             // LanePosList indices start at 0, while bridgeList keys start at 1, so index 0 is
             // skipped.
             for (int i = 1; i < LanePosList.Count; i++) {
-                if ((LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_L && bridgeList[i] == 0) ||
-                    (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_R && bridgeList[i] == 0)) {
+                if ((LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_L && bridgeList[i] == LaneControl.BridgeType.BRDTYPE_NONE) ||
+                    (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_R && bridgeList[i] == LaneControl.BridgeType.BRDTYPE_NONE)) {
                     //両端レーンのゴールへ向かうルーチが壊してあったらその方向からやってくるルートは壊さない
                     if (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_L)
                         edgeBridgeList.Add(i, LaneControl.BridgeType.BRDTYPE_R);
@@ -537,8 +537,8 @@ namespace MiniGame01
 
             for (int i = 1; i < LanePosList.Count; i++)
             {
-                if ((LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_L && bridgeList[i] == 0) ||
-                    (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_R && bridgeList[i] == 0))
+                if ((LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_L && bridgeList[i] == LaneControl.BridgeType.BRDTYPE_NONE) ||
+                    (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_R && bridgeList[i] == LaneControl.BridgeType.BRDTYPE_NONE))
                 {
                     //両端レーンのゴールへ向かうルーチが壊してあったらその方向からやってくるルートは壊さない
                     if (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_L)

@@ -119,7 +119,7 @@ namespace MiniGame01
         /// <summary>
         /// 橋のタイプ
         /// </summary>
-        public BridgeType _BridgeType { get; set; } = 0;
+        public BridgeType _BridgeType { get; set; } = BridgeType.BRDTYPE_NONE;
 
         /// <summary>
         /// ボムの位置タイプ
