@@ -198,17 +198,17 @@ namespace MiniGame01
                     case eLANE_TYPE.CLEAR_GOAL:
                         // Slot 2 with CLEAR_GOAL resolves to CLEAR_GOAL_L + 2, which is
                         // CLEAR_GOAL_R.
-                        Instantiate(LaneBaseDictionary_[(eLANE_TYPE)((int)eLANE_TYPE.CLEAR_GOAL_L + NowTypeList)], _LaneParentList[NowTypeList], false);
+                        Instantiate(LaneBaseDictionary_[eLANE_TYPE.CLEAR_GOAL_L + NowTypeList], _LaneParentList[NowTypeList], false);
                         break;
                     case eLANE_TYPE.GAMEOVER_GOAL:
                         // Every slot takes the GAMEOVER_GOAL_L base, whatever its index.
-                        Instantiate(LaneBaseDictionary_[(eLANE_TYPE)(eLANE_TYPE.GAMEOVER_GOAL_L)], _LaneParentList[NowTypeList], false);
+                        Instantiate(LaneBaseDictionary_[eLANE_TYPE.GAMEOVER_GOAL_L], _LaneParentList[NowTypeList], false);
                         break;
                     case eLANE_TYPE.NONE:
                     // The _L, _C and _R variants passed by the callers fall here, so every such
                     // slot becomes a plain NORMAL lane for its position.
                     default:
-                        Instantiate(LaneBaseDictionary_[(eLANE_TYPE)(eLANE_TYPE.NORMAL_L + NowTypeList)], _LaneParentList[NowTypeList], false);
+                        Instantiate(LaneBaseDictionary_[eLANE_TYPE.NORMAL_L + NowTypeList], _LaneParentList[NowTypeList], false);
                         break;
                 }
             }
@@ -296,7 +296,7 @@ namespace MiniGame01
             }
 
             // 座標を設定
-            gobject_.transform.position = new Vector3(BombPos.x, BombPos.y, BombPos.z);
+            gobject_.transform.position = BombPos;
             gobject_.GetLaneControl = this;
             // 親を設定
             gobject_.transform.parent = transform;
@@ -418,11 +418,11 @@ namespace MiniGame01
                     {
                         // Adding 0 or 2 picks a real or temporary bridge on the same side at
                         // random.
-                        CreateLane = (BridgeType)(BridgeType.BRDTYPE_L + Random.Range(0, 2) * 2);
+                        CreateLane = BridgeType.BRDTYPE_L + Random.Range(0, 2) * 2;
                     }
                     if (_FieldManager.isStageGoalPosition_ == eLANE_POS.LANEPOS_R)
                     {
-                        CreateLane = (BridgeType)(BridgeType.BRDTYPE_R + Random.Range(0, 2) * 2);
+                        CreateLane = BridgeType.BRDTYPE_R + Random.Range(0, 2) * 2;
                     }
                     List<eLANE_TYPE> LaneType_ = new List<eLANE_TYPE>() { eLANE_TYPE.NORMAL_L, eLANE_TYPE.NORMAL_C, eLANE_TYPE.NORMAL_R };
                     Init(CreateLane, LaneType_, eITEM_TYPE.NONE, eLANE_POS.LANEPOS_NONE);
