@@ -334,7 +334,7 @@ namespace MiniGame01
             _gobjTmpBridge = null;
         }
 
-        public void SetCollderOff()
+        public void SetColliderOff()
         {
             for (int Idx = 0; Idx < _CheckpointColliderList.Count; Idx++)
             {

@@ -245,7 +245,7 @@ namespace MiniGame01
 					laneControl._BridgeType == LaneControl.
 					BridgeType.BRDTYPE_L)
 				{
-					laneControl.SetCollderOff();
+					laneControl.SetColliderOff();
 					_fieldManager.SetMoveStop();					
 					_SeqIndex = (int)PlayerState.PLSTATE_RUN_R;
 				}
@@ -261,14 +261,14 @@ namespace MiniGame01
 					laneControl._BridgeType == LaneControl.
 					BridgeType.BRDTYPE_L)
 				{
-					laneControl.SetCollderOff();
+					laneControl.SetColliderOff();
 					_fieldManager.SetMoveStop();					
 					_SeqIndex = (int)PlayerState.PLSTATE_RUN_L;
 				} else if(_SeqIndex == (int)PlayerState.PLSTATE_RUN_EXEC &&
 					laneControl._BridgeType == LaneControl.
 					BridgeType.BRDTYPE_R)
 				{
-					laneControl.SetCollderOff();
+					laneControl.SetColliderOff();
 					_fieldManager.SetMoveStop();					
 					_SeqIndex = (int)PlayerState.PLSTATE_RUN_R;
 				}
@@ -282,7 +282,7 @@ namespace MiniGame01
 					laneControl._BridgeType == LaneControl.
 					BridgeType.BRDTYPE_R)
 				{
-					laneControl.SetCollderOff();
+					laneControl.SetColliderOff();
 					_fieldManager.SetMoveStop();					
 					_SeqIndex = (int)PlayerState.PLSTATE_RUN_L;
 				}
