@@ -191,24 +191,24 @@ namespace MiniGame01
                     LaneTypeList_.Add(eLANE_TYPE.NONE);
                 }
             }
-            for (int NowTypeList = 0; NowTypeList < LaneTypeList_.Count; NowTypeList++)
+            for (int NowTypeIdx = 0; NowTypeIdx < LaneTypeList_.Count; NowTypeIdx++)
             {
-                switch (LaneTypeList_[NowTypeList])
+                switch (LaneTypeList_[NowTypeIdx])
                 {
                     case eLANE_TYPE.CLEAR_GOAL:
                         // Slot 2 with CLEAR_GOAL resolves to CLEAR_GOAL_L + 2, which is
                         // CLEAR_GOAL_R.
-                        Instantiate(LaneBaseDictionary_[eLANE_TYPE.CLEAR_GOAL_L + NowTypeList], _LaneParentList[NowTypeList], false);
+                        Instantiate(LaneBaseDictionary_[eLANE_TYPE.CLEAR_GOAL_L + NowTypeIdx], _LaneParentList[NowTypeIdx], false);
                         break;
                     case eLANE_TYPE.GAMEOVER_GOAL:
                         // Every slot takes the GAMEOVER_GOAL_L base, whatever its index.
-                        Instantiate(LaneBaseDictionary_[eLANE_TYPE.GAMEOVER_GOAL_L], _LaneParentList[NowTypeList], false);
+                        Instantiate(LaneBaseDictionary_[eLANE_TYPE.GAMEOVER_GOAL_L], _LaneParentList[NowTypeIdx], false);
                         break;
                     case eLANE_TYPE.NONE:
                     // The _L, _C and _R variants passed by the callers fall here, so every such
                     // slot becomes a plain NORMAL lane for its position.
                     default:
-                        Instantiate(LaneBaseDictionary_[eLANE_TYPE.NORMAL_L + NowTypeList], _LaneParentList[NowTypeList], false);
+                        Instantiate(LaneBaseDictionary_[eLANE_TYPE.NORMAL_L + NowTypeIdx], _LaneParentList[NowTypeIdx], false);
                         break;
                 }
             }
@@ -279,27 +279,27 @@ namespace MiniGame01
             }
             // Only BOMB and SHIELD set this, so any other type reaching here leaves it null before
             // the position is set.
-            ItemControl gobject_ = null;
+            ItemControl Item_ = null;
             switch (ItemType_)
             {
                 case eITEM_TYPE.BOMB:
                     // 生成
                     _gobjBomb = Instantiate(_BombPrefab);
-                    gobject_ = _gobjBomb;
+                    Item_ = _gobjBomb;
                     break;
                 case eITEM_TYPE.SHIELD:
                     _gobjShield = Instantiate(_ShieldPrefab);
-                    gobject_=_gobjShield;
+                    Item_=_gobjShield;
                     break;
                 default:
                     break;
             }
 
             // 座標を設定
-            gobject_.transform.position = BombPos;
-            gobject_.GetLaneControl = this;
+            Item_.transform.position = BombPos;
+            Item_.GetLaneControl = this;
             // 親を設定
-            gobject_.transform.parent = transform;
+            Item_.transform.parent = transform;
             _BombPos = BombPos_;
         }
 
@@ -354,20 +354,20 @@ namespace MiniGame01
         /// they already hold a bomb, row LaneMax_-1 uses positional goal prefabs, and later rows
         /// use generic goals.
         /// </summary>
-        public void CreateForStageData(BridgeType CreateLaneType_, int LaneMax_, eLANE_POS GoalLanePos_, int ListNum_, eLANE_POS SetItemPos_, eITEM_TYPE SetItemType_, MiniGame01_StageLevel.Param LevelData_)
+        public void CreateForStageData(BridgeType CreateBridgeType_, int LaneMax_, eLANE_POS GoalLanePos_, int ListNum_, eLANE_POS SetItemPos_, eITEM_TYPE SetItemType_, MiniGame01_StageLevel.Param LevelData_)
         {
-            BridgeType CreateLaneType = BridgeType.BRDTYPE_NONE;
+            BridgeType CreateBridgeType = BridgeType.BRDTYPE_NONE;
             eLANE_POS ItemPos_ = SetItemPos_;
             eITEM_TYPE ItemType_ = SetItemType_;
             List<eLANE_TYPE> LaneType_ = new List<eLANE_TYPE>() { eLANE_TYPE.NORMAL_L, eLANE_TYPE.NORMAL_C, eLANE_TYPE.NORMAL_R };
             if (ListNum_ == 0)
             {
-                CreateLaneType = BridgeType.BRDTYPE_NONE;
-                Init(CreateLaneType, LaneType_, eITEM_TYPE.NONE, eLANE_POS.LANEPOS_NONE);
+                CreateBridgeType = BridgeType.BRDTYPE_NONE;
+                Init(CreateBridgeType, LaneType_, eITEM_TYPE.NONE, eLANE_POS.LANEPOS_NONE);
             }
             else if (ListNum_ < (LaneMax_ - 1))
             {
-                CreateLaneType = CreateLaneType_;
+                CreateBridgeType = CreateBridgeType_;
                 // With ItemParcent_ at 30, Random.Range(0,100) below 30 hits 30 times in 100.
                 if (ItemType_ != eITEM_TYPE.BOMB && Random.Range(0, 100) < LevelData_.ItemParcent_)
                 {
@@ -375,7 +375,7 @@ namespace MiniGame01
                     // The exclusive upper bound LANEPOS_MAX gives L, C or R.
                     ItemPos_ = (eLANE_POS)Random.Range((int)LaneControl.eLANE_POS.LANEPOS_L, (int)LaneControl.eLANE_POS.LANEPOS_MAX);
                 }
-                Init(CreateLaneType, LaneType_, ItemType_, ItemPos_);
+                Init(CreateBridgeType, LaneType_, ItemType_, ItemPos_);
             }
             else if (ListNum_ == (LaneMax_ - 1))
             {
@@ -386,8 +386,8 @@ namespace MiniGame01
                 // GoalLanePos_ is 1-based. LANEPOS_C (2) marks slot 1 as CLEAR_GOAL_C, and
                 // LANEPOS_NONE would index -1.
                 LaneType_[(int)GoalLanePos_ - 1] = eLANE_TYPE.CLEAR_GOAL_L + (int)GoalLanePos_ - 1;
-                CreateLaneType = BridgeType.BRDTYPE_NONE;
-                Init(CreateLaneType, LaneType_, eITEM_TYPE.NONE, eLANE_POS.LANEPOS_NONE);
+                CreateBridgeType = BridgeType.BRDTYPE_NONE;
+                Init(CreateBridgeType, LaneType_, eITEM_TYPE.NONE, eLANE_POS.LANEPOS_NONE);
             }
             else if (ListNum_ >= LaneMax_)
             {
@@ -396,8 +396,8 @@ namespace MiniGame01
                     LaneType_[Idx] = eLANE_TYPE.GAMEOVER_GOAL;
                 }
                 LaneType_[(int)GoalLanePos_ - 1] = eLANE_TYPE.CLEAR_GOAL;
-                CreateLaneType = BridgeType.BRDTYPE_NONE;
-                Init(CreateLaneType, LaneType_, eITEM_TYPE.NONE, eLANE_POS.LANEPOS_NONE);
+                CreateBridgeType = BridgeType.BRDTYPE_NONE;
+                Init(CreateBridgeType, LaneType_, eITEM_TYPE.NONE, eLANE_POS.LANEPOS_NONE);
             }
         }
 
@@ -413,19 +413,19 @@ namespace MiniGame01
                 bool isWarpReset = false;
                 if (_FieldManager.isStageGoalPosition_ == eLANE_POS.LANEPOS_L || _FieldManager.isStageGoalPosition_ == eLANE_POS.LANEPOS_R)
                 {
-                    BridgeType CreateLane = BridgeType.BRDTYPE_NONE;
+                    BridgeType CreateBridgeType = BridgeType.BRDTYPE_NONE;
                     if (_FieldManager.isStageGoalPosition_ == eLANE_POS.LANEPOS_L)
                     {
                         // Adding 0 or 2 picks a real or temporary bridge on the same side at
                         // random.
-                        CreateLane = BridgeType.BRDTYPE_L + Random.Range(0, 2) * 2;
+                        CreateBridgeType = BridgeType.BRDTYPE_L + Random.Range(0, 2) * 2;
                     }
                     if (_FieldManager.isStageGoalPosition_ == eLANE_POS.LANEPOS_R)
                     {
-                        CreateLane = BridgeType.BRDTYPE_R + Random.Range(0, 2) * 2;
+                        CreateBridgeType = BridgeType.BRDTYPE_R + Random.Range(0, 2) * 2;
                     }
                     List<eLANE_TYPE> LaneType_ = new List<eLANE_TYPE>() { eLANE_TYPE.NORMAL_L, eLANE_TYPE.NORMAL_C, eLANE_TYPE.NORMAL_R };
-                    Init(CreateLane, LaneType_, eITEM_TYPE.NONE, eLANE_POS.LANEPOS_NONE);
+                    Init(CreateBridgeType, LaneType_, eITEM_TYPE.NONE, eLANE_POS.LANEPOS_NONE);
                     isWarpReset = true;
                 }
 
