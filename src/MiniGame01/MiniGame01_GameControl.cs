@@ -54,7 +54,7 @@ namespace MiniGame01
         int GetItemVal_ = 0;
         bool PlayItemFlag_ = false;
 
-        Vector3 CameraPositon_ = new Vector3();
+        Vector3 CameraPosition_ = new Vector3();
 
         Common.CommonDefine.eWIN_LOSE WinLose_ = Common.CommonDefine.eWIN_LOSE.NONE;
 
@@ -73,7 +73,7 @@ namespace MiniGame01
             if (_GameStage.getStageParam_._StageType == StageParam.eSTAGE_TYPE.STORY)
             {
                 //カメラの移動
-                CameraPositon_ = _3DCameraMove.transform.position;
+                CameraPosition_ = _3DCameraMove.transform.position;
                 _3DCameraMove.transform.position = new Vector3(_3DCameraMove.transform.position.x, _3DCameraMove.transform.position.y,
                     (_GameStage.getStageLevelData_.LaneValue_ + _MinigameData.FirstCameraPositionPlus / 2) * -_MinigameData.FieldDistance_Load);
             }
@@ -257,7 +257,7 @@ namespace MiniGame01
             {
                 // On completion, iTween calls PlayerStart by name on this object, so that method
                 // must keep its name and stay public.
-                iTween.MoveTo(_3DCameraMove.gameObject, iTween.Hash("z", CameraPositon_.z, "time", 2.0f, "easeType", "easeOutQuad", "oncompletetarget", this.gameObject, "oncomplete", "PlayerStart"));
+                iTween.MoveTo(_3DCameraMove.gameObject, iTween.Hash("z", CameraPosition_.z, "time", 2.0f, "easeType", "easeOutQuad", "oncompletetarget", this.gameObject, "oncomplete", "PlayerStart"));
             }
 
             //GameStart演出の表示
