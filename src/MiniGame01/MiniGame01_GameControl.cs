@@ -239,12 +239,12 @@ namespace MiniGame01
         }
         void GameSeqScrool()
         {
-            System.Action a = () => {
+            System.Action onArrive = () => {
                 _SeqIndex = (int)GameSequence.GSEQ_INIT;
             };
             // Scroll speed scales with the stage level's MoveSpeed_, and the callback returns to
             // INIT when the camera arrives.
-            _3DCameraMove.TagetMoveStart(_MinigameData.CountDownPosition_, _MinigameData.CameraMoveSpeed * _GameStage.getStageLevelData_.MoveSpeed_, false, false, a);//カメラの移動
+            _3DCameraMove.TagetMoveStart(_MinigameData.CountDownPosition_, _MinigameData.CameraMoveSpeed * _GameStage.getStageLevelData_.MoveSpeed_, false, false, onArrive);//カメラの移動
             _SeqIndex = (int)GameSequence.GSEQ_SCROOL_EXEC;
         }
         void GameSeqScroolExec()
