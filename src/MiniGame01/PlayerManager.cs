@@ -111,7 +111,7 @@ namespace MiniGame01
 				this.transform.position.y,
 				_MinigameData.PlayerFirstPositionZ);
 			Vector3 angle = new Vector3(0f, 180f, 0f);
-			PlayerControl prefabObj = Instantiate(_Prefab,pos,Quaternion.identity)as PlayerControl;
+			PlayerControl prefabObj = Instantiate(_Prefab,pos,Quaternion.identity);
 			prefabObj.setGameStage_ = _GameStage;
 			// Turned 180 degrees so it faces negative z, the running direction.
 			prefabObj.transform.Rotate(angle);
