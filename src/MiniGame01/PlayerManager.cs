@@ -111,15 +111,15 @@ namespace MiniGame01
 				this.transform.position.y,
 				_MinigameData.PlayerFirstPositionZ);
 			Vector3 angle = new Vector3(0f, 180f, 0f);
-			PlayerControl prefabObj = Instantiate(_Prefab,pos,Quaternion.identity);
-			prefabObj.setGameStage_ = _GameStage;
+			PlayerControl playerObj = Instantiate(_Prefab,pos,Quaternion.identity);
+			playerObj.setGameStage_ = _GameStage;
 			// Turned 180 degrees so it faces negative z, the running direction.
-			prefabObj.transform.Rotate(angle);
+			playerObj.transform.Rotate(angle);
 			// The player must be a child here because PlayerControl.Start looks up the manager on
 			// its parent.
-			prefabObj.transform.parent = this.transform;
-			prefabObj._fieldManager = _FieldManager;
-			_playerObj = prefabObj;
+			playerObj.transform.parent = this.transform;
+			playerObj._fieldManager = _FieldManager;
+			_playerObj = playerObj;
 		}
 	}
 
