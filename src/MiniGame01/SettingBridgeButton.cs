@@ -110,9 +110,7 @@ namespace MiniGame01
             // higher touch is placed farther from the camera.
             pos.z = 10f * (pos.y / Screen.height);
 
-            Vector3 scPos = Camera.main.ScreenToWorldPoint(pos) ;
-
-            _bridgeInst.transform.position = scPos;
+            _bridgeInst.transform.position = Camera.main.ScreenToWorldPoint(pos);
             _bridgeInst.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
         }
 
