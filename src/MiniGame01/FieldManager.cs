@@ -83,12 +83,12 @@ namespace MiniGame01
         [SerializeField]
         private Minigame01_GameStage _GameStage;
 
-        private List<LaneControl> _filedObjList = new List<LaneControl>();
-        private List<GameObject> _filedHouseObjList = new List<GameObject>();
+        private List<LaneControl> _fieldObjList = new List<LaneControl>();
+        private List<GameObject> _fieldHouseObjList = new List<GameObject>();
 
         public List<LaneControl> GetLaneList
         {
-            get { return _filedObjList; }
+            get { return _fieldObjList; }
         }
 
         private List<LaneControl.LaneInfo> LaneInfoList_ = new List<LaneControl.LaneInfo>();
@@ -131,9 +131,9 @@ namespace MiniGame01
         {
             // Places the new lane one FieldDistance_Load further along -z than the current last
             // lane, so the list must not be empty and must stay ordered from front to back.
-            Vector3 create_pos = new Vector3(transform.position.x, transform.position.y, _filedObjList[_filedObjList.Count - 1].transform.position.z - _MinigameData.FieldDistance_Load);
+            Vector3 create_pos = new Vector3(transform.position.x, transform.position.y, _fieldObjList[_fieldObjList.Count - 1].transform.position.z - _MinigameData.FieldDistance_Load);
             LaneControl create_obj = Instantiate(_LaneControlPrefab, create_pos, Quaternion.identity);
-            _filedObjList.Add(create_obj);
+            _fieldObjList.Add(create_obj);
 
             LaneControl laneControl = create_obj.GetComponent<LaneControl>();
             laneControl._FieldManager = this;
@@ -160,9 +160,9 @@ namespace MiniGame01
         {
             // Same rule as CreateField, for houses: one FieldDistance_House behind the last house,
             // which must exist.
-            Vector3 create_pos = new Vector3(transform.position.x, transform.position.y, _filedHouseObjList[_filedHouseObjList.Count - 1].transform.position.z - _MinigameData.FieldDistance_House);
+            Vector3 create_pos = new Vector3(transform.position.x, transform.position.y, _fieldHouseObjList[_fieldHouseObjList.Count - 1].transform.position.z - _MinigameData.FieldDistance_House);
             GameObject create_obj = Instantiate(_HousePrefab, create_pos, Quaternion.identity);
-            _filedHouseObjList.Add(create_obj);
+            _fieldHouseObjList.Add(create_obj);
 
             create_obj.transform.parent = transform;
         }
@@ -183,7 +183,7 @@ namespace MiniGame01
             var obstacleNum = Mathf.RoundToInt(allNum * (_GameStage.getStageLevelData_.ObstacleParcent_ / 100f));
 
             var LanePosList = new List<LaneControl.eLANE_POS>();
-            var ItemPosList = new Dictionary<int, LaneControl.BridgeType>();
+            var edgeBridgeList = new Dictionary<int, LaneControl.BridgeType>();
             var startPos = (LaneControl.eLANE_POS)Random.Range((int)LaneControl.eLANE_POS.LANEPOS_L, (int)LaneControl.eLANE_POS.LANEPOS_R + 1);
             var goalRemoveLanePos = new Dictionary<int, List<LaneControl.eLANE_POS>>();
             var bridgeList = new Dictionary<int, LaneControl.BridgeType>(allNum - 2);
@@ -307,55 +307,55 @@ namespace MiniGame01
             // LanePosList indices start at 0, while bridgeList keys start at 1, so index 0 is
             // skipped.
             for (int i = 1; i < LanePosList.Count; i++) {
-                if ((LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_L && bridgeList[i] == 0) ||
-                    (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_R && bridgeList[i] == 0)) {
+                if ((LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_L && bridgeList[i] == LaneControl.BridgeType.BRDTYPE_NONE) ||
+                    (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_R && bridgeList[i] == LaneControl.BridgeType.BRDTYPE_NONE)) {
                     //両端レーンのゴールへ向かうルーチが壊してあったらその方向からやってくるルートは壊さない
                     if (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_L)
-                        ItemPosList.Add(i, LaneControl.BridgeType.BRDTYPE_R);
+                        edgeBridgeList.Add(i, LaneControl.BridgeType.BRDTYPE_R);
 
                     if (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_R)
-                        ItemPosList.Add(i, LaneControl.BridgeType.BRDTYPE_L);
+                        edgeBridgeList.Add(i, LaneControl.BridgeType.BRDTYPE_L);
                 }
             }
 
             //半端に余っている橋の数だけ回る
             //ゴールからの橋の始まるポジションに被らないようにする
             //被ると亀裂が入る現象
-            var resultXX = new List<int>(ItemPosList.Keys);
+            var laneKeys = new List<int>(edgeBridgeList.Keys);
             // This is the number of inner lanes used by neither the route nor the still-pending
             // random bridges. Because bridgeNum was decremented above, the count depends on how
             // many route bridges were changed.
             var notBridgeResidueNum = Mathf.RoundToInt((restNum - goalHalfNum - bridgeNum));
             for (int i = 0; i < notBridgeResidueNum; i++) {
-                if (resultXX.Count <= 0) {
+                if (laneKeys.Count <= 0) {
                     break;
                 }
 
-                var goalHalfRand = Random.Range(0, resultXX.Count);
+                var goalHalfRand = Random.Range(0, laneKeys.Count);
                 // A lane chosen here gets the recorded opposite-side type and leaves the free set,
                 // so the next pass cannot place a bridge there.
-                bridgeList[resultXX[goalHalfRand]] = ItemPosList[resultXX[goalHalfRand]];
-                emptyBridgeDictionary.Remove(resultXX[goalHalfRand]);
+                bridgeList[laneKeys[goalHalfRand]] = edgeBridgeList[laneKeys[goalHalfRand]];
+                emptyBridgeDictionary.Remove(laneKeys[goalHalfRand]);
 
-                resultXX.RemoveAt(goalHalfRand);
+                laneKeys.RemoveAt(goalHalfRand);
             }
 
             //残りを橋にする(被り非考慮)
-            resultXX = new List<int>(emptyBridgeDictionary.Keys);
+            laneKeys = new List<int>(emptyBridgeDictionary.Keys);
             // Places the remaining bridges on free lanes only. There is no overlap check with
             // neighbouring lanes, and the loop stops early if free lanes run out.
             for (int i = 0; i < bridgeNum; i++) {
-                if (resultXX.Count <= 0) {
+                if (laneKeys.Count <= 0) {
                     break;
                 }
 
-                var remainningBridgeRand = Random.Range(0, resultXX.Count);
+                var remainingBridgeRand = Random.Range(0, laneKeys.Count);
 
                 // Only the range from L_NOT to R_NOT is used for random bridges, so these never
                 // take the route-bridge types.
                 goalHalfBridgeType = (LaneControl.BridgeType)Random.Range((int)LaneControl.BridgeType.BRDTYPE_L_NOT, (int)LaneControl.BridgeType.BRDTYPE_R_NOT + 1);
-                bridgeList[resultXX[remainningBridgeRand]] = goalHalfBridgeType;
-                resultXX.RemoveAt(remainningBridgeRand);
+                bridgeList[laneKeys[remainingBridgeRand]] = goalHalfBridgeType;
+                laneKeys.RemoveAt(remainingBridgeRand);
             }
 
             //消去許可が降りているレーンにランダムでアイテムをまく
@@ -425,7 +425,7 @@ namespace MiniGame01
             var obstacleNum = Mathf.RoundToInt(allNum * (_GameStage.getStageLevelData_.ObstacleParcent_ / 100f));
 
             var LanePosList = new List<LaneControl.eLANE_POS>();
-            var ItemPosList = new Dictionary<int, LaneControl.BridgeType>();
+            var edgeBridgeList = new Dictionary<int, LaneControl.BridgeType>();
             var startPos = (LaneControl.eLANE_POS)Random.Range((int)LaneControl.eLANE_POS.LANEPOS_L, (int)LaneControl.eLANE_POS.LANEPOS_R + 1);
             var goalRemoveLanePos = new Dictionary<int, List<LaneControl.eLANE_POS>>();
             var bridgeList = new Dictionary<int, LaneControl.BridgeType>(allNum - 2);
@@ -537,51 +537,51 @@ namespace MiniGame01
 
             for (int i = 1; i < LanePosList.Count; i++)
             {
-                if ((LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_L && bridgeList[i] == 0) ||
-                    (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_R && bridgeList[i] == 0))
+                if ((LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_L && bridgeList[i] == LaneControl.BridgeType.BRDTYPE_NONE) ||
+                    (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_R && bridgeList[i] == LaneControl.BridgeType.BRDTYPE_NONE))
                 {
                     //両端レーンのゴールへ向かうルーチが壊してあったらその方向からやってくるルートは壊さない
                     if (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_L)
-                        ItemPosList.Add(i, LaneControl.BridgeType.BRDTYPE_R);
+                        edgeBridgeList.Add(i, LaneControl.BridgeType.BRDTYPE_R);
 
                     if (LanePosList[i] == LaneControl.eLANE_POS.LANEPOS_R)
-                        ItemPosList.Add(i, LaneControl.BridgeType.BRDTYPE_L);
+                        edgeBridgeList.Add(i, LaneControl.BridgeType.BRDTYPE_L);
                 }
             }
 
             //半端に余っている橋の数だけ回る
             //ゴールからの橋の始まるポジションに被らないようにする
             //被ると亀裂が入る現象
-            var resultXX = new List<int>(ItemPosList.Keys);
+            var laneKeys = new List<int>(edgeBridgeList.Keys);
             var notBridgeResidueNum = Mathf.RoundToInt((restNum - goalHalfNum - bridgeNum));
             for (int i = 0; i < notBridgeResidueNum; i++)
             {
-                if (resultXX.Count <= 0)
+                if (laneKeys.Count <= 0)
                 {
                     break;
                 }
 
-                var goalHalfRand = Random.Range(0, resultXX.Count);
-                bridgeList[resultXX[goalHalfRand]] = ItemPosList[resultXX[goalHalfRand]];
-                emptyBridgeDictionary.Remove(resultXX[goalHalfRand]);
+                var goalHalfRand = Random.Range(0, laneKeys.Count);
+                bridgeList[laneKeys[goalHalfRand]] = edgeBridgeList[laneKeys[goalHalfRand]];
+                emptyBridgeDictionary.Remove(laneKeys[goalHalfRand]);
 
-                resultXX.RemoveAt(goalHalfRand);
+                laneKeys.RemoveAt(goalHalfRand);
             }
 
             //残りを橋にする(被り非考慮)
-            resultXX = new List<int>(emptyBridgeDictionary.Keys);
+            laneKeys = new List<int>(emptyBridgeDictionary.Keys);
             for (int i = 0; i < bridgeNum; i++)
             {
-                if (resultXX.Count <= 0)
+                if (laneKeys.Count <= 0)
                 {
                     break;
                 }
 
-                var remainningBridgeRand = Random.Range(0, resultXX.Count);
+                var remainingBridgeRand = Random.Range(0, laneKeys.Count);
 
                 goalHalfBridgeType = (LaneControl.BridgeType)Random.Range((int)LaneControl.BridgeType.BRDTYPE_L_NOT, (int)LaneControl.BridgeType.BRDTYPE_R_NOT + 1);
-                bridgeList[resultXX[remainningBridgeRand]] = goalHalfBridgeType;
-                resultXX.RemoveAt(remainningBridgeRand);
+                bridgeList[laneKeys[remainingBridgeRand]] = goalHalfBridgeType;
+                laneKeys.RemoveAt(remainingBridgeRand);
             }
 
             //消去許可が降りているレーンにランダムでアイテムをまく
@@ -651,10 +651,10 @@ namespace MiniGame01
                 Vector3 _HouseCreatePos = new Vector3(transform.position.x, transform.position.y, transform.position.z + (-_MinigameData.FieldDistance_House * i));
 
                 LaneControl create_Lane_obj = Instantiate(_LaneControlPrefab, _laneCreatePos, Quaternion.identity);
-                _filedHouseObjList.Add(Instantiate(_HousePrefab, _HouseCreatePos, Quaternion.identity, transform));
+                _fieldHouseObjList.Add(Instantiate(_HousePrefab, _HouseCreatePos, Quaternion.identity, transform));
 
                 create_Lane_obj._FieldManager = this;
-                _filedObjList.Add(create_Lane_obj);
+                _fieldObjList.Add(create_Lane_obj);
                 create_Lane_obj.CreateForStageData(LaneControl.BridgeType.BRDTYPE_NONE, LaneInfoList_.Count, StageGoalPosition_, i, LaneControl.eLANE_POS.LANEPOS_NONE, LaneControl.eITEM_TYPE.NONE, _GameStage.getStageLevelData_);
 
                 create_Lane_obj.transform.parent = transform;
@@ -674,24 +674,24 @@ namespace MiniGame01
                 // right side game over, and a right goal makes the left side game over.
                 if (StageGoalPosition_ == LaneControl.eLANE_POS.LANEPOS_C && LaneInfoList_.Count <= i)
                 {
-                    _filedHouseObjList.Add(Instantiate(_HousePrefabLeftRightGameOver, _HouseCreatePos, Quaternion.identity, transform));
+                    _fieldHouseObjList.Add(Instantiate(_HousePrefabLeftRightGameOver, _HouseCreatePos, Quaternion.identity, transform));
                 }
                 else if (StageGoalPosition_ == LaneControl.eLANE_POS.LANEPOS_L && LaneInfoList_.Count <= i)
                 {
-                    _filedHouseObjList.Add(Instantiate(_HousePrefabRightGameOver, _HouseCreatePos, Quaternion.identity, transform));
+                    _fieldHouseObjList.Add(Instantiate(_HousePrefabRightGameOver, _HouseCreatePos, Quaternion.identity, transform));
                 }
                 else if (StageGoalPosition_ == LaneControl.eLANE_POS.LANEPOS_R && LaneInfoList_.Count <= i)
                 {
-                    _filedHouseObjList.Add(Instantiate(_HousePrefabLeftGameOver, _HouseCreatePos, Quaternion.identity, transform));
+                    _fieldHouseObjList.Add(Instantiate(_HousePrefabLeftGameOver, _HouseCreatePos, Quaternion.identity, transform));
                 }
                 else
                 {
-                    _filedHouseObjList.Add(Instantiate(_HousePrefab, _HouseCreatePos, Quaternion.identity, transform));
+                    _fieldHouseObjList.Add(Instantiate(_HousePrefab, _HouseCreatePos, Quaternion.identity, transform));
                 }
 
                 
                 create_Lane_obj._FieldManager = this;
-                _filedObjList.Add(create_Lane_obj);
+                _fieldObjList.Add(create_Lane_obj);
 
                 if (LaneInfoList_.Count <= i)
                 {
@@ -716,10 +716,10 @@ namespace MiniGame01
                 Vector3 _laneCreatePos = new Vector3(transform.position.x, transform.position.y, transform.position.z + (-_MinigameData.FieldDistance_Load * i));
                 Vector3 _HouseCreatePos = new Vector3(transform.position.x, transform.position.y, transform.position.z + (-_MinigameData.FieldDistance_House * i));
                 LaneControl create_Lane_obj = Instantiate(_LaneControlPrefab, _laneCreatePos, Quaternion.identity);
-                _filedHouseObjList.Add(Instantiate(_HousePrefab, _HouseCreatePos, Quaternion.identity, transform));
+                _fieldHouseObjList.Add(Instantiate(_HousePrefab, _HouseCreatePos, Quaternion.identity, transform));
 
                 create_Lane_obj._FieldManager = this;
-                _filedObjList.Add(create_Lane_obj);
+                _fieldObjList.Add(create_Lane_obj);
                 create_Lane_obj.CreateForStageData(LaneControl.BridgeType.BRDTYPE_NONE, LaneInfoList_.Count, StageGoalPosition_, i, LaneControl.eLANE_POS.LANEPOS_NONE, LaneControl.eITEM_TYPE.NONE, _GameStage.getStageLevelData_);
 
                 create_Lane_obj.transform.parent = transform;
@@ -739,10 +739,10 @@ namespace MiniGame01
                 Vector3 _laneCreatePos = new Vector3(transform.position.x, transform.position.y, transform.position.z + (-_MinigameData.FieldDistance_Load * (_MinigameData.FirstFieldNothingLane + i)));
                 Vector3 _HouseCreatePos = new Vector3(transform.position.x, transform.position.y, transform.position.z + (-_MinigameData.FieldDistance_House * (_MinigameData.FirstFieldNothingLane + i)));
                 LaneControl create_Lane_obj = Instantiate(_LaneControlPrefab, _laneCreatePos, Quaternion.identity);
-                _filedHouseObjList.Add(Instantiate(_HousePrefab, _HouseCreatePos, Quaternion.identity, transform));
+                _fieldHouseObjList.Add(Instantiate(_HousePrefab, _HouseCreatePos, Quaternion.identity, transform));
 
                 create_Lane_obj._FieldManager = this;
-                _filedObjList.Add(create_Lane_obj);
+                _fieldObjList.Add(create_Lane_obj);
 
                 create_Lane_obj.CreateForStageData(DeleteLaneInfoList[i]._BridgeType, DeleteLaneInfoList.Count, StageGoalPosition_, i, DeleteLaneInfoList[i]._ItemPos, DeleteLaneInfoList[i].SetItemType_, _GameStage.getStageLevelData_);
                 create_Lane_obj.transform.parent = transform;
@@ -785,13 +785,13 @@ namespace MiniGame01
             //フィールド生成用に間引いた用回数カウント
             int _fieldListCount = 0;
 
-            for (int i = 0; i < _filedObjList.Count; i++)
+            for (int i = 0; i < _fieldObjList.Count; i++)
             {
-                _filedObjList[i].transform.position = new Vector3(_filedObjList[i].transform.position.x, _filedObjList[i].transform.position.y, _filedObjList[i].transform.position.z + _GameStage.getStageLevelData_.MoveSpeed_ * _MinigameData.PlayerMoveSpeed * Time.deltaTime);
+                _fieldObjList[i].transform.position = new Vector3(_fieldObjList[i].transform.position.x, _fieldObjList[i].transform.position.y, _fieldObjList[i].transform.position.z + _GameStage.getStageLevelData_.MoveSpeed_ * _MinigameData.PlayerMoveSpeed * Time.deltaTime);
 
                 //フィールド生成用に間引いたリストだとイレギュラー発生するのでここで対応する
-                if (_filedHouseObjList.Count > i) {
-                    _filedHouseObjList[i].transform.position = new Vector3(_filedHouseObjList[i].transform.position.x, _filedHouseObjList[i].transform.position.y, _filedHouseObjList[i].transform.position.z + _GameStage.getStageLevelData_.MoveSpeed_ * _MinigameData.PlayerMoveSpeed * Time.deltaTime);
+                if (_fieldHouseObjList.Count > i) {
+                    _fieldHouseObjList[i].transform.position = new Vector3(_fieldHouseObjList[i].transform.position.x, _fieldHouseObjList[i].transform.position.y, _fieldHouseObjList[i].transform.position.z + _GameStage.getStageLevelData_.MoveSpeed_ * _MinigameData.PlayerMoveSpeed * Time.deltaTime);
                 }
 
                 _fieldListCount++;
@@ -799,20 +799,20 @@ namespace MiniGame01
 
             // Moves any houses beyond the lane count, so every house moves by the same amount each
             // step.
-            for (int i = 0; i < _filedHouseObjList.Count - _fieldListCount; i++)
+            for (int i = 0; i < _fieldHouseObjList.Count - _fieldListCount; i++)
             {
-                _filedHouseObjList[_fieldListCount + i].transform.position = new Vector3(_filedHouseObjList[_fieldListCount + i].transform.position.x, _filedHouseObjList[_fieldListCount + i].transform.position.y, _filedHouseObjList[_fieldListCount + i].transform.position.z + _GameStage.getStageLevelData_.MoveSpeed_ * _MinigameData.PlayerMoveSpeed * Time.deltaTime);
+                _fieldHouseObjList[_fieldListCount + i].transform.position = new Vector3(_fieldHouseObjList[_fieldListCount + i].transform.position.x, _fieldHouseObjList[_fieldListCount + i].transform.position.y, _fieldHouseObjList[_fieldListCount + i].transform.position.z + _GameStage.getStageLevelData_.MoveSpeed_ * _MinigameData.PlayerMoveSpeed * Time.deltaTime);
             }
             
 
             // Removes at most one lane per step, and only from the front. Lists with no lanes
             // would throw here.
-            if(_filedObjList[0].transform.position.z >= _MinigameData.FieldDistance_Load + _MinigameData.FieldOutPos)
+            if(_fieldObjList[0].transform.position.z >= _MinigameData.FieldDistance_Load + _MinigameData.FieldOutPos)
             {
                 // DestroyLane runs as a coroutine on the PauseManager instance rather than on this
                 // component.
-                PauseManager._Instance.StartCoroutine(_filedObjList[0].DestroyLane());
-                _filedObjList.RemoveAt(0);
+                PauseManager._Instance.StartCoroutine(_fieldObjList[0].DestroyLane());
+                _fieldObjList.RemoveAt(0);
 
                 if (_GameStage.getStageParam_._StageType == StageParam.eSTAGE_TYPE.ENDRESS)
                 {
@@ -823,10 +823,10 @@ namespace MiniGame01
             }
 
             // Houses are recycled on their own threshold, independently of lanes.
-            if (_filedHouseObjList[0].transform.position.z >= _MinigameData.FieldDistance_House + _MinigameData.FieldOutPos)
+            if (_fieldHouseObjList[0].transform.position.z >= _MinigameData.FieldDistance_House + _MinigameData.FieldOutPos)
             {
-                Destroy(_filedHouseObjList[0].gameObject);
-                _filedHouseObjList.RemoveAt(0);
+                Destroy(_fieldHouseObjList[0].gameObject);
+                _fieldHouseObjList.RemoveAt(0);
 
                 if (_GameStage.getStageParam_._StageType == StageParam.eSTAGE_TYPE.ENDRESS)
                 {

@@ -54,7 +54,7 @@ namespace MiniGame01
         int GetItemVal_ = 0;
         bool PlayItemFlag_ = false;
 
-        Vector3 CameraPositon_ = new Vector3();
+        Vector3 CameraPosition_ = new Vector3();
 
         Common.CommonDefine.eWIN_LOSE WinLose_ = Common.CommonDefine.eWIN_LOSE.NONE;
 
@@ -73,7 +73,7 @@ namespace MiniGame01
             if (_GameStage.getStageParam_._StageType == StageParam.eSTAGE_TYPE.STORY)
             {
                 //カメラの移動
-                CameraPositon_ = _3DCameraMove.transform.position;
+                CameraPosition_ = _3DCameraMove.transform.position;
                 _3DCameraMove.transform.position = new Vector3(_3DCameraMove.transform.position.x, _3DCameraMove.transform.position.y,
                     (_GameStage.getStageLevelData_.LaneValue_ + _MinigameData.FirstCameraPositionPlus / 2) * -_MinigameData.FieldDistance_Load);
             }
@@ -239,12 +239,12 @@ namespace MiniGame01
         }
         void GameSeqScrool()
         {
-            System.Action a = () => {
+            System.Action onArrive = () => {
                 _SeqIndex = (int)GameSequence.GSEQ_INIT;
             };
             // Scroll speed scales with the stage level's MoveSpeed_, and the callback returns to
             // INIT when the camera arrives.
-            _3DCameraMove.TagetMoveStart(_MinigameData.CountDownPosition_, _MinigameData.CameraMoveSpeed * _GameStage.getStageLevelData_.MoveSpeed_, false, false, a);//カメラの移動
+            _3DCameraMove.TagetMoveStart(_MinigameData.CountDownPosition_, _MinigameData.CameraMoveSpeed * _GameStage.getStageLevelData_.MoveSpeed_, false, false, onArrive);//カメラの移動
             _SeqIndex = (int)GameSequence.GSEQ_SCROOL_EXEC;
         }
         void GameSeqScroolExec()
@@ -257,7 +257,7 @@ namespace MiniGame01
             {
                 // On completion, iTween calls PlayerStart by name on this object, so that method
                 // must keep its name and stay public.
-                iTween.MoveTo(_3DCameraMove.gameObject, iTween.Hash("z", CameraPositon_.z, "time", 2.0f, "easeType", "easeOutQuad", "oncompletetarget", this.gameObject, "oncomplete", "PlayerStart"));
+                iTween.MoveTo(_3DCameraMove.gameObject, iTween.Hash("z", CameraPosition_.z, "time", 2.0f, "easeType", "easeOutQuad", "oncompletetarget", this.gameObject, "oncomplete", "PlayerStart"));
             }
 
             //GameStart演出の表示
