@@ -56,7 +56,7 @@ namespace MiniGame03
         /// <summary>
         /// 移動量
         /// </summary>
-        protected float MoveValume_;
+        protected float MoveVolume_;
 
         /// <summary>
         /// 無敵状態かどうか

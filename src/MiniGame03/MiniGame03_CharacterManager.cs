@@ -145,7 +145,7 @@ namespace MiniGame03
             NotActiveEnemyIdList_ = new Dictionary<MiniGame03_Enemy.eEnemyType, List<int>>();
 
             //今回使用しているEnemyの種類を取得
-            List<MiniGame03_Enemy.eEnemyType> UseEnemeyType = new List<MiniGame03_Enemy.eEnemyType>()
+            List<MiniGame03_Enemy.eEnemyType> UseEnemyType = new List<MiniGame03_Enemy.eEnemyType>()
             {
                  MiniGame03_Enemy.eEnemyType.NORMAL,
                  MiniGame03_Enemy.eEnemyType.RAPID,
@@ -154,19 +154,19 @@ namespace MiniGame03
 
             // This type list must match the one in GetActiveCharacterList and the types
             // SetCreateEnemy can pick, or lookups there throw KeyNotFoundException.
-            for (int i = 0; i < UseEnemeyType.Count; i++)
+            for (int i = 0; i < UseEnemyType.Count; i++)
             {
                 //使用しているEnemeyの種類の数だけDictionaryを作成して、リストを作る
-                CreateCharacterDictionary_.Add(UseEnemeyType[i], new List<MiniGame03_Enemy>());
-                ActiveEnemyIdList_.Add(UseEnemeyType[i], new List<int>());
-                NotActiveEnemyIdList_.Add(UseEnemeyType[i], new List<int>());
+                CreateCharacterDictionary_.Add(UseEnemyType[i], new List<MiniGame03_Enemy>());
+                ActiveEnemyIdList_.Add(UseEnemyType[i], new List<int>());
+                NotActiveEnemyIdList_.Add(UseEnemyType[i], new List<int>());
 
 
                 for (int j = 0; j < cENEMY_FIRST_CREATE_VAL; j++)
                 {
                     //キャラ初回生成
                     MiniGame03_Enemy CreateCharacter_ = _ModelObjectManager.ModelObjectCreate(ModelObjectBase.eMODEL_TYPE.ENEMY,
-                                                                                              (int)UseEnemeyType[i],
+                                                                                              (int)UseEnemyType[i],
                                                                                               Vector3.zero,
                                                                                               "RUN") as MiniGame03_Enemy;
                     //生成したキャラにPlayerのデータを持たせる
@@ -176,9 +176,9 @@ namespace MiniGame03
                     CreateCharacter_.gameObject.SetActive(false);
                     // Position in this list equals j, which is the id stored below, so an id can
                     // be used straight as an index into the pool.
-                    CreateCharacterDictionary_[UseEnemeyType[i]].Add(CreateCharacter_);
+                    CreateCharacterDictionary_[UseEnemyType[i]].Add(CreateCharacter_);
 
-                    NotActiveEnemyIdList_[UseEnemeyType[i]].Add(j);
+                    NotActiveEnemyIdList_[UseEnemyType[i]].Add(j);
                 }
             }
         }
@@ -343,7 +343,7 @@ namespace MiniGame03
             List<MiniGame03_Enemy> ActiveCharacterList = new List<MiniGame03_Enemy>();
 
             //今回使用しているEnemyの種類を取得
-            List<MiniGame03_Enemy.eEnemyType> UseEnemeyType = new List<MiniGame03_Enemy.eEnemyType>()
+            List<MiniGame03_Enemy.eEnemyType> UseEnemyType = new List<MiniGame03_Enemy.eEnemyType>()
             {
                  MiniGame03_Enemy.eEnemyType.NORMAL,
                  MiniGame03_Enemy.eEnemyType.RAPID,
@@ -351,18 +351,18 @@ namespace MiniGame03
             };
 
             //種類の数だけ回す
-            for (int i = 0; i < UseEnemeyType.Count; i++)
+            for (int i = 0; i < UseEnemyType.Count; i++)
             {
                 //現在表示しているキャラ数だけ回す
-                for (int j = 0; j < ActiveEnemyIdList_[UseEnemeyType[i]].Count; j++)
+                for (int j = 0; j < ActiveEnemyIdList_[UseEnemyType[i]].Count; j++)
                 {
                     //表示しているキャラをリストから探し出して、LISTにいれる
 
                     //表示しているキャラのId取得
-                    int TargetCharacterId_ = ActiveEnemyIdList_[UseEnemeyType[i]][j];
+                    int TargetCharacterId_ = ActiveEnemyIdList_[UseEnemyType[i]][j];
 
                     // Order follows type, then the order ids were activated.
-                    MiniGame03_Enemy TargetCharacter = CreateCharacterDictionary_[UseEnemeyType[i]][TargetCharacterId_];
+                    MiniGame03_Enemy TargetCharacter = CreateCharacterDictionary_[UseEnemyType[i]][TargetCharacterId_];
                     ActiveCharacterList.Add(TargetCharacter);
                 }
             }

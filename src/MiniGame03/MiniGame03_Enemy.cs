@@ -115,7 +115,7 @@ namespace MiniGame03
 
                 // The retreat speed scales the approach speed, so it follows game speed and enemy
                 // type.
-                float MoveSpeed_ = MoveValume_ * _MiniGameData._RemoveSpeed;
+                float MoveSpeed_ = MoveVolume_ * _MiniGameData._RemoveSpeed;
 
                 //元の場所に戻るように移動
                 _ConstantSpeedMove.TagetMoveStart(FirstPosition_,
@@ -189,11 +189,11 @@ namespace MiniGame03
         /// <param name="SetCreateId_">制作ID</param>
         /// <param name="SetCharacterManager_">キャラ制御用のクラス</param>
         /// <param name="CreatePos_">出現座標</param>
-        /// <param name="SetMoveValume_">移動速度</param>
+        /// <param name="SetMoveVolume_">移動速度</param>
         public void ShowStage(int SetCreateId_,
                              MiniGame03_CharacterManager SetCharacterManager_,
                              Vector3 CreatePos_,
-                             float SetMoveValume_)
+                             float SetMoveVolume_)
         {
 
 
@@ -223,7 +223,7 @@ namespace MiniGame03
             CharacterManager_ = SetCharacterManager_;
 
             //今回出す敵の移動速度を格納
-            MoveValume_ = SetMoveValume_ * _MiniGameData._EnemySpeedList[ModelListId_];
+            MoveVolume_ = SetMoveVolume_ * _MiniGameData._EnemySpeedList[ModelListId_];
 
             //アクティブ化
             gameObject.SetActive(true);
@@ -236,7 +236,7 @@ namespace MiniGame03
 
             //プレイヤーに移動
             _ConstantSpeedMove.TagetMoveStart(PlayerObject_.transform.position,
-                                              MoveValume_,
+                                              MoveVolume_,
                                               true,
                                               false,
                                               null);
