@@ -307,18 +307,13 @@ namespace MiniGame03
             CreatePos_.x = _MiniGameData._EnemyShowDistance * Mathf.Cos(Radian);
             CreatePos_.z = _MiniGameData._EnemyShowDistance * Mathf.Sin(Radian);
 
-            Vector3 SetCreatePos_ = new Vector3(
-                                                CreatePos_.x,
-                                                CreatePos_.y,
-                                                CreatePos_.z);
-
             //----------------------------
             // アクティブ化 
             //----------------------------
             TargetCharacter_.ShowStage(
                                        TargetCharacterId,
                                        this,
-                                       SetCreatePos_,
+                                       CreatePos_,
                                        _GameStageContent.getLevelParam_.CharacterSpeed_
                                        );
 

@@ -212,9 +212,7 @@ namespace MiniGame03
             _Collider.enabled = true;
 
             //初回座標に移動
-            transform.position = new Vector3(CreatePos_.x,
-                                            CreatePos_.y,
-                                            CreatePos_.z);
+            transform.position = CreatePos_;
 
             //再度元の位置に戻シテルため、移動座標を格納
             FirstPosition_ = CreatePos_;
