@@ -270,8 +270,8 @@ namespace MiniGame03
             _AnimationManager.AnimationChange("SPECIAL00", false, true);
 
             // The id returned is needed to fetch the instance and read its end time.
-            int ActivateParticleId_ = ParticleManager.Instance_.SetParticle(2, Vector3.zero, transform, false);
-            DestroyParticle ActivateParticle = ParticleManager.Instance_.GetParticle(2, ActivateParticleId_);
+            int ActivateParticleId_ = ParticleManager.Instance_.SetParticle((int)MiniGame03_SpecialAtackManager.eSpecialAtaclParticle.ACTIVATE, Vector3.zero, transform, false);
+            DestroyParticle ActivateParticle = ParticleManager.Instance_.GetParticle((int)MiniGame03_SpecialAtackManager.eSpecialAtaclParticle.ACTIVATE, ActivateParticleId_);
 
             
 
@@ -291,7 +291,7 @@ namespace MiniGame03
                 yield return null;
             }
 
-                    ParticleManager.Instance_.SetParticle(0, Vector3.zero, transform, false);
+                    ParticleManager.Instance_.SetParticle((int)MiniGame03_SpecialAtackManager.eSpecialAtaclParticle.CHAGE, Vector3.zero, transform, false);
 
             
 

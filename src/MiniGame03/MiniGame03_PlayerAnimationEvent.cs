@@ -41,7 +41,7 @@ namespace MiniGame03
         /// </summary>
         public void ChargeParticleNotActive()
         {
-            ParticleManager.Instance_.NotActiveParticle(0, 0);
+            ParticleManager.Instance_.NotActiveParticle((int)MiniGame03_SpecialAtackManager.eSpecialAtaclParticle.CHAGE, 0);
         }
 
         /// <summary>
