@@ -156,8 +156,8 @@ namespace MiniGame04
             SetArrowDir( 90 );
 
             // 待機状態になる
-            Vector3 MoveTagetPosition_ = new Vector3( transform.position.x, transform.position.y, _MiniGameData._ArrowWaitPosirionZ );
-            _ConstantSpeedMove.TagetMoveStart( MoveTagetPosition_, _MiniGameData._ArrowInSpeed, false, false, CallBackAction_ );
+            Vector3 MoveTargetPosition_ = new Vector3( transform.position.x, transform.position.y, _MiniGameData._ArrowWaitPosirionZ );
+            _ConstantSpeedMove.TagetMoveStart( MoveTargetPosition_, _MiniGameData._ArrowInSpeed, false, false, CallBackAction_ );
         }
 
         /// <summary>
@@ -183,8 +183,8 @@ namespace MiniGame04
             };
 
             // 引く
-            Vector3 MoveTagetPosition_ = new Vector3( transform.position.x, transform.position.y, _MiniGameData._ArrowPullPositionZ );
-            _ConstantSpeedMove.TagetMoveStart( MoveTagetPosition_, _MiniGameData._ArrowPullSpeed, false, false, CallBackAction_ );
+            Vector3 MoveTargetPosition_ = new Vector3( transform.position.x, transform.position.y, _MiniGameData._ArrowPullPositionZ );
+            _ConstantSpeedMove.TagetMoveStart( MoveTargetPosition_, _MiniGameData._ArrowPullSpeed, false, false, CallBackAction_ );
         }
 
         /// <summary>

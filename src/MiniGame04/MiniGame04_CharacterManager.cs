@@ -46,30 +46,30 @@ namespace MiniGame04
         {
             CreateCharacterDictionary_ = new Dictionary<MiniGame04_CharacterBase.eCharacterType, List<MiniGame04_CharacterBase>>();
             NotActiveCharacterIdList_ = new Dictionary<MiniGame04_CharacterBase.eCharacterType, List<int>>();
-            List<MiniGame04_CharacterBase.eCharacterType> CharcterTypeList_ = new List<MiniGame04_CharacterBase.eCharacterType> { 
+            List<MiniGame04_CharacterBase.eCharacterType> CharacterTypeList_ = new List<MiniGame04_CharacterBase.eCharacterType> { 
                 MiniGame04_CharacterBase.eCharacterType.NORMAL,
                 MiniGame04_CharacterBase.eCharacterType.RAPID, 
                 MiniGame04_CharacterBase.eCharacterType.DEFENCE ,
             };
             List<eLaneId> LaneIdList_ = new List<eLaneId> { eLaneId.FRONT, eLaneId.CENTER, eLaneId.BACK };
 
-            for (int i = 0; i < CharcterTypeList_.Count; i++)
+            for (int i = 0; i < CharacterTypeList_.Count; i++)
             {
                 //作られたリストとアクティブではないリストを作成,生成
-                CreateCharacterDictionary_.Add(CharcterTypeList_[i], new List<MiniGame04_CharacterBase>());
-                NotActiveCharacterIdList_.Add(CharcterTypeList_[i], new List<int>());
+                CreateCharacterDictionary_.Add(CharacterTypeList_[i], new List<MiniGame04_CharacterBase>());
+                NotActiveCharacterIdList_.Add(CharacterTypeList_[i], new List<int>());
                 // Runs Count + 1 times, making one spare per type. This lets a type be reused
                 // while the knocked-out one is still being recycled.
                 for (int j = 0; j < LaneIdList_.Count + 1; j++)
                 {
                     MiniGame04_CharacterBase ModelObject = null;
 
-                    ModelObject = _ModelObjectManager.ModelObjectCreate(ModelObjectBase.eMODEL_TYPE.ENEMY, (int)CharcterTypeList_[i], Vector3.zero, "WAIT") as MiniGame04_CharacterBase;
+                    ModelObject = _ModelObjectManager.ModelObjectCreate(ModelObjectBase.eMODEL_TYPE.ENEMY, (int)CharacterTypeList_[i], Vector3.zero, "WAIT") as MiniGame04_CharacterBase;
 
                     ModelObject.transform.SetParent(this.transform);
                     ModelObject.gameObject.SetActive(false);
-                    CreateCharacterDictionary_[CharcterTypeList_[i]].Add(ModelObject);
-                    NotActiveCharacterIdList_[CharcterTypeList_[i]].Add(j);
+                    CreateCharacterDictionary_[CharacterTypeList_[i]].Add(ModelObject);
+                    NotActiveCharacterIdList_[CharacterTypeList_[i]].Add(j);
                 }
             }
 
