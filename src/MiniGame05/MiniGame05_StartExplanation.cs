@@ -111,10 +111,10 @@ namespace MiniGame05
                 RaycastHit2D Hit2D_ = Physics2D.Raycast(ray.origin, ray.direction, 1000f, _LayerMask2D);
                 if (Hit2D_.collider != null)
                 {
-                    Common.HitRayBase trans = Hit2D_.collider.gameObject.GetComponent<Common.HitRayBase>();
-                    if (trans != null)
+                    Common.HitRayBase HitRay_ = Hit2D_.collider.gameObject.GetComponent<Common.HitRayBase>();
+                    if (HitRay_ != null)
                     {
-                        trans.OnTouch(screenPos, Common.TouchManager.TouchInfo.Moved);
+                        HitRay_.OnTouch(screenPos, Common.TouchManager.TouchInfo.Moved);
                     }
                 }
 

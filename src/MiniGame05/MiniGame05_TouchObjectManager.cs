@@ -63,10 +63,10 @@ namespace MiniGame05
 		/// <summary>
 		/// クラス内に生成していたタッチオブジェクトを持つ辞書
 		/// </summary>
-		private Dictionary< int, MiniGame05_TouchObject > CreateTouchObjectDictinary_ = null;
+		private Dictionary< int, MiniGame05_TouchObject > CreateTouchObjectDictionary_ = null;
 
 		/// <summary>
-		/// CreateTouchObjectDictinary用インデックスを管理するリスト
+		/// CreateTouchObjectDictionary用インデックスを管理するリスト
 		/// </summary>
 		private List<int> NotActiveTouchObjectIdList_ = null;
 
@@ -86,7 +86,7 @@ namespace MiniGame05
 		/// </summary>
 		public void Init()
 		{
-			CreateTouchObjectDictinary_ = new Dictionary<int, MiniGame05_TouchObject>();
+			CreateTouchObjectDictionary_ = new Dictionary<int, MiniGame05_TouchObject>();
 			NotActiveTouchObjectIdList_ = new List<int>();
 			LaneManagerDictionary_ = new Dictionary< MiniGame05_VegetableBase.eVegetableType, List<MiniGame05_TouchObjectLaneManager> >();
 
@@ -94,11 +94,11 @@ namespace MiniGame05
 			for ( int i = 0; i < _MiniGameData._FirstCreateTouchObject; i++ )
 			{
 				// タッチオブジェクトクラスをインスタンスで作成
-				CreateTouchObjectDictinary_.Add( i, Instantiate( _TouchObject, transform, false ) );
+				CreateTouchObjectDictionary_.Add( i, Instantiate( _TouchObject, transform, false ) );
 				// 現在未使用のタッチオブジェクトのIDリストに追加
 				NotActiveTouchObjectIdList_.Add( i );
-				CreateTouchObjectDictinary_[i].gameObject.SetActive( false );
-				CreateTouchObjectDictinary_[ i ].Init( i );
+				CreateTouchObjectDictionary_[i].gameObject.SetActive( false );
+				CreateTouchObjectDictionary_[ i ].Init( i );
 			}
 
 			// 辞書に値を登録
@@ -190,7 +190,7 @@ namespace MiniGame05
 			}
 
 			// The front id is handed out first, so the pool works first in, first out.
-			if ( !CreateTouchObjectDictinary_.ContainsKey( NotActiveTouchObjectIdList_[0] ) )
+			if ( !CreateTouchObjectDictionary_.ContainsKey( NotActiveTouchObjectIdList_[0] ) )
 			{
 				return null;
 			}
@@ -198,7 +198,7 @@ namespace MiniGame05
 			int RemoveVal_ = NotActiveTouchObjectIdList_[ 0 ];
 			NotActiveTouchObjectIdList_.RemoveAt( 0 );
 
-			return CreateTouchObjectDictinary_[RemoveVal_];
+			return CreateTouchObjectDictionary_[RemoveVal_];
 		}
 
 		/// <summary>
@@ -210,7 +210,7 @@ namespace MiniGame05
 
 			// When every pooled object is back in the free list, no lane still holds a target, so
 			// the round counts as all touched.
-			if ( NotActiveTouchObjectIdList_.Count >= CreateTouchObjectDictinary_.Count )
+			if ( NotActiveTouchObjectIdList_.Count >= CreateTouchObjectDictionary_.Count )
 			{
 				ManagerState_ = TouchObjectManagerState.ALL_TOUCH;
 			}

@@ -115,7 +115,7 @@ namespace MiniGame05
 		private IEnumerator ThrowMove( Vector3 Target_, float Deg_ )
 		{
 			Vector3 StartPosition_ = _ThrowVegetableObject.gameObject.transform.position;
-			Vector3 TargetoPosition_ = Target_ - StartPosition_;
+			Vector3 TargetOffset_ = Target_ - StartPosition_;
 
 			// 開始地点と終了地点との距離を出して、かかるであろう時間から速度を仮で求める
 			float Distance_ = Vector3.Distance( StartPosition_, Target_ );
@@ -125,7 +125,7 @@ namespace MiniGame05
 			float Tan_ = Mathf.Tan( Deg_ * Mathf.Deg2Rad );
 			// Solves y = a*z*z + tan*z so the arc passes through the target; a target with zero z
 			// offset divides by zero.
-			float ParabolaCoefficient_ = ( ( TargetoPosition_.y - Tan_ * TargetoPosition_.z ) / ( TargetoPosition_.z * TargetoPosition_.z ) );
+			float ParabolaCoefficient_ = ( ( TargetOffset_.y - Tan_ * TargetOffset_.z ) / ( TargetOffset_.z * TargetOffset_.z ) );
 
 			float MoveZ = 0;
 			float TimeCount_ = 0.0f;

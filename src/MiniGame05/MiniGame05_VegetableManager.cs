@@ -58,15 +58,15 @@ namespace MiniGame05
 			//  野菜の選定
 			//----------------------
 			// 野菜オブジェクトのEnum配列を取得
-			System.Array array = System.Enum.GetValues( typeof( MiniGame05_VegetableBase.eVegetableType ) );
+			System.Array VegetableTypes_ = System.Enum.GetValues( typeof( MiniGame05_VegetableBase.eVegetableType ) );
 
 			// 出現処理可能な野菜リスト
 			List< MiniGame05_VegetableBase.eVegetableType > AppearVegetableList = new List<MiniGame05_VegetableBase.eVegetableType>();
 
 			// 出現可能な野菜リストを作る
-			for ( int i = 0;i < array.Length; i++ )
+			for ( int i = 0;i < VegetableTypes_.Length; i++ )
 			{
-				var TargetType_ = (MiniGame05_VegetableBase.eVegetableType)array.GetValue( i );
+				var TargetType_ = (MiniGame05_VegetableBase.eVegetableType)VegetableTypes_.GetValue( i );
 
 				// 処理外の種類なら飛ばす
 				if ( TargetType_ == MiniGame05_VegetableBase.eVegetableType.NONE )
