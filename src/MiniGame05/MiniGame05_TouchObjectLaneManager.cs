@@ -118,11 +118,8 @@ namespace MiniGame05
 				return false;
 			}
 
-			bool isCreate_ = false;
 			// Laneにタッチオブジェクトをセット
-			isCreate_ = _TouchObjectLaneList[SetLaneId_].SetTouchObject( TouchObj_ );
-
-			return isCreate_;
+			return _TouchObjectLaneList[SetLaneId_].SetTouchObject( TouchObj_ );
 		}
 
 		/// <summary>
