@@ -96,8 +96,8 @@ namespace MiniGame05
 			_ThrowVegetableObject.gameObject.SetActive( true );
 			// The thrown object starts from the first child of the hand object, which is expected
 			// to be the release point.
-			Transform ParentTransform = _HandVegetableObject.transform.GetChild( 0 );
-			_ThrowVegetableObject.transform.position = ParentTransform.transform.position;
+			Transform ReleaseTransform = _HandVegetableObject.transform.GetChild( 0 );
+			_ThrowVegetableObject.transform.position = ReleaseTransform.transform.position;
 
 			VegetableState_ = eVegetableState.SLOW;
 
