@@ -143,7 +143,7 @@ namespace MiniGame06 {
             }
 
             // 生成処理.
-            float ZPosition = _LineManager.getFiledObjList [ _LineManager.getFiledObjList.Count - 1 ].transform.position.z;
+            float ZPosition = _LineManager.getFieldObjList [ _LineManager.getFieldObjList.Count - 1 ].transform.position.z;
             // Spawns at the Z of the newest field line, at this manager's X and Y.
             ObstacleManager obsprb = Instantiate ( _Prefab, new Vector3 ( this.transform.position.x, this.transform.position.y, ZPosition ), Quaternion.identity );
             // Passes the same speed formula WaveMove uses; the row only stores it.

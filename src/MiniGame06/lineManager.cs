@@ -33,7 +33,7 @@ namespace MiniGame06
 		///----------------------
 		///移動するフィールド用オブジェクト
 		///----------------------
-		private List<GameObject> _filedObjList;
+		private List<GameObject> _fieldObjList;
 
 		///----------------------
 		///移動するオブジェクト用
@@ -46,7 +46,7 @@ namespace MiniGame06
 		///----------------------------
 		private bool MoveFlag_;
 
-		public List<GameObject> getFiledObjList	{ get{ return _filedObjList; } }
+		public List<GameObject> getFieldObjList	{ get{ return _fieldObjList; } }
 
 		/// <summary>
 		/// The lists are built in the constructor so they exist before Unity calls any method on
@@ -55,7 +55,7 @@ namespace MiniGame06
 		public LineManager()
 		{
 			///リストを初期化しておく
-			_filedObjList = new List<GameObject>();
+			_fieldObjList = new List<GameObject>();
 			_ObstaclePositionList = new List<ObstacleManager>();
 			RandomPositionList_ = new List<ObstacleManager.ePOSITION>
 				{
@@ -96,7 +96,7 @@ namespace MiniGame06
 				///---------------------------
 				///各オブジェクトを進める
 				///---------------------------
-				_filedObjList.ForEach( obj => 
+				_fieldObjList.ForEach( obj => 
 					{
 						obj.transform.position = new Vector3( obj.transform.position.x, obj.transform.position.y, obj.transform.position.z + _MinigameData.FieldMoveSpeed * _GameControl.getStageLevel_.FieldSpeed_ * Time.deltaTime );
 					}
@@ -105,11 +105,11 @@ namespace MiniGame06
 				///-----------------------------
 				///座標情報が更新された場合
 				///-----------------------------
-				if( _filedObjList.Count != 0 )
+				if( _fieldObjList.Count != 0 )
 				{
 					// A segment that has passed twice FieldDistance is recycled to the back of the
 					// row. Each recycle also scores one obstacle passed.
-					if( _filedObjList[ 0 ].transform.position.z >= ( _MinigameData.FieldDistance * 2 ) )
+					if( _fieldObjList[ 0 ].transform.position.z >= ( _MinigameData.FieldDistance * 2 ) )
 					{
 						///ステータスに記録する		
 						_GameControl.AddScoreObstacle();
@@ -123,12 +123,12 @@ namespace MiniGame06
 							// 0, so the two lists stay index-aligned.
 							_ObstaclePositionList.RemoveAt(0);
 						}
-						Destroy( _filedObjList[0] );
-						_filedObjList.RemoveAt(0);
+						Destroy( _fieldObjList[0] );
+						_fieldObjList.RemoveAt(0);
 					
 						// The new segment is placed one FieldDistance behind the current last one.
 						// This needs at least one segment left after the removal.
-						Vector3 pos = new Vector3( transform.position.x, transform.position.y, _filedObjList[_filedObjList.Count - 1].transform.position.z - _MinigameData.FieldDistance );
+						Vector3 pos = new Vector3( transform.position.x, transform.position.y, _fieldObjList[_fieldObjList.Count - 1].transform.position.z - _MinigameData.FieldDistance );
 
 						///フィールド用のオブジェクトを生成する
 						CreateField( pos );
@@ -145,8 +145,8 @@ namespace MiniGame06
 		{
 			GameObject GameObj = Instantiate( _FieldPrefab, Position_, Quaternion.identity );
 			GameObj.transform.parent = transform;
-			_filedObjList.Add(GameObj);
-			// A null slot keeps _ObstaclePositionList the same length as _filedObjList.
+			_fieldObjList.Add(GameObj);
+			// A null slot keeps _ObstaclePositionList the same length as _fieldObjList.
 			_ObstaclePositionList.Add(null);
 		}
 
@@ -213,14 +213,14 @@ namespace MiniGame06
 			///--------------------------
 			///障害物を生成
 			///--------------------------
-			var Obstacle_ = Instantiate( _Prefab, _filedObjList[_filedObjList.Count - 1].transform, false);
+			var Obstacle_ = Instantiate( _Prefab, _fieldObjList[_fieldObjList.Count - 1].transform, false);
 
 			// The obstacle is parented to the last, rearmost field segment and moves with it.
 			Obstacle_.Init( list, ObstacleManager.eTYPE.TYPE_OBSTACLE, _MinigameData.FieldMoveSpeed * _GameControl.getStageLevel_.FieldSpeed_);
 
 			// Any obstacle already in the last slot is overwritten, so only the newest one on a
 			// segment is tracked.
-			_ObstaclePositionList[_filedObjList.Count - 1] = Obstacle_;
+			_ObstaclePositionList[_fieldObjList.Count - 1] = Obstacle_;
 			///--------------------------
 			///前回の生成位置の変更
 			///--------------------------
