@@ -55,19 +55,19 @@ namespace MiniGame06 {
         private ObstacleBase CreateObstaclePrefab ( ObstacleBase prefab, Vector3 pos ) {
             // The clone starts at the lane's X and at this manager's own Y and Z, so it sits in
             // the manager's row.
-            ObstacleBase ObjList = Instantiate ( prefab, pos, Quaternion.identity ) as ObstacleBase;
+            ObstacleBase Obstacle = Instantiate ( prefab, pos, Quaternion.identity );
             // The clone is parented here so that moving this manager's transform carries the whole
             // row.
-            ObjList.transform.parent = this.transform;
-            return ObjList;
+            Obstacle.transform.parent = this.transform;
+            return Obstacle;
         }
 
         /// <summary>
         /// 障害物作成.
         /// </summary>
-        /// <param name="TypeList">ポジションリスト.</param>
+        /// <param name="PositionList">ポジションリスト.</param>
         /// <param name="Type_">タイプ（障害物か波か）.</param>
-        public void Init ( List<ePOSITION> TypeList, eTYPE Type_, float SetMoveSpeed_ ) {
+        public void Init ( List<ePOSITION> PositionList, eTYPE Type_, float SetMoveSpeed_ ) {
             // If a lane value is not L, C or R, no switch case matches, and the previous obj (or
             // null) is appended again below.
             ObstacleBase obj = null;
@@ -91,10 +91,10 @@ namespace MiniGame06 {
             }
 
             // さっき取得した、ポジションリストの中にどういう障害物があるかで作る.
-            for ( int i = 0; i < TypeList.Count; i++ ) {
-                // Duplicate lanes in TypeList spawn two pieces in the same lane, and the per-lane
+            for ( int i = 0; i < PositionList.Count; i++ ) {
+                // Duplicate lanes in PositionList spawn two pieces in the same lane, and the per-lane
                 // list simply grows.
-                switch ( TypeList [ i ] ) {
+                switch ( PositionList [ i ] ) {
                 // プレファブ作って、Prefab作る.
                 case ePOSITION.POSITION_L:
                     obj = CreateObstaclePrefab ( prefab, new Vector3 ( _MinigameData.ObstPosXL, this.transform.position.y, this.transform.position.z ) );
@@ -107,17 +107,17 @@ namespace MiniGame06 {
                     break;
                 }
                 // 障害物リストに対応するタイプと位置が入っていなければ作る.
-                if ( _obstacleObjList [ Type_ ].ContainsKey ( TypeList [ i ] ) == false ) {
+                if ( _obstacleObjList [ Type_ ].ContainsKey ( PositionList [ i ] ) == false ) {
                     // A lane gets a key only when something spawns there, so Check can test key
                     // presence instead of list length.
-                    _obstacleObjList [ Type_ ].Add ( TypeList [ i ], new List<ObstacleBase> ( ) );
+                    _obstacleObjList [ Type_ ].Add ( PositionList [ i ], new List<ObstacleBase> ( ) );
                 }
                 // オブジェクトリストにObstpos作ったものにアペンド.
-                _obstacleObjList [ Type_ ] [ TypeList [ i ] ].Add ( obj );
+                _obstacleObjList [ Type_ ] [ PositionList [ i ] ].Add ( obj );
                 // 障害物のIDはリストカウントから取得.
-                int ObjectId = _obstacleObjList [ Type_ ] [ TypeList [ i ] ].Count - 1;
+                int ObjectId = _obstacleObjList [ Type_ ] [ PositionList [ i ] ].Count - 1;
                 // Obstacle Init実行.
-                _obstacleObjList [ Type_ ] [ TypeList [ i ] ] [ ObjectId ].Init ( this );
+                _obstacleObjList [ Type_ ] [ PositionList [ i ] ] [ ObjectId ].Init ( this );
             }
             // この障害物フィールドのセット.
             // フィールドが全て移動するから配置物.
