@@ -328,7 +328,7 @@ namespace MiniGame06 {
             // プレイヤーの捕まり判定をリセット.
             _PlayerManager.getPlayerObj_._IsCatch = false;
             // ニンジャの生成.
-            _NinjaManager.CreateNinja ( new Vector3 ( _MinigameData.NinStartPosEndless.x, _MinigameData.NinStartPosEndless.y, _MinigameData.NinStartPosEndless.z ) );
+            _NinjaManager.CreateNinja ( _MinigameData.NinStartPosEndless );
             // ニンジャコントロールにプレイヤーコントロールを渡す.
             _NinjaManager.getNinjaControl.setPlayerControl_ = _PlayerManager.getPlayerObj_;
             // ニンジャコントロールにニンジャマネージャーを渡す.
@@ -342,7 +342,7 @@ namespace MiniGame06 {
                 ( ) => {
                     // Gives 2 seconds of invincibility so the restarted run doesn't take an
                     // immediate hit.
-                    _PlayerManager.getPlayerObj_.InvisibleTimeStart ( 2f );
+                    _PlayerManager.getPlayerObj_.InvisibleTimeStart ( PlayerControl.cENDLESS_START_FLASH_TIME );
                     GameStart ( );
                 }
             );

@@ -175,7 +175,7 @@ namespace MiniGame06
 		public void SetSequenceIdle()
 		{
 			// 0 is NINSEQ_IDLE.
-			_SeqIndex = 0;
+			_SeqIndex = (int)NinjaSequence.NINSEQ_IDLE;
 		}
 
 

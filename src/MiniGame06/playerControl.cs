@@ -166,8 +166,8 @@ namespace MiniGame06
 			// tick.
 			_IsCatch = false;
 			// Index 0 is PLSTATE_IDLE, so the first tick moves straight on to IDLE_EXEC.
-			_SeqIndex = 0;
-			_SeqIndexLast = 0;
+			_SeqIndex = (int)PlayerState.PLSTATE_IDLE;
+			_SeqIndexLast = (int)PlayerState.PLSTATE_IDLE;
 
 			_playerLane = PlayerLane.PLLANE_CENTER;
 			_playerLaneNext = PlayerLane.PLLANE_CENTER;
