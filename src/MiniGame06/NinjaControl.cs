@@ -157,11 +157,11 @@ namespace MiniGame06
 		/// <summary>
 		/// 当たった時
 		/// </summary>
-		void OnCollisionEnter( Collision collider )
+		void OnCollisionEnter( Collision collision )
 		{
 			// The endless entrance jump ends on touching the background, and the landing check
 			// then runs.
-			if ( _SeqIndex == (int)NinjaSequence.NINSEQ_SHOW_ENDLESS && collider.gameObject.tag == "Background" )
+			if ( _SeqIndex == (int)NinjaSequence.NINSEQ_SHOW_ENDLESS && collision.gameObject.tag == "Background" )
 			{
 				_SeqIndex = (int)NinjaSequence.NINSEQ_JUMP_LANDING;
 			}

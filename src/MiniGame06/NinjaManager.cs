@@ -49,12 +49,12 @@ namespace MiniGame06
 			}
 
 			//ニンジャを作成し、初期位置をセット
-			NinjaControl ntr = Instantiate( _Prefab, Position_, Quaternion.identity );
+			NinjaControl ninja = Instantiate( _Prefab, Position_, Quaternion.identity );
 
 			// Turned 180 degrees so it faces back along z.
-			ntr.transform.Rotate( new Vector3( 0f, 180f, 0f ) );
-			ntr.transform.parent = this.transform;
-			_ninjaControl = ntr;
+			ninja.transform.Rotate( new Vector3( 0f, 180f, 0f ) );
+			ninja.transform.parent = this.transform;
+			_ninjaControl = ninja;
 		}
 	}
 }

@@ -176,7 +176,7 @@ namespace MiniGame06
 			//障害物の生成位置情報のリストを初期化しておく
 			//障害物毎にリストごと持たないのは
 			//障害物同士がFieldの移動中にすれ違える可能性があるため
-			List<ObstacleManager.ePOSITION> list = new List<ObstacleManager.ePOSITION>();
+			List<ObstacleManager.ePOSITION> PositionList = new List<ObstacleManager.ePOSITION>();
 			///--------------------------
 			///リストの要素数の回数分繰り返す
 			///--------------------------
@@ -208,7 +208,7 @@ namespace MiniGame06
 				///--------------------------
 				///生成予定位置ための情報追加
 				///--------------------------
-				list.Add( Random_ );
+				PositionList.Add( Random_ );
 			}
 			///--------------------------
 			///障害物を生成
@@ -216,7 +216,7 @@ namespace MiniGame06
 			var Obstacle_ = Instantiate( _Prefab, _fieldObjList[_fieldObjList.Count - 1].transform, false);
 
 			// The obstacle is parented to the last, rearmost field segment and moves with it.
-			Obstacle_.Init( list, ObstacleManager.eTYPE.TYPE_OBSTACLE, _MinigameData.FieldMoveSpeed * _GameControl.getStageLevel_.FieldSpeed_);
+			Obstacle_.Init( PositionList, ObstacleManager.eTYPE.TYPE_OBSTACLE, _MinigameData.FieldMoveSpeed * _GameControl.getStageLevel_.FieldSpeed_);
 
 			// Any obstacle already in the last slot is overwritten, so only the newest one on a
 			// segment is tracked.
