@@ -160,7 +160,7 @@ namespace MiniGame07
 				ShowEnemy_.isAtackWait_ = null;
 			}
 			ShowEnemy_.isAtackWait_ = StartCoroutine (ShowEnemy_.AtackWait(ManyAtackParcent_));
-			_TouchCircleManager.CreateCircle_Test (MiniGame07_TouchCircleBase.CIRCLE_TYPE.PLAYER_ATACK,_TouchCircleManager.getPlayerToutchCircleParentList_[NowPosition_]);
+			_TouchCircleManager.CreateCircle_Test (MiniGame07_TouchCircleBase.CIRCLE_TYPE.PLAYER_ATACK,_TouchCircleManager.getPlayerTouchCircleParentList_[NowPosition_]);
 			int RandomParentId_ = Random.Range (0, _TouchCircleManager.getTouchCircleParentList_.Count);
 			// Waits for the touch circles to be laid out before the attack window timer starts.
 			yield return StartCoroutine (_TouchCircleManager.SettingTouchCircles (RandomParentId_,ShowEnemy_.isAtackType_));
@@ -203,7 +203,7 @@ namespace MiniGame07
 					this.ShowPlayer_.isHp_ -= this.ShowEnemy_.isAtackVolume_*2;
 				}
 			}
-			this._HpManager.SetHpGaige(0,this.ShowPlayer_.isHp_);
+			this._HpManager.SetHpGauge(0,this.ShowPlayer_.isHp_);
 			//ゲーム終了
 			if(this.ShowPlayer_.isHp_ <= 0)
 			{
@@ -262,7 +262,7 @@ namespace MiniGame07
 
 				//Particleを動かす
 				ParticleManager.Instance_.ParticleReset ();
-				ParticleManager.Instance_.SetParticle(6,_TouchCircleManager.getPlayerToutchCircleParentList_[NowPosition_].position,ParticleManager.Instance_.transform,true);
+				ParticleManager.Instance_.SetParticle(6,_TouchCircleManager.getPlayerTouchCircleParentList_[NowPosition_].position,ParticleManager.Instance_.transform,true);
 				this.ShowEnemy_.getAnimationManager_.AnimationChange (STRING_CONST.MINIGAME07.ENEMY_ANIM.LOSE, false);
 				this.ShowPlayer_.getAnimationManager_.AnimationChange (STRING_CONST.MINIGAME07.PLAYER_ANIM.IDLE, true);
 			}

@@ -57,14 +57,14 @@ namespace MiniGame07
 			set{ this.StepCoroutine_ = value;}
 		}
 		//タッチされたらHPが減って、ノックバックする
-		public void ObjectTuch(Vector3 TouchPosition_)
+		public void ObjectTouch(Vector3 TouchPosition_)
 		{
 			//プレイヤーからのダメージ
 			if(this.CharacterStatus_ == eCHARACTER_STATUS.ATACK_WAIT &&!this.CharacterManager_.getShowPlayer_.isDefenceFlag_)
 			{
 				this.CharacterManager_.getShowPlayer_.isAtackVal_++;
 				Hp_--;
-				this.CharacterManager_.getHpManager.SetHpGaige (1,Hp_);
+				this.CharacterManager_.getHpManager.SetHpGauge (1,Hp_);
 				//Enemyのゲーム終了
 				if (Hp_ <= 0) {
 					//攻撃待機終了
@@ -116,10 +116,10 @@ namespace MiniGame07
 		{
 			CharacterStatus_ = eCHARACTER_STATUS.ATACK_WAIT;
 			// A value of 0-99 below the given percent picks multi-hit, e.g. 30 gives a 30% chance.
-			int AtackPacent_ = UnityEngine.Random.Range (0,100);
+			int AtackParcent_ = UnityEngine.Random.Range (0,100);
 
 			//多段攻撃
-			if (AtackPacent_ < ManyAtackParcent_) 
+			if (AtackParcent_ < ManyAtackParcent_) 
 			{
 				AtackType_ = MiniGame07_CharacterBase.eATACK_TYPE.MANY_ATACK;
 			} else 

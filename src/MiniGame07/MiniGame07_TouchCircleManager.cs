@@ -27,7 +27,7 @@ namespace MiniGame07 {
         MiniGame07_TouchCirclePlayer TouchCirclePlayer_ = null;//プレイヤー攻撃サークル
         List<MiniGame07_TouchCircleBase> CreateTouchCircleList_ = new List<MiniGame07_TouchCircleBase>();//生成中のタッチサークルリスト
         List<MiniGame07_TouchCircleBase> AtackTouchCircleList_ = new List<MiniGame07_TouchCircleBase>();//攻撃タッチサークルリスト
-        Dictionary<CommonDefine.eDIR, Transform> PlayerToutchCircleParentList_ = new Dictionary<CommonDefine.eDIR, Transform>();//プレイヤー攻撃タッチサークルの配置場所
+        Dictionary<CommonDefine.eDIR, Transform> PlayerTouchCircleParentList_ = new Dictionary<CommonDefine.eDIR, Transform>();//プレイヤー攻撃タッチサークルの配置場所
         MiniGame07_CharacterBase.eATACK_TYPE NowAtackType_ = MiniGame07_CharacterBase.eATACK_TYPE.NONE;//敵の攻撃タイプ
         Dictionary<MiniGame07_TouchCircleBase.CIRCLE_TYPE, List<MiniGame07_TouchCircleBase>> TouchCircleList_ = new Dictionary<MiniGame07_TouchCircleBase.CIRCLE_TYPE, List<MiniGame07_TouchCircleBase>>();//タイプ別タッチサークルリスト
         Dictionary<MiniGame07_TouchCircleBase.CIRCLE_TYPE, int> CreateCircleValList_ = new Dictionary<MiniGame07_TouchCircleBase.CIRCLE_TYPE, int>();//タイプ別使用数
@@ -85,7 +85,7 @@ namespace MiniGame07 {
         /// <summary>
         /// プレイヤー攻撃タッチサークルの配置場所親オブジェクト
         /// </summary>
-        public Dictionary<CommonDefine.eDIR, Transform> getPlayerToutchCircleParentList_ { get => PlayerToutchCircleParentList_; }
+        public Dictionary<CommonDefine.eDIR, Transform> getPlayerTouchCircleParentList_ { get => PlayerTouchCircleParentList_; }
 
         /// <summary>
         /// 敵の攻撃タイプ
@@ -117,8 +117,8 @@ namespace MiniGame07 {
             for (int AtackParentNum_ = 0; AtackParentNum_ < _PlayerAtackParentList.Count; AtackParentNum_++) {
                 // The first entry for a direction wins; later duplicates in the inspector list are
                 // ignored.
-                if (!PlayerToutchCircleParentList_.ContainsKey(_PlayerAtackParentList[AtackParentNum_]._Dir)) {
-                    PlayerToutchCircleParentList_.Add(_PlayerAtackParentList[AtackParentNum_]._Dir, _PlayerAtackParentList[AtackParentNum_]._PositionTransform);
+                if (!PlayerTouchCircleParentList_.ContainsKey(_PlayerAtackParentList[AtackParentNum_]._Dir)) {
+                    PlayerTouchCircleParentList_.Add(_PlayerAtackParentList[AtackParentNum_]._Dir, _PlayerAtackParentList[AtackParentNum_]._PositionTransform);
                 }
             }
 
@@ -452,7 +452,7 @@ namespace MiniGame07 {
         [System.Serializable]
         public class PlayerAtackTouchCircleParent {
             /// <summary>
-            /// Key into PlayerToutchCircleParentList_; repeats are dropped at start.
+            /// Key into PlayerTouchCircleParentList_; repeats are dropped at start.
             /// </summary>
             public CommonDefine.eDIR _Dir;   //座標方向
             public Transform _PositionTransform;   //座標

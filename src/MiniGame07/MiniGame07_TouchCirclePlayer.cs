@@ -40,7 +40,7 @@ namespace MiniGame07 {
                     // A circle in ATACK state has been removed, so taps on it still play the
                     // player's attack but deal no damage or hit count.
                     TouchCircleManager_.getCharacterManager_.getShowPlayer_.isAtackVal_++;
-                    TouchCircleManager_.getCharacterManager_.getShowEnemy_.ObjectTuch(RayPosition_);
+                    TouchCircleManager_.getCharacterManager_.getShowEnemy_.ObjectTouch(RayPosition_);
                 }
 
                 // Later taps during TOUCH still deal damage but do not restart the touch

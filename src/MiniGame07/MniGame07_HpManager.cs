@@ -31,7 +31,7 @@ namespace MiniGame07
         /// <param name="HpMax_">初期最大HP</param>
         public void GaugeInit(int Num_,int HpMax_)
         {
-            // A number past the end of the list is ignored here, but SetHpGaige does not make the
+            // A number past the end of the list is ignored here, but SetHpGauge does not make the
             // same check.
             if (HpGaugeList_.Count <= Num_) return;
 
@@ -39,7 +39,7 @@ namespace MiniGame07
         }
 
 
-        public void SetHpGaige(int Num_,int SetValue_)
+        public void SetHpGauge(int Num_,int SetValue_)
         {
             // The number must be a valid index into the gauge list.
             HpGaugeList_[Num_].SetHp(SetValue_);
