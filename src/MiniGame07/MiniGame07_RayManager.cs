@@ -89,13 +89,13 @@ namespace MiniGame07
                 if (Hit2D_.collider != null)
                 {
                     //サークルのコンポーネントを取る
-                    MiniGame07_TouchCircleBase fumen_ = Hit2D_.collider.gameObject.GetComponent<MiniGame07_TouchCircleBase>();
+                    MiniGame07_TouchCircleBase TouchCircle_ = Hit2D_.collider.gameObject.GetComponent<MiniGame07_TouchCircleBase>();
 
                     //ヒットしたオブジェクトのサークルコンポーネントがNullじゃなかったら
-                    if (fumen_ != null)
+                    if (TouchCircle_ != null)
                     {
                         //処理
-                        fumen_.CircleTouch(TouchPosition);
+                        TouchCircle_.CircleTouch(TouchPosition);
                     }
                 }
             }

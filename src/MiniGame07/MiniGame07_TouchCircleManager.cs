@@ -195,7 +195,7 @@ namespace MiniGame07 {
                     int TouchCircleCreateVal_ = Random.Range(cATACKCIRCLE_CREATE_LOWVALUE, NowTouchCircleParent_.transform.childCount);
                     // Every slot in the row gets exactly one circle, attack ones first, each at a
                     // random slot that is then removed so no slot is used twice.
-                    for (int CirclePositionNum_Staring = 0; CirclePositionNum_Staring < NowTouchCircleParent_.transform.childCount; CirclePositionNum_Staring++) {
+                    for (int CreateNum_ = 0; CreateNum_ < NowTouchCircleParent_.transform.childCount; CreateNum_++) {
 
                         //タッチサークルの配置位置決める
                         CirclePositionNum_ = Random.Range(0, CirclePositionList_.Count);
@@ -426,7 +426,7 @@ namespace MiniGame07 {
             }
 
             //攻撃するサークルリストからチェックを行う
-            bool Flag_ = CheckAllDefenceCircle();
+            bool AllDefenceFlag_ = CheckAllDefenceCircle();
 
             //全サークルのタッチ判定を無効に
             _RayManager.SetRayFlag2D_ = false;
@@ -436,7 +436,7 @@ namespace MiniGame07 {
                 CreateTouchCircleList_[CreateNum_].CircleAtack();
             }
 
-            return Flag_;
+            return AllDefenceFlag_;
         }
 
         #endregion
