@@ -78,8 +78,8 @@ namespace MiniGame07
 				// The player is built only once and reused across stages, so its HP and gauge are
 				// set here only on first creation.
 				this.ShowPlayer_ = this._ModelObjectManager.ModelObjectCreate (ModelObjectBase.eMODEL_TYPE.PLAYER,0, this._ModelObjectManager.getModelDictionary_[ModelObjectBase.eMODEL_TYPE.PLAYER][0].transform.position,STRING_CONST.MINIGAME07.PLAYER_ANIM.IDLE) as MiniGame07_Player;
-				this.ShowPlayer_.isHp_ = 100;
-				this._HpManager.GaugeInit (0,this.ShowPlayer_.isHp_);
+				this.ShowPlayer_.isHp_ = MiniGame07_Player.cMINIGAME07_PLAYER_HP;
+				this._HpManager.GaugeInit ((int)MniGame07_HpManager.eHP_TYPE.PLAYER_HP,this.ShowPlayer_.isHp_);
 				this.ShowPlayer_.isCharacterManager_ = this;
 			}
 
@@ -104,7 +104,7 @@ namespace MiniGame07
 			// The enemy gauge is initialised from the stage HP, so the gauge must be set after HP
 			// is assigned.
 			this.ShowEnemy_.isHp_ = this._GameStageContent.getStageLevelData.sheets [0].list [this._GameStageContent.getNowStageLevel_].EnemyHp_;
-			this._HpManager.GaugeInit (1,this.ShowEnemy_.isHp_);
+			this._HpManager.GaugeInit ((int)MniGame07_HpManager.eHP_TYPE.ENEMEY_HP,this.ShowEnemy_.isHp_);
 			this.ShowEnemy_.isAtackVolume_ = this._GameStageContent.getStageLevelData.sheets [0].list [this._GameStageContent.getNowStageLevel_].EnemyAtack_;
 			this._RayManager.StartRay ();
 		}
@@ -203,7 +203,7 @@ namespace MiniGame07
 					this.ShowPlayer_.isHp_ -= this.ShowEnemy_.isAtackVolume_*2;
 				}
 			}
-			this._HpManager.SetHpGauge(0,this.ShowPlayer_.isHp_);
+			this._HpManager.SetHpGauge((int)MniGame07_HpManager.eHP_TYPE.PLAYER_HP,this.ShowPlayer_.isHp_);
 			//ゲーム終了
 			if(this.ShowPlayer_.isHp_ <= 0)
 			{

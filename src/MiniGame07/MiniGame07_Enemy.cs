@@ -64,7 +64,7 @@ namespace MiniGame07
 			{
 				this.CharacterManager_.getShowPlayer_.isAtackVal_++;
 				Hp_--;
-				this.CharacterManager_.getHpManager.SetHpGauge (1,Hp_);
+				this.CharacterManager_.getHpManager.SetHpGauge ((int)MniGame07_HpManager.eHP_TYPE.ENEMEY_HP,Hp_);
 				//Enemyのゲーム終了
 				if (Hp_ <= 0) {
 					//攻撃待機終了

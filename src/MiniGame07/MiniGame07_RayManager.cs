@@ -75,7 +75,7 @@ namespace MiniGame07
         {
             //最初のタッチ処理があり、2Dコライダー判定がオンでポーズ中ではないとき
             if (RayFlag2D_ && PauseManager._Instance._Pausing == false 
-                && TouchManager.Instance.getTouchInfo[0].TouchInfo_ == 0)
+                && TouchManager.Instance.getTouchInfo[0].TouchInfo_ == TouchManager.TouchInfo.Began)
             {
                 //タッチ位置を取得
                 Vector3 TouchPosition = TouchManager.Instance.getTouchInfo[0].startPos;
