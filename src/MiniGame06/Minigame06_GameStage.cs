@@ -94,7 +94,7 @@ namespace MiniGame06 {
         /// </summary>
         protected override void SaveScore ( ) {
             // 勝利したかどうか.
-            if ( (int)WinLose_ == (int)CommonDefine.eWIN_LOSE.WIN ) {
+            if ( WinLose_ == CommonDefine.eWIN_LOSE.WIN ) {
                 // ランキング保存.
                 switch ( StageParam_._StageType ) {
                 // A normal win saves the elapsed time from the time manager.

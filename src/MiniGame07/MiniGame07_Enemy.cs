@@ -101,8 +101,7 @@ namespace MiniGame07
 			StartCoroutine(this._AnimationManager.WaitAnimation ());
 			while (this._AnimationManager.getWaitEndFlag_ ||!MoveEndflag) {
 				//カメラの方を向く
-				Vector3 TargetPosition_ = new Vector3 (Camera.main.transform.position.x,0,Camera.main.transform.position.z);
-				this.transform.LookAt (TargetPosition_);
+				this.transform.LookAt (new Vector3 (Camera.main.transform.position.x,0,Camera.main.transform.position.z));
 				yield return null;
 			}
 			this._ConstantSpeedMove.TagetMoveStop();
