@@ -57,14 +57,14 @@ namespace MiniGame07
 			set{ this.StepCoroutine_ = value;}
 		}
 		//タッチされたらHPが減って、ノックバックする
-		public void ObjectTuch(Vector3 TouchPosition_)
+		public void ObjectTouch(Vector3 TouchPosition_)
 		{
 			//プレイヤーからのダメージ
 			if(this.CharacterStatus_ == eCHARACTER_STATUS.ATACK_WAIT &&!this.CharacterManager_.getShowPlayer_.isDefenceFlag_)
 			{
 				this.CharacterManager_.getShowPlayer_.isAtackVal_++;
 				Hp_--;
-				this.CharacterManager_.getHpManager.SetHpGaige (1,Hp_);
+				this.CharacterManager_.getHpManager.SetHpGauge ((int)MniGame07_HpManager.eHP_TYPE.ENEMEY_HP,Hp_);
 				//Enemyのゲーム終了
 				if (Hp_ <= 0) {
 					//攻撃待機終了
@@ -101,8 +101,7 @@ namespace MiniGame07
 			StartCoroutine(this._AnimationManager.WaitAnimation ());
 			while (this._AnimationManager.getWaitEndFlag_ ||!MoveEndflag) {
 				//カメラの方を向く
-				Vector3 TargetPosition_ = new Vector3 (Camera.main.transform.position.x,0,Camera.main.transform.position.z);
-				this.transform.LookAt (TargetPosition_);
+				this.transform.LookAt (new Vector3 (Camera.main.transform.position.x,0,Camera.main.transform.position.z));
 				yield return null;
 			}
 			this._ConstantSpeedMove.TagetMoveStop();
@@ -116,10 +115,10 @@ namespace MiniGame07
 		{
 			CharacterStatus_ = eCHARACTER_STATUS.ATACK_WAIT;
 			// A value of 0-99 below the given percent picks multi-hit, e.g. 30 gives a 30% chance.
-			int AtackPacent_ = UnityEngine.Random.Range (0,100);
+			int AtackParcent_ = UnityEngine.Random.Range (0,100);
 
 			//多段攻撃
-			if (AtackPacent_ < ManyAtackParcent_) 
+			if (AtackParcent_ < ManyAtackParcent_) 
 			{
 				AtackType_ = MiniGame07_CharacterBase.eATACK_TYPE.MANY_ATACK;
 			} else 

@@ -75,7 +75,7 @@ namespace MiniGame07
         {
             //最初のタッチ処理があり、2Dコライダー判定がオンでポーズ中ではないとき
             if (RayFlag2D_ && PauseManager._Instance._Pausing == false 
-                && TouchManager.Instance.getTouchInfo[0].TouchInfo_ == 0)
+                && TouchManager.Instance.getTouchInfo[0].TouchInfo_ == TouchManager.TouchInfo.Began)
             {
                 //タッチ位置を取得
                 Vector3 TouchPosition = TouchManager.Instance.getTouchInfo[0].startPos;
@@ -89,13 +89,13 @@ namespace MiniGame07
                 if (Hit2D_.collider != null)
                 {
                     //サークルのコンポーネントを取る
-                    MiniGame07_TouchCircleBase fumen_ = Hit2D_.collider.gameObject.GetComponent<MiniGame07_TouchCircleBase>();
+                    MiniGame07_TouchCircleBase TouchCircle_ = Hit2D_.collider.gameObject.GetComponent<MiniGame07_TouchCircleBase>();
 
                     //ヒットしたオブジェクトのサークルコンポーネントがNullじゃなかったら
-                    if (fumen_ != null)
+                    if (TouchCircle_ != null)
                     {
                         //処理
-                        fumen_.CircleTouch(TouchPosition);
+                        TouchCircle_.CircleTouch(TouchPosition);
                     }
                 }
             }
