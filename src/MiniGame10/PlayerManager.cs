@@ -39,7 +39,7 @@ namespace MiniGame10
         public void SetPlayerStateStart()
         {
             if (PlayerList_ == null) return;
-            for (int ii = 0; ii < (int)PlayerListKeys_.Count; ii++)
+            for (int ii = 0; ii < PlayerListKeys_.Count; ii++)
             {
                 PlayerControl pc = PlayerList_[PlayerListKeys_[ii]];
                 // Destroyed runners compare equal to null in Unity and are skipped.
@@ -51,7 +51,7 @@ namespace MiniGame10
         public void SetPlayerStateRun()
         {
             if (PlayerList_ == null) return;
-            for (int ii = 0; ii < (int)PlayerListKeys_.Count; ii++)
+            for (int ii = 0; ii < PlayerListKeys_.Count; ii++)
             {
                 PlayerControl pc = PlayerList_[PlayerListKeys_[ii]];
                 if (pc == null) continue;
@@ -63,7 +63,7 @@ namespace MiniGame10
         public void SetPlayerStateGoal()
         {
             if (PlayerList_ == null) return;
-            for (int ii = 0; ii < (int)PlayerListKeys_.Count; ii++)
+            for (int ii = 0; ii < PlayerListKeys_.Count; ii++)
             {
                 PlayerControl pc = PlayerList_[PlayerListKeys_[ii]];
                 if (pc == null) continue;
@@ -78,7 +78,7 @@ namespace MiniGame10
         public void SetPlayerStateGoalRun()
         {
             if (PlayerList_ == null) return;
-            for (int ii = 0; ii < (int)PlayerListKeys_.Count; ii++)
+            for (int ii = 0; ii < PlayerListKeys_.Count; ii++)
             {
                 PlayerControl pc = PlayerList_[PlayerListKeys_[ii]];
                 if (pc == null) continue;
@@ -95,7 +95,7 @@ namespace MiniGame10
         public bool CheckGoalMoveEnd()
         {
             if (PlayerList_ == null) return false;
-            for (int ii = 0; ii < (int)PlayerListKeys_.Count; ii++)
+            for (int ii = 0; ii < PlayerListKeys_.Count; ii++)
             {
                 PlayerControl pc = PlayerList_[PlayerListKeys_[ii]];
                 if (pc == null) continue;
@@ -116,7 +116,7 @@ namespace MiniGame10
             NoMissFlag_ = false;
 
             if (PlayerList_ == null) return;
-            for (int ii = 0; ii < (int)PlayerListKeys_.Count; ii++)
+            for (int ii = 0; ii < PlayerListKeys_.Count; ii++)
             {
                 PlayerControl pc = PlayerList_[PlayerListKeys_[ii]];
                 if (pc == null) continue;
@@ -135,7 +135,7 @@ namespace MiniGame10
         public void ChangeAnimationSpeed()
         {
             if (PlayerList_ == null) return;
-            for (int ii = 0; ii < (int)PlayerListKeys_.Count; ii++)
+            for (int ii = 0; ii < PlayerListKeys_.Count; ii++)
             {
                 PlayerControl pc = PlayerList_[PlayerListKeys_[ii]];
                 if (pc == null) continue;
@@ -149,7 +149,7 @@ namespace MiniGame10
             PlayerListKeys_ = new List<CommonDefine.eDIR>();
             NoMissFlag_ = true;
             // 1Pから人数分作成
-            for (int ii = 0; ii < (int)_MinigameData.PlayerNum; ii++)
+            for (int ii = 0; ii < _MinigameData.PlayerNum; ii++)
             {
                 // 作成する向きのポジションを設定・指定
                 Vector3 SetPosition_ = new Vector3(_MinigameData.PlayerStartPos[ii].x, _MinigameData.PlayerStartPos[ii].y, _MinigameData.PlayerStartPos[ii].z * _GameControl.getStageLevelParam_.MoveSpeed_ );
