@@ -208,9 +208,9 @@ namespace MiniGame10
 				var _tmp_sec = Common.GameManager._Instance.getTimeManager_.getTimeDifference_ + _so_min * 60 + _so_hyak;
 				var _tmp_min = Mathf.Floor(_tmp_sec/60);
 				var _tmp_hyak = Mathf.Floor(_tmp_sec - 60 * _tmp_min);
-				var _resault_score = _tmp_hyak + _tmp_min * 100;
+				var _result_score = _tmp_hyak + _tmp_min * 100;
 
-				Common.GameManager._Instance.getAchieveManager_.CheckAchieve(2, _resault_score, Common.AchieveManager.eACHIEVE_TYPE.HIGH);
+				Common.GameManager._Instance.getAchieveManager_.CheckAchieve(2, _result_score, Common.AchieveManager.eACHIEVE_TYPE.HIGH);
 			}
 		}
 

@@ -67,7 +67,7 @@ namespace MiniGame10
         {
             //障害物をセットする順序を抽選する配列
 
-            List<CreatePosition> CreatePositoinList=null;
+            List<CreatePosition> CreatePositionList=null;
                 
             //現在のステージの障害物出現率で区切る数値を格納
             int MinParcentNum = 0;
@@ -89,7 +89,7 @@ namespace MiniGame10
             int check = Random.Range(0, 100);
             if (check < FieldManager_.getGameStage_.getStageLevelParam_.ObstacleCreateParcent)
             {
-                CreatePositoinList = new List<CreatePosition>() {CreatePosition.Position_Back_L,
+                CreatePositionList = new List<CreatePosition>() {CreatePosition.Position_Back_L,
                                                                             CreatePosition.Position_Back_C,
                                                                             CreatePosition.Position_Back_R};
                 check = Random.Range(0, 100);
@@ -126,12 +126,12 @@ namespace MiniGame10
                             DecideObstacletype = ObstacleType.DOOR;
                             for (int i=0;i< DoorCreateValue; i++)
                             {
-                                int DecideCreatePostionNum = Random.Range(0, CreatePositoinList.Count);//配置位置を抽選
-                                DecideCreatePosition = CreatePositoinList[DecideCreatePostionNum];
+                                int DecideCreatePositionNum = Random.Range(0, CreatePositionList.Count);//配置位置を抽選
+                                DecideCreatePosition = CreatePositionList[DecideCreatePositionNum];
 
                                 
                                 //抽選した位置を次から抽選対象から外す
-                                CreatePositoinList.RemoveAt(DecideCreatePostionNum);
+                                CreatePositionList.RemoveAt(DecideCreatePositionNum);
                                 
 
                                 NewObject = SettingObstacle(DecideObstacletype,DecideCreatePosition,true);
@@ -144,8 +144,8 @@ namespace MiniGame10
                             //それ以外を選んだ場合の
 
                             //配置位置を抽選する
-                            int DecideCreatePostionNum2 =  Random.Range(0, CreatePositoinList.Count);
-                            DecideCreatePosition = CreatePositoinList[DecideCreatePostionNum2];
+                            int DecideCreatePositionNum2 =  Random.Range(0, CreatePositionList.Count);
+                            DecideCreatePosition = CreatePositionList[DecideCreatePositionNum2];
                             NewObject = SettingObstacle(DecideObstacletype, DecideCreatePosition, true);
                             NewObject.Init(FieldManager_);
                             break;
