@@ -148,7 +148,7 @@ namespace MiniGame10
 		protected override void SaveScore()
 		{
 			//勝ったならスコアをデータに保存
-			if ((int)WinLose_ == (int)Common.CommonDefine.eWIN_LOSE.WIN)
+			if (WinLose_ == Common.CommonDefine.eWIN_LOSE.WIN)
 			{
 				switch (StageParam_._StageType)
 				{
@@ -164,7 +164,7 @@ namespace MiniGame10
 		protected override void SaveAchieve()
 		{
 			//勝ったなら達成状況更新
-			if ((int)WinLose_ == (int)Common.CommonDefine.eWIN_LOSE.WIN)
+			if (WinLose_ == Common.CommonDefine.eWIN_LOSE.WIN)
 			{
 				switch (StageParam_._StageType)
 				{
@@ -243,8 +243,7 @@ namespace MiniGame10
 			string[] _parcent = StageLevelParam_.DoorAndonMakibshiParcent_.Split(',');
 			for (int i = 0; i < _parcent.Length; i++)
 			{
-				int _getParcent = int.Parse(_parcent[i]);
-				ObstacleCreateParcent_.Add((ObstacleManager.ObstacleType)i, _getParcent);
+				ObstacleCreateParcent_.Add((ObstacleManager.ObstacleType)i, int.Parse(_parcent[i]));
 			}
 		}
 	}

@@ -184,9 +184,7 @@ namespace MiniGame10
         //引数に渡されたプレハブをゲーム内にインスタンス化して返す
         private ObstacleBase InstantiateObstacle(ObstacleBase prefab,Vector3 pos)
         {
-            ObstacleBase NewObject;
-            NewObject = Instantiate(prefab, pos, Quaternion.identity);
-            return NewObject;
+            return Instantiate(prefab, pos, Quaternion.identity);
         }
     }
 }
