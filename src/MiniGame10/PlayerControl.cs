@@ -314,8 +314,8 @@ namespace MiniGame10
         {
             // Moves toward -z each frame by field speed × deltaTime × stage speed; e.g. 10 × 0.016
             // × 1.5 = 0.24 units.
-            Vector3 Dir_ = new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z - _MinigameData.FieldMoveSpeed * Time.deltaTime * _playerManager._GameControl.getStageLevelParam_.MoveSpeed_);
-            _Rigidbody.MovePosition(Dir_);
+            Vector3 NextPosition_ = new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z - _MinigameData.FieldMoveSpeed * Time.deltaTime * _playerManager._GameControl.getStageLevelParam_.MoveSpeed_);
+            _Rigidbody.MovePosition(NextPosition_);
             GoalMoveDistance_ += _MinigameData.FieldMoveSpeed * Time.deltaTime * _playerManager._GameControl.getStageLevelParam_.MoveSpeed_;
 
             // The total distance moved, not the position, decides when GOAL_END is reached, so
