@@ -61,8 +61,8 @@ namespace MiniGame09
 			// Half-range for random icon placement on a 1080x1920 layout, less half the icon so it
 			// stays inside; e.g. rect width 0 and icon width 200 gives (1080+0)/2-100 = 440, so X
 			// spans -440..440.
-			RandamPositionX_ = ( 1080 + _IconPositionRect.sizeDelta.x ) / 2  - _TouchTimingIcon.getThisRectTrandform_.sizeDelta.x / 2;
-			RandamPositionY_ = ( 1920 + _IconPositionRect.sizeDelta.y ) / 2 - _TouchTimingIcon.getThisRectTrandform_.sizeDelta.y / 2;
+			RandamPositionX_ = ( 1080 + _IconPositionRect.sizeDelta.x ) / 2  - _TouchTimingIcon.getThisRectTransform_.sizeDelta.x / 2;
+			RandamPositionY_ = ( 1920 + _IconPositionRect.sizeDelta.y ) / 2 - _TouchTimingIcon.getThisRectTransform_.sizeDelta.y / 2;
 		}
 
 		/// <summary>

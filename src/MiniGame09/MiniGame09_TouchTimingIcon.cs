@@ -20,7 +20,7 @@ namespace MiniGame09
 		[SerializeField, Header("フェイントアイコン")]private Animator _FeintIcon;
 
 		[SerializeField, Header("このオブジェクトのRectTransform")]private RectTransform _ThisRectTransform;
-		public RectTransform getThisRectTrandform_{ get{ return _ThisRectTransform; } }
+		public RectTransform getThisRectTransform_{ get{ return _ThisRectTransform; } }
 
 		private Animator NowIcon_;
 		private Coroutine StartAnimationCoroutine_;
