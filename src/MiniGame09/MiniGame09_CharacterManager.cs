@@ -93,21 +93,21 @@ namespace MiniGame09
 
             // Index 0 is the left entry and index 1 the right; each stage row needs at least two
             // entries or this throws.
-            MiniGame09_StageCharacterData.StageCharacterParam StageCharacterParam_ = _StageCharacterData.CharactetrDataList_[StageId_].LeftRightCharacterList_[0];
+            MiniGame09_StageCharacterData.StageCharacterParam LeftStageCharacterParam_ = _StageCharacterData.CharactetrDataList_[StageId_].LeftRightCharacterList_[0];
             MiniGame09_StageCharacterData.StageCharacterParam RightStageCharacterParam_ = _StageCharacterData.CharactetrDataList_[StageId_].LeftRightCharacterList_[1];
 
             // 左モデルの生成
-            MiniGame09_Character LeftCharacter_ = _ModelObjectManager.ModelObjectCreate(StageCharacterParam_.ModelType_, StageCharacterParam_.CharacterId_, _CharacterLeftPosition.transform.localPosition, "STAY") as MiniGame09_Character;
+            MiniGame09_Character LeftCharacter_ = _ModelObjectManager.ModelObjectCreate(LeftStageCharacterParam_.ModelType_, LeftStageCharacterParam_.CharacterId_, _CharacterLeftPosition.transform.localPosition, "STAY") as MiniGame09_Character;
             // Left and right characters share one touch-miss manager from the stage, so a foul on
             // either side is tracked in one place.
-            LeftCharacter_.SettingCharacterInit(_GameStage.getTouchMissManager_, _LeftWinPoint, StageCharacterParam_);
+            LeftCharacter_.SettingCharacterInit(_GameStage.getTouchMissManager_, _LeftWinPoint, LeftStageCharacterParam_);
             // The dictionary key comes from the data's Position_, not from the slot; two entries
             // with the same Position_ make Add throw on the second.
-            CharacterList_.Add(StageCharacterParam_.Position_, LeftCharacter_);
-            WinPointList_.Add(StageCharacterParam_.Position_, _LeftWinPoint);
+            CharacterList_.Add(LeftStageCharacterParam_.Position_, LeftCharacter_);
+            WinPointList_.Add(LeftStageCharacterParam_.Position_, _LeftWinPoint);
 
             // Init clears any win points left from an earlier round and resets the count to zero.
-            WinPointList_[StageCharacterParam_.Position_].Init(StageCharacterParam_.CharacterName_, StageCharacterParam_.NameColor_);
+            WinPointList_[LeftStageCharacterParam_.Position_].Init(LeftStageCharacterParam_.CharacterName_, LeftStageCharacterParam_.NameColor_);
 
             // 右モデルの生成
             MiniGame09_Character RightCharacter_ = _ModelObjectManager.ModelObjectCreate(RightStageCharacterParam_.ModelType_, RightStageCharacterParam_.CharacterId_, _CharacterRightPosition.transform.localPosition, "STAY") as MiniGame09_Character;
