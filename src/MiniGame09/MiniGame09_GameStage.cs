@@ -229,7 +229,7 @@ namespace MiniGame09
 
             Common.CommonCanvas._Instance.GetHeader.setTitleText = StageParam_._StageNameText;
 
-            FadeInOut_ = (FadeInOut)FadeSystem.Instance.GetFade(FadeSystem.eFadeType.GameWindowFade);
+            FadeInOut_ = FadeSystem.Instance.GetFade(FadeSystem.eFadeType.GameWindowFade);
 
             yield return base.ContentsSetting();
 
