@@ -110,7 +110,7 @@ namespace MiniGame08 {
         /// キャラクター演出開始
         /// </summary>
         /// <returns></returns>
-        public IEnumerator ShowStage(MiniGame08_CharacterManager SetCharacterManager_, Minigame08_CharacterLine CharacterLine_,float SetMoveValume_, Minigame08_CharacterLine.eLINE_TYPE SetLineType_) {
+        public IEnumerator ShowStage(MiniGame08_CharacterManager SetCharacterManager_, Minigame08_CharacterLine CharacterLine_,float SetMoveVolume_, Minigame08_CharacterLine.eLINE_TYPE SetLineType_) {
 
             //キャラクタマネージャーをセットする
             CharacterManager_ = SetCharacterManager_;
@@ -119,7 +119,7 @@ namespace MiniGame08 {
             // back.
             Vector3 TargetPosition_ = _ModelObject.transform.position;//目標座標を代入
             bool Dir_ = false;//移動方向
-            MoveVolume_ = SetMoveValume_;//移動速度
+            MoveVolume_ = SetMoveVolume_;//移動速度
             float Speed_ = 0;
 
             //タイプの設定
