@@ -87,10 +87,10 @@ namespace MiniGame08
         /// <returns>ライン上の登場位置</returns>
         public Vector3 RandamLine()
         {
-            // The int overload of Random.Range excludes its upper bound, so Num is 0, 1 or 2 and
+            // The int overload of Random.Range excludes its upper bound, so LineNum is 0, 1 or 2 and
             // NONE is never drawn.
-            int Num = Random.Range(0, (int)eLINE_TYPE.ENUM_MAX);
-            return LineDictionary_[(eLINE_TYPE)Num].transform.position;
+            int LineNum = Random.Range(0, (int)eLINE_TYPE.ENUM_MAX);
+            return LineDictionary_[(eLINE_TYPE)LineNum].transform.position;
         }
     }
 }
