@@ -148,7 +148,7 @@ namespace MiniGame10
 		protected override void SaveScore()
 		{
 			//勝ったならスコアをデータに保存
-			if ((int)WinLose_ == (int)Common.CommonDefine.eWIN_LOSE.WIN)
+			if (WinLose_ == Common.CommonDefine.eWIN_LOSE.WIN)
 			{
 				switch (StageParam_._StageType)
 				{
@@ -164,7 +164,7 @@ namespace MiniGame10
 		protected override void SaveAchieve()
 		{
 			//勝ったなら達成状況更新
-			if ((int)WinLose_ == (int)Common.CommonDefine.eWIN_LOSE.WIN)
+			if (WinLose_ == Common.CommonDefine.eWIN_LOSE.WIN)
 			{
 				switch (StageParam_._StageType)
 				{
@@ -208,9 +208,9 @@ namespace MiniGame10
 				var _tmp_sec = Common.GameManager._Instance.getTimeManager_.getTimeDifference_ + _so_min * 60 + _so_hyak;
 				var _tmp_min = Mathf.Floor(_tmp_sec/60);
 				var _tmp_hyak = Mathf.Floor(_tmp_sec - 60 * _tmp_min);
-				var _resault_score = _tmp_hyak + _tmp_min * 100;
+				var _result_score = _tmp_hyak + _tmp_min * 100;
 
-				Common.GameManager._Instance.getAchieveManager_.CheckAchieve(2, _resault_score, Common.AchieveManager.eACHIEVE_TYPE.HIGH);
+				Common.GameManager._Instance.getAchieveManager_.CheckAchieve(2, _result_score, Common.AchieveManager.eACHIEVE_TYPE.HIGH);
 			}
 		}
 
@@ -243,8 +243,7 @@ namespace MiniGame10
 			string[] _parcent = StageLevelParam_.DoorAndonMakibshiParcent_.Split(',');
 			for (int i = 0; i < _parcent.Length; i++)
 			{
-				int _getParcent = int.Parse(_parcent[i]);
-				ObstacleCreateParcent_.Add((ObstacleManager.ObstacleType)i, _getParcent);
+				ObstacleCreateParcent_.Add((ObstacleManager.ObstacleType)i, int.Parse(_parcent[i]));
 			}
 		}
 	}
