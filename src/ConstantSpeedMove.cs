@@ -26,10 +26,10 @@ public class ConstantSpeedMove : MonoBehaviour
   /// <param name="Speed_">移動速度</param>
   /// <param name="LookDir_">向くか</param>
   /// <param name="MoveYFlag_">Y軸方向に移動させるか</param>
-  public void TagetMoveStart( Vector3 TargetPosition_, float Speed_, bool LookDir_ = true, bool MoveYFlag_ = true, System.Action SetCallback_ = null )
+  public void TargetMoveStart( Vector3 TargetPosition_, float Speed_, bool LookDir_ = true, bool MoveYFlag_ = true, System.Action SetCallback_ = null )
   {
     // Stopping first also clears the old callback, so a cancelled move never calls back.
-    TagetMoveStop();
+    TargetMoveStop();
     MovePauseFlag_ = false;
     CallBack_ = SetCallback_;
     TargetMoveCoroutine_ = StartCoroutine( TargetMove( TargetPosition_, Speed_, LookDir_, MoveYFlag_ ) );
@@ -37,7 +37,7 @@ public class ConstantSpeedMove : MonoBehaviour
   /// <summary>
   /// 強制移動処理を止める
   /// </summary>
-  public void TagetMoveStop()
+  public void TargetMoveStop()
   {
     if ( TargetMoveCoroutine_ != null )
     {
@@ -123,9 +123,9 @@ public class ConstantSpeedMove : MonoBehaviour
     }
   } //private IEnumerator TargetMove( Vector3 TargetPosition_, float Speed_, bool LookDir_, bool MoveY_ )
 
-  public void TagetMoveForTimeStart( Vector3 TargetPosition_, float Time_, bool LookDir_ = true, bool MoveY = true, System.Action SetCallback_ = null )
+  public void TargetMoveForTimeStart( Vector3 TargetPosition_, float Time_, bool LookDir_ = true, bool MoveY = true, System.Action SetCallback_ = null )
   {
-    TagetMoveStop();
+    TargetMoveStop();
     MovePauseFlag_ = false;
     CallBack_ = SetCallback_;
     // A zero time finishes inside StartCoroutine, and its callback may already have started the

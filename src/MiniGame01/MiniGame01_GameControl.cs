@@ -244,7 +244,7 @@ namespace MiniGame01
             };
             // Scroll speed scales with the stage level's MoveSpeed_, and the callback returns to
             // INIT when the camera arrives.
-            _3DCameraMove.TagetMoveStart(_MinigameData.CountDownPosition_, _MinigameData.CameraMoveSpeed * _GameStage.getStageLevelData_.MoveSpeed_, false, false, onArrive);//カメラの移動
+            _3DCameraMove.TargetMoveStart(_MinigameData.CountDownPosition_, _MinigameData.CameraMoveSpeed * _GameStage.getStageLevelData_.MoveSpeed_, false, false, onArrive);//カメラの移動
             _SeqIndex = (int)GameSequence.GSEQ_SCROOL_EXEC;
         }
         void GameSeqScroolExec()

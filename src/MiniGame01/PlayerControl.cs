@@ -364,7 +364,7 @@ namespace MiniGame01
 		/// </summary>
 		void SeqPlayerStateStart()
 		{
-			_ConstantSpeedMove.TagetMoveForTimeStart(
+			_ConstantSpeedMove.TargetMoveForTimeStart(
 				Vector3.zero,							//	最終座標
 				_MinigameData.PlayerFirstMoveTime, 				//	移動時間
 				true,

@@ -118,7 +118,7 @@ namespace MiniGame03
                 float MoveSpeed_ = MoveVolume_ * _MiniGameData._RemoveSpeed;
 
                 //元の場所に戻るように移動
-                _ConstantSpeedMove.TagetMoveStart(FirstPosition_,
+                _ConstantSpeedMove.TargetMoveStart(FirstPosition_,
                                              MoveSpeed_,
                                              true,
                                              true,
@@ -147,7 +147,7 @@ namespace MiniGame03
             PlayerDistanceCheckStop();
 
             //移動中だったらここで停止
-            _ConstantSpeedMove.TagetMoveStop();
+            _ConstantSpeedMove.TargetMoveStop();
 
             // Currently empty.
             RandomSePlay();
@@ -206,7 +206,7 @@ namespace MiniGame03
             _ModelFlash.Init();
 
             //移動速度を停止処理
-            _ConstantSpeedMove.TagetMoveStop();
+            _ConstantSpeedMove.TargetMoveStop();
 
             //コライダーを機能させる
             _Collider.enabled = true;
@@ -233,7 +233,7 @@ namespace MiniGame03
             _AnimationManager.AnimationManagerInit("RUN");
 
             //プレイヤーに移動
-            _ConstantSpeedMove.TagetMoveStart(PlayerObject_.transform.position,
+            _ConstantSpeedMove.TargetMoveStart(PlayerObject_.transform.position,
                                               MoveVolume_,
                                               true,
                                               false,
@@ -277,7 +277,7 @@ namespace MiniGame03
 
             //攻撃開始
             //移動を停止
-            _ConstantSpeedMove.TagetMoveStop();
+            _ConstantSpeedMove.TargetMoveStop();
 
             //行動が移動なら
             if (CharacterStatus_ == eCHARACTER_STATUS.MOVE)

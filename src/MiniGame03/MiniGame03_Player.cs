@@ -116,7 +116,7 @@ namespace MiniGame03
                 
 
                 //停止して且つステータスを停止状態に
-                TargetCharacter.getConstantSpeedMove_.TagetMoveStop();
+                TargetCharacter.getConstantSpeedMove_.TargetMoveStop();
                 // Enemies already being hit or knocked out keep their status so they finish that
                 // sequence.
                 if (TargetCharacter.isCharacterStatus_ != eCHARACTER_STATUS.DAMAGE &&

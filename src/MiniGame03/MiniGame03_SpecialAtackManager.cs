@@ -335,7 +335,7 @@ namespace MiniGame03
                                 ScreenInEnemyList_.Add( ActiveEnemyList_[a] );
 
                                 // 移動処理を止める
-                                ActiveEnemyList_[a].getConstantSpeedMove_.TagetMoveStop();
+                                ActiveEnemyList_[a].getConstantSpeedMove_.TargetMoveStop();
 
                                 // On-screen enemies are stopped outright and damaged;
                                 // WaitScreenInEnemyKnockOut then waits for them to deactivate.

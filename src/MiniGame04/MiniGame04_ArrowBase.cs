@@ -157,7 +157,7 @@ namespace MiniGame04
 
             // 待機状態になる
             Vector3 MoveTargetPosition_ = new Vector3( transform.position.x, transform.position.y, _MiniGameData._ArrowWaitPosirionZ );
-            _ConstantSpeedMove.TagetMoveStart( MoveTargetPosition_, _MiniGameData._ArrowInSpeed, false, false, CallBackAction_ );
+            _ConstantSpeedMove.TargetMoveStart( MoveTargetPosition_, _MiniGameData._ArrowInSpeed, false, false, CallBackAction_ );
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace MiniGame04
 
             // 引く
             Vector3 MoveTargetPosition_ = new Vector3( transform.position.x, transform.position.y, _MiniGameData._ArrowPullPositionZ );
-            _ConstantSpeedMove.TagetMoveStart( MoveTargetPosition_, _MiniGameData._ArrowPullSpeed, false, false, CallBackAction_ );
+            _ConstantSpeedMove.TargetMoveStart( MoveTargetPosition_, _MiniGameData._ArrowPullSpeed, false, false, CallBackAction_ );
         }
 
         /// <summary>

@@ -272,7 +272,7 @@ namespace MiniGame04
             System.Action CallBack_ = () => { MoveEndflag_ = true; return; };
             // Knockback is two halves of _NockBackTime: first 0.25 units back in z, then back to
             // the lane's z.
-            _ConstantSpeedMove.TagetMoveForTimeStart(new Vector3(transform.position.x, transform.position.y, transform.position.z + 0.25f), _MiniGameData._NockBackTime / 2f,false, true, CallBack_);
+            _ConstantSpeedMove.TargetMoveForTimeStart(new Vector3(transform.position.x, transform.position.y, transform.position.z + 0.25f), _MiniGameData._NockBackTime / 2f,false, true, CallBack_);
             yield return null;
 
             while (MoveEndflag_ == false)
@@ -282,7 +282,7 @@ namespace MiniGame04
 
             MoveEndflag_ = false;
 
-            _ConstantSpeedMove.TagetMoveForTimeStart(new Vector3(transform.position.x, transform.position.y, _MiniGameData._LanePositionZ[LaneId_]), _MiniGameData._NockBackTime / 2f, false,true, CallBack_);
+            _ConstantSpeedMove.TargetMoveForTimeStart(new Vector3(transform.position.x, transform.position.y, _MiniGameData._LanePositionZ[LaneId_]), _MiniGameData._NockBackTime / 2f, false,true, CallBack_);
 
              while (MoveEndflag_ == false)
              {

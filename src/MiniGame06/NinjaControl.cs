@@ -195,7 +195,7 @@ namespace MiniGame06
 		private void NinjaSeqShow()
 		{
 			//目的のポジションに進む
-			_ConstantSpeedMove.TagetMoveStart( _MinigameData.NinStartTargetPos, ( _MinigameData.FieldMoveSpeed * NinjaManager_.getGameControl.getStageLevel_.FieldSpeed_ ), LookDir_: true, MoveYFlag_: false,
+			_ConstantSpeedMove.TargetMoveStart( _MinigameData.NinStartTargetPos, ( _MinigameData.FieldMoveSpeed * NinjaManager_.getGameControl.getStageLevel_.FieldSpeed_ ), LookDir_: true, MoveYFlag_: false,
 				SetCallback_: LandingAction_ );
 
 			_SeqIndex = (int)NinjaSequence.NINSEQ_SHOW_EXEC;
@@ -228,9 +228,9 @@ namespace MiniGame06
 			};
 
 			// 目的のポジションに進む
-			_ConstantSpeedMove.TagetMoveStop();
+			_ConstantSpeedMove.TargetMoveStop();
 			// Arrival half a second before the catch-up time marks the player as caught.
-			_ConstantSpeedMove.TagetMoveForTimeStart( new Vector3( this.transform.position.x, this.transform.position.y, _MinigameData.NinNearZ ),
+			_ConstantSpeedMove.TargetMoveForTimeStart( new Vector3( this.transform.position.x, this.transform.position.y, _MinigameData.NinNearZ ),
 							NinjaManager_.getGameControl.getStageLevel_.EnemyCatchUpTime_ - 0.5f, LookDir_: false, MoveY: false, SetCallback_: SeqLose );
 
 			_SeqIndex = (int)NinjaSequence.NINSEQ_FIELD_MOVE;

@@ -69,7 +69,7 @@ namespace MiniGame06
 			///リカバリ
 			PLSTATE_RECOVERY,
 			/// <summary>
-			/// No handler is subscribed for this state. The callback passed to TagetMoveStart in
+			/// No handler is subscribed for this state. The callback passed to TargetMoveStart in
 			/// SeqPlayerStateRecovery returns the player to RUN.
 			/// </summary>
 			PLSTATE_RECOVERY_EXEC,
@@ -484,7 +484,7 @@ namespace MiniGame06
 		private void SeqPlayerStateShow()
 		{
 			// The entry run uses half the field speed. LandingAction_ fires on arrival.
-			_ConstantSpeedMove.TagetMoveStart( _MinigameData.PlStartPos, _MinigameData.FieldMoveSpeed / 2f, false, true, LandingAction_ );
+			_ConstantSpeedMove.TargetMoveStart( _MinigameData.PlStartPos, _MinigameData.FieldMoveSpeed / 2f, false, true, LandingAction_ );
 
 			_AnimationManager.AnimationChange( "RUN", true, true );
 			_AnimationManager.AnimationSpeedChange( PlayerManager_.getGameControl.getStageLevel_.FieldSpeed_ );
@@ -646,7 +646,7 @@ namespace MiniGame06
 
 			// Knocks the player back along z to LineOutPos at the obstacle's speed. On arrival,
 			// CheckGameOver ends the game if HP is 0.
-			_ConstantSpeedMove.TagetMoveStart( new Vector3( transform.position.x, transform.position.y, _MinigameData.LineOutPos ), MoveSpeed_, false, true, CheckGameOver );
+			_ConstantSpeedMove.TargetMoveStart( new Vector3( transform.position.x, transform.position.y, _MinigameData.LineOutPos ), MoveSpeed_, false, true, CheckGameOver );
 
 		}
 
@@ -716,7 +716,7 @@ namespace MiniGame06
 
 					_SeqIndex = (int)PlayerState.PLSTATE_RUN;
 				};
-			_ConstantSpeedMove.TagetMoveStart( new Vector3( transform.position.x, transform.position.y, _MinigameData.PlStartPos.z ), _MinigameData.FieldMoveSpeed / 2f, false, true, Action_ );
+			_ConstantSpeedMove.TargetMoveStart( new Vector3( transform.position.x, transform.position.y, _MinigameData.PlStartPos.z ), _MinigameData.FieldMoveSpeed / 2f, false, true, Action_ );
 
 		
 			///移動が終わったら走る状態へ移行する

@@ -95,7 +95,7 @@ namespace MiniGame07
 			System.Action CallBack_ = () => {
 				MoveEndflag = true;
 			};
-			this._ConstantSpeedMove.TagetMoveForTimeStart (Position_, this._Speed, false,true,CallBack_);
+			this._ConstantSpeedMove.TargetMoveForTimeStart (Position_, this._Speed, false,true,CallBack_);
 			CharacterStatus_ = eCHARACTER_STATUS.MOVE;
 			this._AnimationManager.AnimationChange (STRING_CONST.MINIGAME07.ENEMY_ANIM.MOVE, true);
 			StartCoroutine(this._AnimationManager.WaitAnimation ());
@@ -104,7 +104,7 @@ namespace MiniGame07
 				this.transform.LookAt (new Vector3 (Camera.main.transform.position.x,0,Camera.main.transform.position.z));
 				yield return null;
 			}
-			this._ConstantSpeedMove.TagetMoveStop();
+			this._ConstantSpeedMove.TargetMoveStop();
 			CharacterStatus_ = eCHARACTER_STATUS.STAY;
 			// Clears the handle the manager stored so it is not stopped again.
 			StepCoroutine_ = null;
@@ -168,7 +168,7 @@ namespace MiniGame07
 			};
 			this._AnimationManager.AnimationChange (STRING_CONST.MINIGAME07.ENEMY_ANIM.DAMAGE, false);
 			DamageTexture(1);
-			this._ConstantSpeedMove.TagetMoveForTimeStart (new Vector3(this.transform.position.x,this.transform.position.y,this.transform.position.z + cNOCKBACK_VAL), cNOCKBACK_TIME, false,true,CallBack_);
+			this._ConstantSpeedMove.TargetMoveForTimeStart (new Vector3(this.transform.position.x,this.transform.position.y,this.transform.position.z + cNOCKBACK_VAL), cNOCKBACK_TIME, false,true,CallBack_);
 			yield return null;
 			while(!MoveEndflag)
 			{
@@ -176,7 +176,7 @@ namespace MiniGame07
 			}
 
 			MoveEndflag = false;
-			this._ConstantSpeedMove.TagetMoveForTimeStart (new Vector3(this.transform.position.x,this.transform.position.y,PositionZ_), cNOCKBACK_TIME, false,true,CallBack_);
+			this._ConstantSpeedMove.TargetMoveForTimeStart (new Vector3(this.transform.position.x,this.transform.position.y,PositionZ_), cNOCKBACK_TIME, false,true,CallBack_);
 			while(!MoveEndflag)
 			{
 				yield return null;
@@ -193,7 +193,7 @@ namespace MiniGame07
 		public void StopNockBack()
 		{
 			if (NockBackCoroutine_ != null) {
-				_ConstantSpeedMove.TagetMoveStop ();
+				_ConstantSpeedMove.TargetMoveStop ();
 				StopCoroutine (NockBackCoroutine_);
 				NockBackCoroutine_ = null;
 				this.transform.position = new Vector3 (this.transform.position.x, this.transform.position.y, PositionZ_);

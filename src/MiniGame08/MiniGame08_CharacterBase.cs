@@ -147,7 +147,7 @@ namespace MiniGame08 {
                     yield return null;//座標調整のために一フレーム待つ
 
                     //移動開始
-                    _ConstantSpeedMove.TagetMoveStart(TargetPosition_, Speed_, Dir_, true, new System.Action(ArrivalLine));
+                    _ConstantSpeedMove.TargetMoveStart(TargetPosition_, Speed_, Dir_, true, new System.Action(ArrivalLine));
 
                     break;
                 case eCHARACTER_STATUS.SHOW_MOVE_R:
@@ -160,7 +160,7 @@ namespace MiniGame08 {
                     yield return null;      //座標調整のために一フレーム待つ
 
                     //移動開始
-                    _ConstantSpeedMove.TagetMoveStart(TargetPosition_, Speed_, Dir_, true, new System.Action(ArrivalLine));
+                    _ConstantSpeedMove.TargetMoveStart(TargetPosition_, Speed_, Dir_, true, new System.Action(ArrivalLine));
 
                     break;
             }
@@ -182,7 +182,7 @@ namespace MiniGame08 {
             Speed_ = _SpeedPercent.y;
 
             //移動開始
-            _ConstantSpeedMove.TagetMoveStart(TargetPosition_, Speed_, Dir_, true, new System.Action(ArrivalLine));
+            _ConstantSpeedMove.TargetMoveStart(TargetPosition_, Speed_, Dir_, true, new System.Action(ArrivalLine));
             yield return null;//移動開始まで一フレーム待つ
         }
 
@@ -194,7 +194,7 @@ namespace MiniGame08 {
             //被弾状態になるので移動を無効に
             CharacterStatus_ = eCHARACTER_STATUS.DAMAGE;
             // Status becomes DAMAGE first so further taps, which need MOVE, are ignored.
-            _ConstantSpeedMove.TagetMoveStop();
+            _ConstantSpeedMove.TargetMoveStop();
 
             //Colliderを切る
             _Collider.enabled = false;
@@ -243,7 +243,7 @@ namespace MiniGame08 {
 
             // Walks cMOVE_DISTANCE toward negative z, then calls ArrivalGoal.
             Vector3 TargetPosition_ = new Vector3(_ModelObject.transform.position.x, _ModelObject.transform.position.y, _ModelObject.transform.position.z - cMOVE_DISTANCE);//目標座標を代入
-            _ConstantSpeedMove.TagetMoveStart(TargetPosition_, MoveVolume_ * _SpeedPercent.z, true, true, new System.Action(ArrivalGoal));
+            _ConstantSpeedMove.TargetMoveStart(TargetPosition_, MoveVolume_ * _SpeedPercent.z, true, true, new System.Action(ArrivalGoal));
 
         }
 

@@ -40,7 +40,7 @@ namespace MiniGame08{
 			// The status leaves MOVE first, which is what blocks a second TouchBegan from starting
 			// another damage run.
 			CharacterStatus_ = eCHARACTER_STATUS.DAMAGE;
-			_ConstantSpeedMove.TagetMoveStop();
+			_ConstantSpeedMove.TargetMoveStop();
 			// The collider is turned off so the figure cannot be hit again while the HIT animation
 			// plays.
 			_Collider.enabled = false;

@@ -220,7 +220,7 @@ namespace MiniGame10
             _SeqIndex = (int)PlayerState.PLSTATE_START_EXEC;
 
             // 指定の地点に移動する
-            _ConstantSpeedMove.TagetMoveForTimeStart(new Vector3(this.transform.position.x, this.transform.position.y, 0.0f), _MinigameData.PlayerFirstMoveTime, false, false, SetPlayerStateRun);
+            _ConstantSpeedMove.TargetMoveForTimeStart(new Vector3(this.transform.position.x, this.transform.position.y, 0.0f), _MinigameData.PlayerFirstMoveTime, false, false, SetPlayerStateRun);
         }
 
         // --------------------------------------------
@@ -274,7 +274,7 @@ namespace MiniGame10
             }
             // The runner is sent off the lane to LineOutPos in z, at field speed times the stage
             // speed.
-            _ConstantSpeedMove.TagetMoveStart(new Vector3(this.transform.position.x, this.transform.position.y, _MinigameData.LineOutPos), _MinigameData.FieldMoveSpeed * _playerManager._GameControl.getStageLevelParam_.MoveSpeed_, false, false, null);
+            _ConstantSpeedMove.TargetMoveStart(new Vector3(this.transform.position.x, this.transform.position.y, _MinigameData.LineOutPos), _MinigameData.FieldMoveSpeed * _playerManager._GameControl.getStageLevelParam_.MoveSpeed_, false, false, null);
             _SeqIndex = (int)PlayerState.PLSTATE_DAMAGE_EXEC;
         }
         private void SeqPlayerStateDamageExec()
@@ -283,7 +283,7 @@ namespace MiniGame10
             // manager checks whether all runners are out.
             if(!_AnimationManager.getWaitEndFlag_)
             {
-                _ConstantSpeedMove.TagetMoveStop();
+                _ConstantSpeedMove.TargetMoveStop();
                 this.gameObject.SetActive(false);
                 _playerManager.CheckGameOver();
             }
