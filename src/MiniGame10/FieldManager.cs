@@ -24,7 +24,7 @@ namespace MiniGame10
 		[SerializeField ,Header("フィールドプレハブ")]public ObstacleManager _Prefab;
 
 		//List の inti に指定した分繰り下げて生成。
-		private List<GameObject> _filedObjList = new List<GameObject>();
+		private List<GameObject> _fieldObjList = new List<GameObject>();
 		[SerializeField ,Header("ゴールプレハブオブジェクト")]private GoalObject _GoalObject;
 
 		public Minigame10_GameStage getGameStage_{ get{ return _GameStage; } }
@@ -60,37 +60,37 @@ namespace MiniGame10
 				Vector3 CreatePos_ = new Vector3( this.transform.position.x , this.transform.position.y , this.transform.position.z - ( _MinigameData.FieldDistance * i ) );
 				var create = Instantiate( _Prefab , CreatePos_ , Quaternion.identity );
 				create.transform.parent = this.transform;
-				_filedObjList.Add( create.gameObject );
+				_fieldObjList.Add( create.gameObject );
 			}
 			_SeqIndex = (int)FieldSequence.FLSEQ_STOP;
 		}
 
 		private void FieldSeqMove(){
 			float MoveVal_ = _MinigameData.FieldMoveSpeed * Time.deltaTime * _GameStage.getStageLevelParam_.MoveSpeed_;
-			_filedObjList.ForEach((obsMgr)=>{
+			_fieldObjList.ForEach((obsMgr)=>{
 				obsMgr.transform.position = new Vector3(obsMgr.transform.position.x , obsMgr.transform.position.y , obsMgr.transform.position.z + MoveVal_ );
 			});
 			// Keeps at least one segment so the last element can serve as a spawn anchor.
-			if( _filedObjList.Count <= 1 )	return;
+			if( _fieldObjList.Count <= 1 )	return;
 
 			//ラインの一番初めのものが移動位置に達したら消滅と移動対象から外す
-			if ( _filedObjList[0].transform.position.z >= _MinigameData.FieldOutPos ){
+			if ( _fieldObjList[0].transform.position.z >= _MinigameData.FieldOutPos ){
 				//オブジェクトを削除
-				Destroy( _filedObjList[0].gameObject );
+				Destroy( _fieldObjList[0].gameObject );
 				//移動から除外
-				_filedObjList.RemoveAt( 0 );
+				_fieldObjList.RemoveAt( 0 );
 				//オブジェクトを増やすフラグがtrueなら。
 				if( CreateObjectFlag_ ){
 					//生成をカウント
 					CreateCount_++;
 					// The new segment goes one FieldDistance behind the current last one, keeping
 					// the spacing even.
-					Vector3 CreatePos_ = new Vector3( this.transform.position.x , this.transform.position.y , _filedObjList[ _filedObjList.Count -1 ].transform.position.z - _MinigameData.FieldDistance );
+					Vector3 CreatePos_ = new Vector3( this.transform.position.x , this.transform.position.y , _fieldObjList[ _fieldObjList.Count -1 ].transform.position.z - _MinigameData.FieldDistance );
 					var create = Instantiate( _Prefab , CreatePos_ , Quaternion.identity );
 					create.transform.parent = this.transform;
 					create.Init();
 					create.CreateObstacle( this );
-					_filedObjList.Add( create.gameObject );
+					_fieldObjList.Add( create.gameObject );
 					// After StageLong_ segments, NORMAL adds the goal and stops creating; ENDRESS
 					// raises the level and counts again.
 					if( CreateCount_ >= _GameStage.getStageLevelParam_.StageLong_ )
@@ -99,11 +99,11 @@ namespace MiniGame10
 						{
 							case StageParam.eSTAGE_TYPE.NORMAL:
 								CreateObjectFlag_ = false;
-								CreatePos_ = new Vector3( this.transform.position.x , this.transform.position.y , _filedObjList[ _filedObjList.Count -1 ].transform.position.z - _MinigameData.FieldDistance );
+								CreatePos_ = new Vector3( this.transform.position.x , this.transform.position.y , _fieldObjList[ _fieldObjList.Count -1 ].transform.position.z - _MinigameData.FieldDistance );
 								var createGoal = Instantiate( _GoalObject , CreatePos_ , Quaternion.identity );
 								createGoal.transform.parent = this.transform;
 								CreateGoal_ = createGoal;
-								_filedObjList.Add( CreateGoal_.gameObject );
+								_fieldObjList.Add( CreateGoal_.gameObject );
 								break;
 							case StageParam.eSTAGE_TYPE.ENDRESS:
 								_GameStage.StageLevelUp();
