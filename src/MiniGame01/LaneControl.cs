@@ -59,7 +59,6 @@ namespace MiniGame01
             CLEAR_GOAL,
             GAMEOVER_GOAL,
 
-            //ここからV7
             CLEAR_GOAL_L,
             CLEAR_GOAL_C,
             CLEAR_GOAL_R,

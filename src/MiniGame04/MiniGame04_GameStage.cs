@@ -6,10 +6,6 @@ using UnityEngine.UI;
 using Common;
 
 
-// 04-Game03 実装時の追加更新情報
-//
-// アーチェリーゲームベース実装完了
-// ランキングシステム,チャレンジシステム組み込み完了
 
 
 
@@ -199,14 +195,8 @@ public class MiniGame04_GameStage : MainGameContents
         }
 
 
-        //////////////////////////////////////////////////////////////////////
-        //  実績システム実装中に、追加。（ベースに無かったため。）
-        //////////////////////////////////////////////////////////////////////
         if( StageParam_._StageType == StageParam.eSTAGE_TYPE.NORMAL && !GameManager._Instance.getTimeManager_.isCheckTimeFlag_ ) { WinLose_ = CommonDefine.eWIN_LOSE.LOSE; }
         else                                                                                                                       { WinLose_ = CommonDefine.eWIN_LOSE.WIN;  }
-        //////////////////////////////////////////////////////////////////////
-        // 追加処理コード 終了
-        //////////////////////////////////////////////////////////////////////
 
         GameManager._Instance.getTimeManager_.isCheckTimeFlag_ = false;
     }

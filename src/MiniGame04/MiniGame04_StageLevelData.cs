@@ -4,8 +4,7 @@ using System.Collections.Generic;
 namespace MiniGame04
 {
     /// <summary>
-    /// Level table filled as sheets of rows; the class name differs from the file name, which Unity
-    /// needs to match to reload the asset.
+    /// Level table filled as sheets of rows.
     /// </summary>
     public class MiniGame04_StageLevelData : ScriptableObject
     {
