@@ -123,7 +123,7 @@ namespace MiniGame02
                     _CommonSettingParameter._SubScore = false;
 
                     //残り時間に合わせた画像表示
-                    CommonCanvas._Instance.GetSubHeader_.getHeaderTimeCount.SettingCountImage(_TimeLimitScoreSprite, 105f);
+                    CommonCanvas._Instance.GetSubHeader_.getHeaderTimeCount.SettingCountImage(_TimeLimitScoreSprite, CommonDefine.cSUBMENU_TIMELIMIT_TEXT_POSITION_X);
                     break;
 
                 //移動回数制限らステージ

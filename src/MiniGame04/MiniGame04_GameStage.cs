@@ -112,17 +112,17 @@ public class MiniGame04_GameStage : MainGameContents
     protected override IEnumerator SettingCommonCanvas()
     {
         // Timer画像
-        CommonCanvas._Instance.GetSubHeader_.getHeaderTimeCount.SettingCountImage( _TimeLimitImage, 105.0f );
+        CommonCanvas._Instance.GetSubHeader_.getHeaderTimeCount.SettingCountImage( _TimeLimitImage, CommonDefine.cSUBMENU_TIMELIMIT_TEXT_POSITION_X );
 
         // 敵倒した数
         switch( StageParam_._StageType )
         {
         // The image and offset differ per mode; other stage types set no knockout image.
         case StageParam.eSTAGE_TYPE.NORMAL:
-            CommonCanvas._Instance.GetSubHeader_.getHeaderKnockoutCount.SettingCountImage( _AfterEnemyImage, 90.0f );
+            CommonCanvas._Instance.GetSubHeader_.getHeaderKnockoutCount.SettingCountImage( _AfterEnemyImage, CommonDefine.cSUBMENU_AFTERENEMY_TEXT_POSITION_X );
             break;
         case StageParam.eSTAGE_TYPE.ENDRESS:
-            CommonCanvas._Instance.GetSubHeader_.getHeaderKnockoutCount.SettingCountImage( _KnockOutEnemyCountImage, 32.0f );
+            CommonCanvas._Instance.GetSubHeader_.getHeaderKnockoutCount.SettingCountImage( _KnockOutEnemyCountImage, CommonDefine.cSUBMENU_KNOCKOUTENEMY_TEXT_POSITION_X );
             break;
         }
 

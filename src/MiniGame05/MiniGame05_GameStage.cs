@@ -98,7 +98,7 @@ namespace MiniGame05
                 case StageParam.eSTAGE_TYPE.ENDRESS:
                     _CommonSettingParameter._SubTime = false;
                     _CommonSettingParameter._SubScore = true;
-                    Common.CommonCanvas._Instance.GetSubHeader_.getHeaderKnockoutCount.SettingCountImage(_HeaderCutScoreImage,80f);
+                    Common.CommonCanvas._Instance.GetSubHeader_.getHeaderKnockoutCount.SettingCountImage(_HeaderCutScoreImage,Common.CommonDefine.cSUBMENU_CUT_TEXT_POSITION_X);
                     break;
             }
 
