@@ -82,8 +82,8 @@ public class Window_Tutorial : WindowBase
         CommonCanvas._Instance.GetHeader.setTitleText = "遊び方";
         yield return StartCoroutine(CommonCanvas._Instance.CommonCanvasSetting(CommonSettingParameter_));
         CommonCanvas._Instance.GetHeader.getRightButton.GetButton.interactable = true;
-        // While open, the header back button closes the tutorial; line 94 gives it back its usual
-        // handler.
+        // While open, the header back button closes the tutorial; the SettingLeftButton call after
+        // the wait loop gives it back its usual handler.
         CommonCanvas._Instance.GetHeader.SettingLeftButton(CommonCanvas._Instance.GetHeader.getBackSprite,() => OnClickCloseButton());
 
         //スクロールを遅く

@@ -114,8 +114,8 @@ namespace MiniGame09
             RightCharacter_.SettingCharacterInit(_GameStage.getTouchMissManager_, _RightWinPoint, RightStageCharacterParam_);
             CharacterList_.Add(RightStageCharacterParam_.Position_, RightCharacter_);
 
-            // The key here is always RIGHT, while line 115 reads the entry at Position_; if the
-            // right entry's Position_ is not RIGHT, line 115 throws KeyNotFoundException.
+            // The key here is always RIGHT, while the next line reads the entry at Position_; if the
+            // right entry's Position_ is not RIGHT, the next line throws KeyNotFoundException.
             WinPointList_.Add(Common.CommonDefine.eDIR.RIGHT, _RightWinPoint);
             WinPointList_[RightStageCharacterParam_.Position_].Init(RightStageCharacterParam_.CharacterName_, RightStageCharacterParam_.NameColor_);
         }
